@@ -1,0 +1,884 @@
+public class AbilityDescriptions
+{
+    /// <summary>
+    /// Returns the help text for an ability or menu action. The name must match a key exactly: the
+    /// dictionary uses the default string comparer, so the match is case-sensitive and ordinal, and
+    /// "heal wounds" will not find "Heal Wounds". A null name makes ContainsKey throw
+    /// ArgumentNullException, so callers must pass a non-null string. An empty or unknown name
+    /// returns the stock fallback message.
+    /// </summary>
+    public static string GetAbilityDescription(string name)
+    {
+        // The table is built on first use. Any lookup runs this check first, so callers never need
+        // to build it themselves. An empty dictionary is the only signal that building is still
+        // needed, so nothing else may add entries before this point, or the full table would never
+        // be built.
+        if (m_descriptions.Count <= 0)
+            GenerateDescriptionDictionary();
+
+        // ContainsKey followed by the indexer searches the table twice. TryGetValue would give the
+        // same result with one search; either form returns the stored string as it is.
+        if (m_descriptions.ContainsKey(name))
+            return m_descriptions[name];
+
+        // Any name without an entry gets this fixed text. A key that is present but holds an empty
+        // string, such as "Use Portal", returns that empty string instead of this message.
+        return "-no description available-";
+    }
+
+    /// <summary>
+    /// Fills the shared table with every ability and menu-action description. The method clears the
+    /// table first and then adds every entry again, so calling it a second time rebuilds the same
+    /// contents instead of stacking duplicates. Each key must be unique: Dictionary.Add throws
+    /// ArgumentException on a repeated key, which would stop the build partway through. When adding
+    /// or renaming an entry, check that the name is not already listed. The keys are ability names
+    /// as the rest of the game spells them, and a spelling or case difference makes the lookup fall
+    /// back to the stock message.
+    /// </summary>
+    protected static void GenerateDescriptionDictionary()
+    {
+        // Without this Clear, a second call would hit the first existing key, and Add would throw.
+        m_descriptions.Clear();
+
+        // Ability descriptions start here. The entries are mostly alphabetical, but order has no
+        // effect on lookup, so a new entry can go anywhere as long as its key is unique. The
+        // percentages and Power numbers in this text are shown to the player only and are not read
+        // back by any code in this file, so changing an ability's real numbers elsewhere does not
+        // update its text here.
+        m_descriptions.Add("Confidence", "Improves accuracy and evasion by 13% when your HP is greater than 50% of maximum.");
+        m_descriptions.Add("Determination", "Improves accuracy and evasion by 20% when your HP is equal or less than 50% of maximum.");
+        m_descriptions.Add("Serenity", "Sets all SP costs to 0 when HP and SP are equal to their maximum values.");
+        m_descriptions.Add("Great Healer", "Reduces the duration of Mended effects you apply by 50%.");
+        // The watch reactions differ in their wording about Mended: this entry says "Briefly
+        // applies", while the others say "Applies". Each string is stored exactly as written.
+        m_descriptions.Add("Aurawatch", "Responds to a Debuff status effect being applied to you or an ally by removing all Debuff status effects from that target. Briefly applies Mended status, and will not work on targets with Mended status.");
+        m_descriptions.Add("Bodywatch", "Responds to a Body status effect being applied to you or an ally by removing all Body status effects from that target. Applies Mended status, and will not work on targets with Mended status.");
+        m_descriptions.Add("Mindwatch", "Responds to a Mind status effect being applied to you or an ally by removing all Mind status effects from that target. Applies Mended status, and will not work on targets with Mended status.");
+        m_descriptions.Add("Soulwatch", "Responds to a Light or Dark status effect being applied to you or an ally by removing all Light and Dark status effects from that target. Applies Mended status, and will not work on targets with Mended status.");
+        m_descriptions.Add("Formwatch", "Responds to a Matter status effect being applied to you or an ally by removing all Matter status effects from that target. Applies Mended status, and will not work on targets with Mended status.");
+        // "105 Power" and similar figures are display text only; no arithmetic is done on them
+        // here.
+        m_descriptions.Add("Lifewatch", "Responds to attacks on you or your allies that leave HP at equal or less than 50% of maximum with a 105 Power heal. Applies Mended status, and will not work on targets with Mended status.");
+        m_descriptions.Add("Ignore Pain", "Responds to damage dealt to you with a 20 Power heal. Only works when the attack leaves you with HP greater than 50% of your maximum.");
+        m_descriptions.Add("Nightmare", "Must target a Sleeping enemy. 130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Heartbreak", "Must target a Charmed enemy. 130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Heaven's Cry", "Only affects enemies. 85 Power attack. Has a 10% chance to inflict Shock, causing the targets to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Sun's Lament", "Only affects enemies. 85 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly. Cannot miss.");
+        m_descriptions.Add("Earth's Blood", "Only affects enemies. 85 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration. Cannot miss.");
+        m_descriptions.Add("Hell's Breath", "Only affects enemies. 70 Power attack. Has a 70% chance to inflict Melting, causing damage over time. Cannot miss.");
+        m_descriptions.Add("Dancing Flame", "40 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Emit Bolts", "Targets up to 3 random enemies. 85 Power attack. Has a 20% chance to inflict Shock, causing the targets to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Emission", "Targets a random enemy. 85 Power attack. Has a 20% chance to inflict Shock, causing the target to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Strange Aura", "Each standard turn, has an 6% chance to Panic enemies, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Miasma Aura", "Each standard turn, hits all enemies with a 30 Power attack dealt as MaxHP damage that cannot reduce MaxHP below the targets' current HP.");
+        m_descriptions.Add("Assail Body", "40 Power attack. Will randomly attempt to apply one of Poison (70%), Infect (70%), or Paralyze (50%). Cannot miss.");
+        m_descriptions.Add("Assail Mind", "40 Power attack. Will randomly attempt to apply one of Stun (35%), Sleep (50%), Panic (50%), or Charm (35%). Cannot miss.");
+        m_descriptions.Add("Assail Form", "40 Power attack. Will randomly attempt to apply one of Melting (70%), Held (70%), Harden (35%), or Blind (35%). Cannot miss.");
+        m_descriptions.Add("Assail Spirit", "40 Power attack. Will randomly attempt to apply one of Guilt (70%), Pariah (70%), Mute (50%), or Hex (50%). Cannot miss.");
+        // This value is the same text as the entry above; two different keys may share a value,
+        // and only the keys must be distinct.
+        m_descriptions.Add("Assail Soul", "40 Power attack. Will randomly attempt to apply one of Guilt (70%), Pariah (70%), Mute (50%), or Hex (50%). Cannot miss.");
+        m_descriptions.Add("Toxify", "Two 75% chances to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Lifebane", "Three 50% chances to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Cocoon", "Two 70% chances to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Mummify", "Three 50% chances to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Erode", "40 Power attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Decay", "55 Power attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Entropy", "70 Power attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Disrupt Time", "40 Power attenuated attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Fracture Time", "55 Power attenuated attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Rupture Time", "70 Power attenuated attack. 20% chance to reduce each of offense, defense, accuracy, evasion, and speed. Cannot miss.");
+        m_descriptions.Add("Soul Cut", "55 Power attack, dealt as MaxHP damage.");
+        m_descriptions.Add("Soul Divide", "70 Power attack, dealt as MaxHP damage.");
+        m_descriptions.Add("Soul Sever", "85 Power attack, dealt as MaxHP damage.");
+        m_descriptions.Add("Celerity", "Briefly improves speed by 33%. Free action.");
+        m_descriptions.Add("Friction Burn", "85 Power attack split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration. Also considered a movement ability.");
+        m_descriptions.Add("Absolution", "Removes Guilt, Mute, Pariah, and Hex.");
+        m_descriptions.Add("Absolving Aura", "Each standard turn, reduce the duration of your and all visible allies' Light and Dark status effects by 0.5 turns.");
+        m_descriptions.Add("Absolving Cut", "70 Power attack. Removes Guilt, Mute, Pariah, and Hex from you or a nearby ally.");
+        m_descriptions.Add("Absolving Rain", "Removes Guilt, Mute, Pariah, and Hex.");
+        m_descriptions.Add("Absorbing Touch", "55 Power attack, +45 Power if the target is Melting. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Accursed", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to apply Pariah, causing the target's allies to take damage when the target does (excluding reactions).");
+        m_descriptions.Add("Accursed Aura", "Each standard turn, has an 8% chance to apply Pariah to enemies, causing each of them to damage their allies when they take damage (excluding reactions).");
+        m_descriptions.Add("Accursed Veil", "35% chance to inflict Pariah on adjacent characters that deal damage to you, causing the target's allies to take damage when the target does (excluding reactions).");
+        m_descriptions.Add("Acid Arrow", "70 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Blast", "85 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        // The "0-85 Power ... max SP = 85 Power" wording describes scaling by the user's SP, for
+        // example full SP gives 85 Power and half SP would read as about 42. This text only
+        // describes that scaling; nothing here computes it.
+        m_descriptions.Add("Acid Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Burst", "70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Dart", "55 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Orb", "Attenuated 55 Power attack. Has a 50% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Rain", "Attenuated 70 Power attack. Has a 50% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acid Wash", "85% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acidic", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to apply Melting, causing damage over time.");
+        m_descriptions.Add("Acidic Bite", "70 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acidic Needle", "70 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acidic Spear", "70 Power attack, enemies only. Has a 50% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Acidic Veil", "35% chance to Melt adjacent characters that deal damage to you, causing damage over time.");
+        m_descriptions.Add("Activate Link", "Make initial contact with a demon in an attempt to recruit it as an ally. Free action.");
+        m_descriptions.Add("Affection", "60-130 Power heal, based on your remaining HP (more HP = higher Power).");
+        m_descriptions.Add("Afflicter", "Restores 5 SP for applying a new Body, Mind, Matter, Light, Dark, or Debuff status effect. (Poison or Held stacking does not count as a new effect.)");
+        m_descriptions.Add("Agony", "Only affects enemies without the Agony status effect. 70 Power attack. Applies Agony. Cannot miss.");
+        m_descriptions.Add("Alert", "Improves evasion by 25%.");
+        m_descriptions.Add("All Out Attack", "Order all of your allies, even those without offensive abilities, to focus their efforts on defeating the target. Free action.");
+        m_descriptions.Add("Alluring Gaze", "70% chance to cause Charm, turning the target against its allies.");
+        m_descriptions.Add("Alluring Glare", "50% chance to inflict Charm on enemies, turning them against their allies.");
+        m_descriptions.Add("Alluring Veil", "10% chance to Charm adjacent characters that deal damage to you, turning them against their allies.");
+        m_descriptions.Add("Angel's Mien", "Your Light and Dark attacks have a 40% chance to apply Stun to targets who are adjacent to you.");
+        // These Normal/Resist/Immune figures (60/105/130) are player-facing text and must be
+        // edited by hand to stay in line with any change to the heal itself.
+        m_descriptions.Add("Apocalypse", "Only affects allies not weak to Dark. 60-130 Power heal, based on the target's Dark resistance (Normal = 60 Power, Resist = 105 Power, Immune = 130 Power).");
+        m_descriptions.Add("Aqua Regia", "85 Power attack. Has a 50% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Arc Needle", "70 Power attack. Half normal accuracy.");
+        m_descriptions.Add("Arcing Touch", "70 Power attack. Has a 10% chance to inflict Shock, causing the targets to miss their next turn.");
+        m_descriptions.Add("Arctic Veil", "Responds to damage dealt to you by adjacent characters with a 20 Power attack that inflicts Chill, reducing the target's accuracy, evasion, and movement speed slightly. Cannot miss.");
+        m_descriptions.Add("Argent Arrow", "70 Power attack. If the attack hits, grants a 105 Power heal to you or a nearby ally.");
+        m_descriptions.Add("Argent Blast", "85 Power attack. If the attack hits, grants a 130 Power heal to you or a nearby ally.");
+        m_descriptions.Add("Argent Dart", "55 Power attack. If the attack hits, grants a 80 Power heal to you or a nearby ally.");
+        m_descriptions.Add("Arrest Host", "50% chance to cause Paralysis, causing the targets to frequently miss their turns.");
+        m_descriptions.Add("Arresting Gaze", "85% chance to cause Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Arresting Glare", "70% chance to cause Paralysis in enemies, causing them to frequently miss their turns.");
+        m_descriptions.Add("Arrow Shot", "85 Power attack.");
+        m_descriptions.Add("Arrow Spray", "Attenuated 70 Power attack.");
+        m_descriptions.Add("Aurastrike", "If your last action was a Fire, Electricity, or Ice ability, adds damage and a chance of a special effect of that type to Slash, Impact, and Pierce attacks.");
+        m_descriptions.Add("Auraward", "If your last action was a Fire, Electricity, or Ice ability, you gain Resist against all three of these types.");
+        m_descriptions.Add("Autoantipathy", "Must be used on a Panicked target. 55 Power attack. Cannot miss. Free action.");
+        m_descriptions.Add("Avalanche", "85 Power attack split between Impact and Ice. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Ball Lightning", "85 Power attack. Has a 20% chance to inflict Shock, causing the targets to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Bane", "Only affects enemies weak to Dark. 10-100 Power attack, based on the target's current HP (more HP = more Power). Cannot miss.");
+        m_descriptions.Add("Basic Bite", "55 Power attack.");
+        m_descriptions.Add("Basic Claw", "55 Power attack.");
+        m_descriptions.Add("Basic Hit", "55 Power attack.");
+        m_descriptions.Add("Basic Peck", "55 Power attack.");
+        m_descriptions.Add("Basic Slash", "55 Power attack.");
+        m_descriptions.Add("Basic Stab", "55 Power attack.");
+        m_descriptions.Add("Bask", "Can be used when Muted. Must target an Ignited enemy. No effect on the target, but triggers a 60 Power heal on and restores 10 SP for the user. Free action.");
+        m_descriptions.Add("Battle Cry", "Briefly improves offense by 25% for you and your allies.");
+        m_descriptions.Add("Bind", "70 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Blackout", "70 Power attack. Has a 35% chance to inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Blessweaver", "Reduces the SP cost of Buff abilities by 5, to a minimum of 0.");
+        m_descriptions.Add("Blight", "Only affects enemies with one or more negative status effects. 62 Power attack, plus 8 Power per negative status effect on the target. Cannot miss.");
+        m_descriptions.Add("Blinding", "Provides a 10% chance for your Slash, Impact, and Pierce attacks to inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Blinding Vapor", "Attempts to inflict Melting on non-immune targets also have a 20% chance to briefly inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Block Impact", "Provides a 33% chance to block Impact attacks.");
+        m_descriptions.Add("Block Physical", "Provides a 20% chance to block Slash, Impact, and Pierce attacks.");
+        m_descriptions.Add("Block Pierce", "Provides a 33% chance to block Pierce attacks.");
+        m_descriptions.Add("Block Slash", "Provides a 33% chance to block Slash attacks.");
+        m_descriptions.Add("Blood Rot", "When you apply Infection, Poison, or Paralysis, you have a 50% chance to reduce the target's offense by 20%.");
+        m_descriptions.Add("Bloodlust", "Restores SP per target damaged when you deal damage with Slash, Impact, or Pierce abilities. 5 SP for the first target, 4 SP for the second, etc. No further recovery after 5 targets.");
+        m_descriptions.Add("Bloodthirst", "Heals you for 25% of the damage you deal with Slash, Impact, or Pierce abilities (affected by Body resistance).");
+        m_descriptions.Add("Blue Sign", "40 Power attack, enemies only. 35% chance to inflict Sleep, preventing the targets from acting for a few turns or until damaged. Cannot miss.");
+        m_descriptions.Add("Blue Whisper", "85% chance to cause Sleep, preventing the target from acting for a few turns or until damaged. Free action.");
+        m_descriptions.Add("Body Lock", "70% chance to cause Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Bolt Chain", "Shocking a target also inflicts a 55 Power attack on and has a 10% chance to Shock an adjacent enemy; this attack cannot miss. Shock applied by Bolt Chain cannot trigger Bolt Chain.");
+        m_descriptions.Add("Bolt Shot", "100 Power attack.");
+        m_descriptions.Add("Bolt Spray", "Attenuated 85 Power attack.");
+        m_descriptions.Add("Brain Knocker", "Provides a 50% chance for your Slash, Impact, and Pierce attacks to delay the next turn of the target.");
+        m_descriptions.Add("Brain Shaker", "70 Power attack. Has a 20% chance to inflict Stun, causing the targets to miss their next turn.");
+        m_descriptions.Add("Bravado", "Resets your Presence cooldown when an attack reduces your health to 50% or less.");
+        m_descriptions.Add("Break Down", "70 Power attack, +70 Power against targets turned to Stone.");
+        m_descriptions.Add("Bright Blood", "Increases natural HP regeneration and MaxHP recovery from earning experience by 200%.");
+        m_descriptions.Add("Bright Flash", "35% chance to inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Bright Veil", "10% chance to Blind adjacent characters that deal damage to you, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Bull Rush", "Must target a character. Charge to the target with a 70 Power attack. Inflicts Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Burning Claw", "100 Power attack split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Burning Hands", "40 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration. Free action.");
+        m_descriptions.Add("Burning Star", "Attenuated 85 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Burning Scythe", "100 Power attack, split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Burning Vapor", "Attempts to inflict Melting on non-immune targets also have a 70% chance to briefly inflict Ignite, causing damage over time.");
+        m_descriptions.Add("Calm", "Removes Stun, Sleep, Panic, and Charm.");
+        m_descriptions.Add("Calming Aura", "Each standard turn, reduce the duration of your and all visible allies' Mind status effects (except Stun) by 0.5 turns.");
+        m_descriptions.Add("Calming Cut", "70 Power attack. Removes Stun, Panic, Sleep, and Charm from you or a nearby ally.");
+        m_descriptions.Add("Calming Rain", "Removes Stun, Sleep, Panic, and Charm.");
+        m_descriptions.Add("Cancel Command", "Cancels previously given commands. Free action.");
+        m_descriptions.Add("Censure", "40 Power attack. Cannot miss.");
+        m_descriptions.Add("Charisma", "Reduces Presence cooldowns by 33% when your HP are at more than 50% of maximum.");
+        m_descriptions.Add("Chain Lightning", "85 Power attack. Has a 10% chance to inflict Shock, causing the targets to miss their next turn.");
+        m_descriptions.Add("Chain Reaction", "Only affects Melting characters. 55 Power attack. Applies Melting, causing damage over time. Cannot miss.");
+        m_descriptions.Add("Channeler", "Reduces the SP cost of abilities with the Miracle cooldown to 0, and reduces Miracle cooldowns by 50%.");
+        m_descriptions.Add("Chilling Aura", "Each standard turn, has a 15% chance to Chill enemies, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Chilling Blast", "Attenuated 70 Power attack. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Chilling Touch", "70 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        // The "20 per stack" figure times three Held stacks gives the stated upper bound of 60
+        // Power; the lower bound of 20 is one stack.
+        m_descriptions.Add("Choke", "Must target a Held character. 20-60 Power attack based on stacks of Held (20 per stack.) Delays target's next turn, adds 2 turns of Breath and Charge cooldowns. Cannot miss. Free action.");
+        m_descriptions.Add("Choking Veil", "50% chance to delay the next turn of adjacent characters that deal damage to you.");
+        m_descriptions.Add("Choking Vapor", "Attempts to inflict Melting on non-immune targets also have a 35% chance to briefly inflict Mute, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Cleanse", "Removes Poison, Infection, and Paralysis.");
+        m_descriptions.Add("Cleansing Aura", "Each standard turn, reduce the duration of your and all visible allies' Body status effects by 0.5 turns.");
+        m_descriptions.Add("Cleansing Cut", "70 Power attack. Removes Infection, Poison, and Paralysis from you or a nearby ally.");
+        m_descriptions.Add("Cleansing Dance", "Removes Poison, Infection, and Paralysis from allies. Also considered a movement ability.");
+        m_descriptions.Add("Cleansing Rain", "Removes Poison, Infection, and Paralysis.");
+        m_descriptions.Add("Cleave", "70 Power attack.");
+        m_descriptions.Add("Cleric's Mien", "Your Light and Dark attacks have a 50% chance to apply Mute to targets whose last action was magical ability, preventing the use of non-physical abilities.");
+        m_descriptions.Add("Clobber", "100 Power attack. Half normal accuracy.");
+        m_descriptions.Add("Cluster Bolt", "100 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Cold Embrace", "40 Power attack. Chills the target for an unusually long duration, reducing their accuracy, evasion, and movement speed slightly. Cannot miss.");
+        m_descriptions.Add("Combust", "100% chance to Ignite the target, causing damage over a short duration. Free action.");
+        m_descriptions.Add("Combustive Aura", "Each standard turn, has an 8% chance to Ignite enemies, causing damage over a short duration.");
+        m_descriptions.Add("Command", "Give instructions to your currently summoned allies. All Commands are free actions.");
+        m_descriptions.Add("Contagion", "Must target an Infected character. 85% chance to Infect an enemy near the target, preventing most HP and SP recovery. Free action.");
+        m_descriptions.Add("Conduct", "40 Power attack. 70% chance to inflict Shock, causing the target to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Consume Life", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Heals the user for 50% of the damage dealt.");
+        m_descriptions.Add("Consume Vigor", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power), split between HP and MaxHP damage. 66% of the MaxHP damage is drained to the user as bonus MaxHP.");
+        m_descriptions.Add("Consume Will", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 50% chance to inflict Sleep, preventing the targets from acting for a few turns or until damaged.");
+        m_descriptions.Add("Consuming Touch", "70 Power attack, +45 Power if the target is Melting. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Corrosive Vapor", "Attempts to inflict Melting on non-immune targets also have a 50% chance to briefly reduce defense by 20%.");
+        m_descriptions.Add("Corrupt", "85% chance to inflict Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Corrupt Host", "70% chance to inflict Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Counterattack", "50% chance to respond to damage dealt to you by adjacent enemies with a 55 Power attack.");
+        m_descriptions.Add("Crimson Gleam", "Attenuated 55 Power attack. Heals the user for 50% of the damage dealt.");
+        m_descriptions.Add("Crippler", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to apply Hex, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt.");
+        m_descriptions.Add("Cruel Touch", "Must target a character without the Agony status effect. 100 Power attack. Applies Agony.");
+        m_descriptions.Add("Crumble", "Must target a character that has been turned to Stone. 260 Power Attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Crusader", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to apply Guilt, healing those who damage the target (excluding reactions).");
+        m_descriptions.Add("Crusader Slash", "70 Power attack. Has a 70% chance to inflict Guilt, healing those who damage the target (excluding reactions).");
+        m_descriptions.Add("Crush", "100 Power attack, +100 Power against targets turned to Stone. Half normal accuracy.");
+        m_descriptions.Add("Crushing Stomp", "100 Power attack, +100 Power against targets turned to Stone. Half normal accuracy.");
+        m_descriptions.Add("Cryopulse", "70 Power attack. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Cull", "Only affects enemies whose HP is 50% or less of their maximum. 70 Power attack. Cannot miss.");
+        m_descriptions.Add("Cursebreak Cut", "70 Power attack. Removes Offense Down, Defense Down, Accuracy Down, Evasion Down, and Speed Down from you or a nearby ally.");
+        m_descriptions.Add("Cursed Arc", "70 Power attack. Has a 50% chance to inflict Pariah, causing the target's allies to take damage when the targets doe (excluding reactions).");
+        m_descriptions.Add("Cursed Slash", "70 Power attack. Has a 70% chance to inflict Pariah on the target, causing the target's allies to take damage when the target does (excluding reactions).");
+        m_descriptions.Add("Daring Cut", "70 Power attack. Briefly increases your or a nearby ally's offense by 25%.");
+        m_descriptions.Add("Dark Gift", "Cannot target characters weak to Dark. 60-130 Power heal, based on the target's Dark resistance (Normal = 60 Power, Resist = 105 Power, Immune = 130 Power).");
+        m_descriptions.Add("Dark Omen", "85% chance to inflict Pariah, causing the target's allies to take damage when the target does (excluding reactions).");
+        m_descriptions.Add("Dark Veil", "50% chance to respond to damage dealt to you by adjacent enemies with a 40 Power attack. Cannot miss.");
+        m_descriptions.Add("Dash", "Move to the target position instantly. This is a fast action: it only takes half the time most actions do.");
+        m_descriptions.Add("Dazzling Gaze", "70% chance to inflict Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Dazzling Glare", "50% chance to inflict Stun on enemies, causing them to miss their next turn.");
+        m_descriptions.Add("Dazzling Veil", "20% chance to Stun adjacent characters that deal damage to you, causing them to miss their next turn.");
+        m_descriptions.Add("Deadly Gaze", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Deadly Glare", "70 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Deep Chill", "Increases the duration of your Chill effects by 3 turns.");
+        m_descriptions.Add("Defile Touch", "85 Power attack, followed by a 130 Power attack dealt as MaxHP damage that cannot reduce MaxHP below the target's current HP.");
+        m_descriptions.Add("Demon's Mien", "Your Light and Dark attacks deal 20% more damage to targets weak to Dark.");
+        m_descriptions.Add("Desiccation", "Improves the effectiveness of your SP reduction effects by 50%.");
+        m_descriptions.Add("Desperate Cry", "Only affects allies whose HP is 50% or less of their maximum. 105 Power heal.");
+        m_descriptions.Add("Devotion", "60-150 Power heal, based on your remaining HP (less HP = higher Power).");
+        m_descriptions.Add("Devouring Touch", "85 Power attack, +45 Power if the target is Melting. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Diehard", "Prevents death, except by Ignite, Poison, or Melting damage. May trigger an Endure cooldown when activated (more damage dealt = higher chance).");
+        m_descriptions.Add("Disable Mind", "40 Power attack. Has a 50% chance to inflict Sleep, preventing the target from acting for a few turns or until damaged. Cannot miss.");
+        m_descriptions.Add("Discharge", "Targets a random enemy. 70 Power attack. Has a 20% chance to inflict Shock, causing the target to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Disconnect", "70% chance to dismiss a demon summoned by a Relic. Free action.");
+        m_descriptions.Add("Disintegrate", "100 Power attack, +100 Power against targets turned to Stone.");
+        m_descriptions.Add("Dismiss", "Return a summoned demon to your stock.");
+        // Aura entries describe effects applied each standard turn; the text here is their only
+        // definition in this file.
+        m_descriptions.Add("Dispelling Aura", "Each standard turn, reduce the duration of enemies' Buff status effects by 1 turn.");
+        m_descriptions.Add("Dissolving Touch", "55 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Distract", "85% chance to reduce accuracy by 20%.");
+        m_descriptions.Add("Distract Host", "85% chance to reduce accuracy by 20%.");
+        m_descriptions.Add("Dive", "Must target a character. Leap to the target with a 70 Power attack.");
+        m_descriptions.Add("Dizzying Vapor", "Attempts to inflict Melting on non-immune targets also have a 35% chance to briefly inflict Panic, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Dolor", "Only affects enemies. Has an 85% chance to reduces offense, defense, accuracy, and evasion by 20% and a 70% chance to reduce speed by 33%.");
+        m_descriptions.Add("Dominator", "Provides a 10% chance for your Slash, Impact, and Pierce attacks to apply Charm, turning the target against their allies.");
+        m_descriptions.Add("Double Hit", "70 Power attack split between two Impact attacks.");
+        m_descriptions.Add("Double Impact", "85 Power attack split between two Impact attacks.");
+        m_descriptions.Add("Dragon Soul", "Your abilities that use your current SP to determine their effect use your maximum SP instead, if this would be to your benefit.");
+        m_descriptions.Add("Drain Touch", "Drains the target's SP by 20%, restoring your own SP by 66% of the amount drained.");
+        m_descriptions.Add("Draw Wounds", "105 Power heal. Costs HP equal to the amount healed, but cannot kill the user. Free action.");
+        m_descriptions.Add("Dreamstalker", "Your attacks deal 50% more damage to and do not wake up Sleeping targets that have full HP.");
+        m_descriptions.Add("Dreamsteal", "Must target a Sleeping character. Drains the target's SP by 25%, restoring your own SP by 50% of the amount drained.");
+        m_descriptions.Add("Duality", "Removes the penalty Dark cooldown received for using Light cooldown abilities, and vice versa.");
+        m_descriptions.Add("Earth Break", "70 Power attack.");
+        m_descriptions.Add("Eat Alive", "100 Power attack. Half normal accuracy. Heals the user for 50% of the damage dealt (affected by Body resistance).");
+        m_descriptions.Add("Ego Theft", "40 Power attack. Adds 2 turns of Presence cooldown to the target and reduces your Presence cooldown by 2 turns. Cannot miss.");
+        m_descriptions.Add("Electrocute", "85 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Electropulse", "70 Power attack. Has an 10% chance to inflict Shock, causing the targets to miss their next turn.");
+        m_descriptions.Add("Ember Burst", "70% chance to Ignite the targets for an unusually long duration, causing damage over time.");
+        m_descriptions.Add("Ember Dive", "Must target a character. Leap to the target with an 85 Power attack split between Slash and Fire. Ignites the target, causing damage over a short duration.");
+        m_descriptions.Add("Ember Heart", "Reduces the SP cost of Fire abilities by 5 if you used an Fire ability last turn.");
+        m_descriptions.Add("Emit Dark", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Emit Light", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Emit Lumin", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Emit Null", "85 Power attack. Cannot miss.");
+        m_descriptions.Add("Emit Sol", "85 Power attack. Cannot miss.");
+        m_descriptions.Add("Emit Sparks", "Targets up to 3 random enemies. 70 Power attack. Has a 20% chance to inflict Shock, causing the targets to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Emit Void", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Empower", "Improves offense and defense by 25%.");
+        m_descriptions.Add("Energy Drain", "Drains the target's SP by 15%, restoring your own SP by 66% of the amount drained. Cannot miss.");
+        m_descriptions.Add("Energy Siphon", "Drains the target's SP by 10%, restoring your own SP by 66% of the amount drained. Cannot miss.");
+        m_descriptions.Add("Energy Steal", "Drains the target's SP by 20%, restoring your own SP by 66% of the amount drained. Cannot miss.");
+        m_descriptions.Add("Entangle", "85 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Entangling Mass", "70 Power attack. Has a 50% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        m_descriptions.Add("Envenom", "85% chance to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Envenom Host", "70% chance to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Eternal Glory", "Fully restores MaxHP and then HP when HP reaches 0. (For the Relic bound, this triggers only if Relic Preservation would fail.)");
+        m_descriptions.Add("Evade Step", "Gain a 25% chance to dodge attacks when your last action was movement or a movement ability.");
+        m_descriptions.Add("Evadebreaker", "70 Power attack. Has a 70% chance to reduce evasion by 20%.");
+        m_descriptions.Add("Evasion", "Provides a 10% chance to dodge attacks.");
+        m_descriptions.Add("Ever Ready", "Increases SP regeneration by 200% when your SP is less than 15.");
+        m_descriptions.Add("Eviscerate", "100 Power attack.");
+        m_descriptions.Add("Evil Grin", "Can be used while Muted. 70% chance to delay the next turn of the target. Reduces your Presence cooldown by 2 turns.");
+        m_descriptions.Add("Examine", "Learn detailed information about the target character. Free action. (You can also use Examine by right-clicking a character.)");
+        m_descriptions.Add("Execute", "130 Power attack, if the damage would be fatal. Otherwise, 70 Power attack.");
+        m_descriptions.Add("Exhausting Bite", "70 Power attack. Reduces the target's SP by 15% (affected by Body resistance).");
+        m_descriptions.Add("Exhausting Touch", "70 Power attack. Reduces the target's SP by 15%.");
+        m_descriptions.Add("Exorcism", "Only affects enemies weak to Light. 10-100 Power attack, based on the target's current HP (more HP = more Power). Cannot miss.");
+        m_descriptions.Add("Exorcist's Mien", "Your Light and Dark attacks deal 20% more damage to targets weak to Light.");
+        m_descriptions.Add("Expel", "130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Explore", "Automatically seek out unexplored areas of the current level, stopping for interesting discoveries.");
+        m_descriptions.Add("Expose", "85% chance to reduce defense by 20%.");
+        m_descriptions.Add("Expose Host", "85% chance to reduce defense by 20%.");
+        m_descriptions.Add("Exterminate", "Only affects characters that are Infected, Poisoned, or Paralyzed. 130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Fade", "Briefly improves evasion by 25%. Free action.");
+        m_descriptions.Add("Faith Healing", "Cannot target characters weak to Light. 60-130 Power heal, based on the target's Light resistance (Normal = 60 Power, Resist = 105 Power, Immune = 130 Power).");
+        m_descriptions.Add("Fan Flames", "Must target an Ignited character. 55 Power attack. Has a 35% chance to Ignite the target for an unusually long duration. Cannot miss.");
+        m_descriptions.Add("Fearsome Aura", "Each standard turn, has a 15% chance to delay enemies' next turns.");
+        m_descriptions.Add("Feral Claw", "70 Power attack.");
+        m_descriptions.Add("Fervor", "Briefly improves offense by 25%. Free action.");
+        m_descriptions.Add("Fester Touch", "70 Power attack, followed by a 105 Power attack dealt as MaxHP damage that cannot reduce MaxHP below the target's current HP.");
+        m_descriptions.Add("Fetid Burst", "Two 60% chances to delay the next turn of the targets.");
+        m_descriptions.Add("Fetter", "55 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Fierce Bite", "70 Power attack.");
+        m_descriptions.Add("Fierce Stab", "70 Power attack.");
+        m_descriptions.Add("Fiery Claw", "85 Power attack split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Fiery Veil", "Responds to damage dealt to you by adjacent characters with a 20 Power attack that has a 10% chance to Ignite the target, causing damage over a short duration. Cannot miss.");
+        m_descriptions.Add("Filth Veil", "35% chance to Infect adjacent characters that deal damage to you, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Filth Wave", "Only affects characters whose HP is 50% or less of their maximum. Causes Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Filthy Needle", "70 Power attack. Has a 70% chance to inflict Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Filthy Spear", "70 Power attack, enemies only. Has a 50% chance to inflict Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Fire Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Fire Lord", "Attacking Ignited characters will restore 5% of your HP per hit.");
+        m_descriptions.Add("Fireball", "Attenuated 70 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        // The "x4 resistance at 100%, no bonus at 50% or less" range is descriptive text only.
+        m_descriptions.Add("Firewall", "Reduces the chance of being affected by negative effects based on current % of HP remaining. (Higher HP% = more resistance, x4 resistance at 100%, no bonus at 50% or less.)");
+        m_descriptions.Add("Firestarter", "Increases your chance to apply Ignite by 50% of the original chance.");
+        m_descriptions.Add("First Blood", "Raises your accuracy and evasion by 25% when you hit full health targets with Slash, Impact, or Pierce attacks while at full health yourself.");
+        m_descriptions.Add("Flame Arrow", "85 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Flame Blast", "100 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Flame Dart", "70 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Flame Orb", "Attenuated 70 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Flame Ward", "Provides a 33% chance to block Fire attacks. This works even when Stunned, Paralyzed, etc.");
+        m_descriptions.Add("Flash", "50% chance to inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Flash Burn", "40 Power attack. Has a 70% chance to Ignite the target, causing damage over a short duration. Free action.");
+        m_descriptions.Add("Flash Distract", "85% chance to briefly reduce accuracy by 20%. Free action.");
+        m_descriptions.Add("Flash Expose", "85% chance to briefly reduce defense by 20%. Free action.");
+        m_descriptions.Add("Flash Freeze", "40 Power attack. Chills the target for an unusually long duration, reducing their accuracy, evasion, and movement speed slightly. Free action.");
+        m_descriptions.Add("Flash Heal", "60 Power heal. Free action.");
+        m_descriptions.Add("Flash Hinder", "85% chance to briefly reduce evasion by 20%. Free action.");
+        m_descriptions.Add("Flash Shock", "40 Power attack. Has a 20% chance to inflict Shock, causing the target to miss their next turn. Free action.");
+        m_descriptions.Add("Flash Slow", "70% chance to briefly reduce speed by 33%. Free action.");
+        m_descriptions.Add("Flash Weaken", "85% chance to briefly reduce offense by 20%. Free action.");
+        m_descriptions.Add("Flesheater", "Responds to an adjacent character's death by attacking them with a drain that heals you for 25% of their maximum HP.");
+        m_descriptions.Add("Flesh Rot", "When you apply Infection, Poison, or Paralysis, you have a 50% chance to reduce the target's defense by 20%.");
+        m_descriptions.Add("Flustering Cry", "85% chance to briefly reduce evasion by 20% for enemies.");
+        m_descriptions.Add("Focus", "Improves accuracy by 25%.");
+        m_descriptions.Add("Focusbreaker", "70 Power attack. Has a 70% chance to reduce accuracy by 20%.");
+        m_descriptions.Add("Focus Fire", "Order your allies with offensive abilities to focus their efforts on defeating the target. Free action.");
+        m_descriptions.Add("Focusing Cry", "Briefly improves accuracy by 25% for you and your allies.");
+        m_descriptions.Add("Fool's Mien", "Your Light and Dark attacks have a 50% chance to inflict Pariah on targets whose last action was not a damaging ability.");
+        m_descriptions.Add("Foul Aura", "Each standard turn, has an 8% chance to Infect enemies, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Freezing Touch", "85 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Frigid Squall", "Chills the targets, reducing their accuracy, evasion, and movement speed slightly. Free action.");
+        m_descriptions.Add("Frost Armor", "When your last action was an Ice ability, you have 25% improved defense.");
+        m_descriptions.Add("Frost Arrow", "85 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Frost Blast", "100 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Frost Dart", "70 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Frost Ring", "70 Power attack. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Frost Ward", "Provides a 33% chance to block Ice attacks. This works even when Stunned, Paralyzed, etc.");
+        m_descriptions.Add("Frostbite", "Your Ice attacks also reduce the target's SP by 10%.");
+        m_descriptions.Add("Frozen Heart", "Reduces the SP cost of Ice abilities by 5 if you used an Ice ability last turn.");
+        m_descriptions.Add("Full Power", "Increases your chance to apply Shock by 200% of the original chance when your SP is 100 or higher. (This is checked before casting costs are deducted.)");
+        m_descriptions.Add("Furious Rage", "Increases SP regeneration by 200% when your health is at 50% or less of maximum and your last action was a damaging ability.");
+        m_descriptions.Add("Galvanize", "When you apply Shock, you regain 30 SP.");
+        m_descriptions.Add("Gaudium", "Only affects allies. Increases offense, defense, accuracy, and evasion by 25% and speed by 33%.");
+        m_descriptions.Add("Ghost Bite", "70 Power attack.");
+        m_descriptions.Add("Ghost Pierce", "70 Power attack. Moves you to different, randomly selected, position adjacent to the target.");
+        m_descriptions.Add("Ghost Shock", "85 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock. Moves you to different, randomly selected, position adjacent to the target.");
+        m_descriptions.Add("Glacial Shell", "Provides a 100% chance to block Slash, Impact, Pierce, Fire, Electricity, and Ice attacks. This works even when Stunned, Paralyzed, etc. Triggers a Cold cooldown when activated.");
+        m_descriptions.Add("Glaciate Air", "100 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Glacier Fall", "115 Power attack, split between Impact and Ice. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Gift of Life", "105 Power heal. Costs HP equal to the amount healed, but cannot kill the user. Then, transfers up to 15 SP to the target. Free action.");
+        m_descriptions.Add("Gluttony", "Provides a 50% increase in healing, SP restoration, and MaxHP bonuses from drains and abilities that heal based on damage dealt or restore SP based on SP drained.");
+        m_descriptions.Add("Goad", "Only affects enemies whose last action was not a damaging ability. 70 Power attack. Cannot miss.");
+        m_descriptions.Add("Grand Cleave", "85 Power attack.");
+        m_descriptions.Add("Grand Slam", "100 Power attack.");
+        m_descriptions.Add("Grace", "Improves accuracy and evasion by 25%.");
+        m_descriptions.Add("Greek Fire", "Increases the duration of your Ignite effects by 3 turns.");
+        m_descriptions.Add("Guarding Cry", "Briefly improves defense by 25% for you and your allies.");
+        m_descriptions.Add("Guarding Cut", "70 Power attack. Briefly increases your or a nearby ally's defense by 25%.");
+        m_descriptions.Add("Hail Shot", "70 Power attack split between Ice and Impact; both the Ice and Impact damage are based on Magic. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Hailstorm", "Attenuated 70 Power attack split between Ice and Impact; both the Ice and Impact damage are based on Magic. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Halo", "Only affects enemies. 85 Power attack. Cannot miss.");
+        m_descriptions.Add("Hand of Light", "Your Slash, Impact, and Pierce attacks that damage targets weak to Light also deal a 85 Power Light attack if the additional damage would be fatal to the target.");
+        m_descriptions.Add("Hand of Night", "Your Slash, Impact, and Pierce attacks that damage targets weak to Dark also deal a 85 Power Dark attack if the additional damage would be fatal to the target.");
+        m_descriptions.Add("Harass", "Must target an enemy. Warps you adjacent to the enemy, and has a 70% chance to delay the enemy's next turn. This is not considered a movement ability. Free action.");
+        // Several speed entries quote 33% while other stat entries quote 25% or 20%; each string
+        // stands on its own and is not derived from a shared value.
+        m_descriptions.Add("Haste", "Improves speed by 33%.");
+        m_descriptions.Add("Haunt", "Must target an enemy. Warps you adjacent to the enemy, and has a 70% chance to delay the enemy's next turn. This is not considered a movement ability. Free action.");
+        m_descriptions.Add("Headwind", "Ice attacks delay the next turn of targets that moved during their previous turn.");
+        m_descriptions.Add("Heal Wounds", "105 Power heal.");
+        m_descriptions.Add("Healing Aura", "Each standard turn, grants a 10 Power heal to you and all visible allies.");
+        m_descriptions.Add("Healing Charm", "80 Power heal. 25% chance of an extra, random benefit as well.");
+        m_descriptions.Add("Healing Factor", "Bestows Regeneration when an attack reduces your health to 50% or less, restoring health over time.");
+        m_descriptions.Add("Healing Rain", "105 Power heal.");
+        m_descriptions.Add("Heat Wave", "85 Power attack split between Slash and Fire. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Heavy Blow", "70 Power attack.");
+        m_descriptions.Add("Heavy Guard", "Responds to attacks by adjacent enemies that you block or parry with a 40 Power attack that has a 35% chance to inflict Stun, causing the target to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Heavy Slash", "85 Power attack.");
+        m_descriptions.Add("Heavyhanded", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to apply Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Help", "View the game manual.");
+        m_descriptions.Add("Hex", "70% chance to apply Hex, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt by 50%.");
+        m_descriptions.Add("Hex Edit", "40-100 Power attack, chosen at random. Also briefly reduces the target's offense, defense, accuracy, evasion, or speed. Cannot miss.");
+        m_descriptions.Add("High Voltage", "Increases your chance to apply Shock by 50% of the original chance.");
+        m_descriptions.Add("Hinder", "85% chance to reduce evasion by 20%.");
+        m_descriptions.Add("Hinder Host", "85% chance to reduce evasion by 20%.");
+        m_descriptions.Add("Holy Word", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power).");
+        m_descriptions.Add("Horrible Gaze", "Four 60% chances to delay the next turn of the target.");
+        m_descriptions.Add("Horrible Glare", "Only affects enemies. Four 40% chances to delay the next turn of the targets.");
+        m_descriptions.Add("Humble", "Only affects enemies whose HP is at or above their base maximum. 85 Power attack. Cannot miss.");
+        m_descriptions.Add("Hunter's Cry", "Briefly improves offense and accuracy by 25% for you and your allies.");
+        m_descriptions.Add("Hurl Boulder", "100 Power attack.");
+        m_descriptions.Add("Hydrofluoric", "Your attempts to inflict Melting bypass Matter resistance (but not immunity.)");
+        m_descriptions.Add("Hysteria", "Must target a Panicked character. 70% chance to inflict Panic on an enemy near the target. Free action.");
+        m_descriptions.Add("Hypnotic Gaze", "85% chance to inflict Sleep, preventing the target from acting for a few turns or until damaged.");
+        m_descriptions.Add("Hypnotic Glare", "70% chance to inflict Sleep on enemies, preventing them from acting for a few turns or until damaged.");
+        m_descriptions.Add("Hypnotize Host", "50% chance to inflict Sleep, preventing the targets from acting for a few turns or until damaged.");
+        m_descriptions.Add("Ice Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Icebreaker", "Your attacks that damage Chilled targets also deal a 70 Power Ice attack if the additional damage would be fatal to the target.");
+        m_descriptions.Add("Icequake", "100 Power attack split between Impact and Ice. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Icy Break", "115 Power attack split between Impact and Ice. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Icy Grasp", "70 Power attack split between Ice and Impact; both the Ice and Impact damage are based on Magic. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Icy Gust", "40 Power attack. Chills the targets, reducing their accuracy, evasion, and movement speed slightly. Free action.");
+        m_descriptions.Add("Icy Hammer", "85 Power attack split between Impact and Ice. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Icy Shield", "If your last action was an Ice ability, provides a 25% chance to block Slash, Impact, and Pierce attacks.");
+        m_descriptions.Add("Icy Smash", "100 Power attack split between Impact and Ice. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Impale", "85 Power attack.");
+        m_descriptions.Add("Impaling Thrust", "85 Power attack, enemies only.");
+        m_descriptions.Add("Incinerate", "Must target an Ignited enemy. 130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Infectious", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to apply Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Infectious Bite", "70 Power attack. Has a 70% chance to apply Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Infernal Touch", "100 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Inhale", "Can be used while Muted. Restores 5 SP and reduces your Breath and Charge cooldowns by 2 turns.");
+        m_descriptions.Add("Inner Fire", "Can be used while Muted. 60 Power heal. Restores 10 SP. Free action.");
+        m_descriptions.Add("Innocence", "Increases offense, defense, accuracy, and evasion by 33%, and status accuracy and status resistance by 16%, versus opponents who are at full HP. (Bonuses are affected by Mind resistance.)");
+        m_descriptions.Add("Inquisition", "70% chance to inflict Guilt on enemy targets, healing those who damage the targets (excluding reactions).");
+        m_descriptions.Add("Inspire", "Cannot target a character disabled by a status effect. Gives the target an extra turn immediately.");
+        m_descriptions.Add("Inspiring Cut", "70 Power attack. Briefly increases your or a nearby ally's accuracy by 25%.");
+        m_descriptions.Add("Intent", "Briefly improves accuracy by 25%. Free action.");
+        m_descriptions.Add("Ionic Pierce", "115 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Ionic Spear", "115 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the targets to miss their next turn. Enemies only.");
+        m_descriptions.Add("Iron Core", "Reduces the duration of Fire, Ice, and Electricity status effects (except Shock) applied to you by 50%. Reduces your chance to be Shocked by 50% of the original chance.");
+        m_descriptions.Add("Iron Form", "Reduces the duration of Matter status effects (except Harden) applied to you by 50%.");
+        m_descriptions.Add("Iron Heart", "Reduces the duration of Body status effects applied to you by 50%.");
+        m_descriptions.Add("Iron Mind", "Reduces the duration of Mind status effects (except Stun) applied to you by 50%. Reduces your chance to be Stunned by 50% of the original chance.");
+        m_descriptions.Add("Iron Spirit", "Reduces the duration of Light and Dark status effects applied to you by 50%.");
+        m_descriptions.Add("Iron Will", "Reduces the duration of Debuff status effects applied to you by 50%.");
+        m_descriptions.Add("Judge's Mien", "Your Light and Dark attacks have a 100% chance to delay the next turn of targets whose last action was a damaging ability.");
+        m_descriptions.Add("Judge's Veil", "35% chance to inflict Guilt on adjacent characters that deal damage to you, healing those who damage the targets (excluding reactions).");
+        m_descriptions.Add("Juggernaut", "When your last action was movement or a movement ability, you have 25% improved defense and your next turn comes faster when damaged by enemies (excluding status effects and reactions).");
+        m_descriptions.Add("Killing Spree", "Attenuated 115 Power attack, if the damage would be fatal. Otherwise, attenuated 55 Power attack.");
+        m_descriptions.Add("King's Mien", "Your Light and Dark attacks have a 70% chance to apply Guilt to targets whose HP is at or above their base maximum, healing those who damage the targets (excluding reactions).");
+        m_descriptions.Add("Knockout", "70 Power attack. Has a 50% chance to inflict Sleep, preventing the target from acting for a few turns or until damaged.");
+        m_descriptions.Add("Last Defense", "Increases defense by 100% when your health is at 25% or less of maximum.");
+        m_descriptions.Add("Leap Attack", "Must target a character. Leap to the target with an 85 Power attack. Inflicts Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Leadership", "Accelerates the next turn of a nearby ally when you use Slash, Impact, or Pierce abilities to deal damage to one or more characters.");
+        m_descriptions.Add("Leading Edge", "70 Power attack. Accelerates the next turn of a nearby ally.");
+        m_descriptions.Add("Leech Bite", "70 Power attack. Heals the user for 50% of the damage dealt (affected by Body resistance).");
+        m_descriptions.Add("Leech Touch", "70 Power attack. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Lethal Claw", "100 Power attack.");
+        m_descriptions.Add("Lethal Gaze", "85 Power attack. Cannot miss.");
+        m_descriptions.Add("Lethal Glare", "85 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Lethal Thrust", "100 Power attack, enemies only.");
+        m_descriptions.Add("Lich Touch", "100 Power attack, split between HP and MaxHP damage. 66% of the MaxHP damage is drained to the user as bonus MaxHP.");
+        m_descriptions.Add("Life Bloom", "Only affects characters with the Regeneration effect. 105 Power heal.");
+        m_descriptions.Add("Life Drain", "70 Power attack. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Life Pulse", "Only affects allies. 60 Power heal. Free action.");
+        m_descriptions.Add("Life Siphon", "55 Power attack. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Life Steal", "85 Power attack. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Lifesteal Bite", "100 Power attack. Heals the user for 50% of the damage dealt (affected by Body resistance).");
+        m_descriptions.Add("Lifesteal Touch", "100 Power attack. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Lifeweaver", "Reduces the SP cost of Healing abilities by 5, to a minimum of 0.");
+        m_descriptions.Add("Light Arrow", "85 Power attack. Harmlessly passes through non-enemy targets in its line of fire.");
+        m_descriptions.Add("Light Blast", "100 Power attack. Harmlessly passes through non-enemy targets in its line of fire.");
+        m_descriptions.Add("Light Dart", "70 Power attack. Harmlessly passes through non-enemy targets in its line of fire.");
+        m_descriptions.Add("Light Veil", "50% chance to respond to damage dealt to you by adjacent enemies with a 40 Power attack. Cannot miss.");
+        m_descriptions.Add("Lightning Bolt", "70 Power attack. Has a 10% chance to inflict Shock, causing the targets to miss their next turn.");
+        m_descriptions.Add("Liquefying Touch", "70 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Lob Stone", "85 Power attack.");
+        m_descriptions.Add("Log Toss", "100 Power attack.");
+        m_descriptions.Add("Love Tap", "70 Power attack. 35% chance to cause Charm, turning the target against its allies.");
+        m_descriptions.Add("Low Profile", "Always dodge projectiles fired by allies unless directly targeted.");
+        m_descriptions.Add("Lucky Aid", "One effect chosen at random for the target: Heal 50% HP (unaffected by your Magic bonus), restores 50 SP, or removes all negative status effects.");
+        m_descriptions.Add("Lucky Charm", "Resets Luck cooldown. 25% chance of an extra, random benefit as well.");
+        m_descriptions.Add("Lucky Dodge", "Provides a 20% chance to dodge attacks. This works even when Stunned, Paralyzed, etc. Triggers a Luck cooldown when activated.");
+        // The "1 in N" wording means that with N = 3 Luck cooldown abilities the chance to trigger
+        // is 1/3; the number is not computed here.
+        m_descriptions.Add("Lucky Star", "You only have a 1 in N chance of triggering Luck cooldowns, where N is the number of Luck cooldown abilities you have.");
+        m_descriptions.Add("Lunar Burst", "Attenuated 55 Power attack, enemies only. Attenuated 80 Power heal, allies only.");
+        m_descriptions.Add("Lunar Nova", "Attenuated 55 Power attack, enemies only. Attenuated 80 Power heal, allies only.");
+        m_descriptions.Add("Lunar Ray", "70 Power attack, enemies only. 105 Power heal, allies only.");
+        m_descriptions.Add("Lung Rot", "When you apply Infection, Poison, or Paralysis, you also have a 85% chance to delay the target's next turn.");
+        m_descriptions.Add("Lux", "Only affects enemies. Has a 70% chance to apply Guilt, and a 50% chance to apply Mute, followed by an 85 Power attack. Cannot miss.");
+        m_descriptions.Add("Madness Gaze", "85% chance to inflict Panic, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Madness Glare", "70% chance to inflict Panic on enemies, causing their actions to sometimes be randomized.");
+        m_descriptions.Add("Magma Conjuring", "100 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Magma Force", "115 Power attack, split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Major Pain", "55 Power attack. Has two 70% chances to delay the next turn of the target. Cannot miss.");
+        m_descriptions.Add("Malice", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Malleable", "Improves natural HP regeneration and healing received (including from the Regen status effect) by 25%. Does not affect healing received based on dealing damage.");
+        m_descriptions.Add("Mantra", "Reduces Light and Dark cooldowns by 2 turns. Free action.");
+        m_descriptions.Add("Martyr", "Reduces Light and Dark cooldowns by 1 turn when you are damaged by an attack.");
+        m_descriptions.Add("Massacre", "130 Power attack, if the damage would be fatal. Otherwise, 70 Power attack.");
+        m_descriptions.Add("Materia Siphon", "40 Power attack, +45 Power if the target is Melting. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Materia Drain", "55 Power attack, +45 Power if the target is Melting. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Materia Steal", "70 Power attack, +45 Power if the target is Melting. Heals the user for 50% of the damage dealt. Cannot miss.");
+        m_descriptions.Add("Maul", "85 Power attack split between two Slash attacks.");
+        m_descriptions.Add("Meditate", "Can be used while Muted. Restores 10 SP.");
+        m_descriptions.Add("Meltdown", "Only affects Ignited characters. 25 Power attack. Free action.");
+        m_descriptions.Add("Melting Claw", "115 Power attack, split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Melting Slice", "115 Power attack, split between Slash and Fire. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Menacing Shout", "Three 60% chances to delay the next turn of enemy targets.");
+        m_descriptions.Add("Mending", "Cannot be used on Mended targets or enemies. 150 Power heal. Applies Mended.");
+        m_descriptions.Add("Mending Pulse", "Only affects wounded allies who are not Mended. 150 Power heal. Applies Mended.");
+        m_descriptions.Add("Miasma Burst", "130 Power attack dealt as MaxHP damage that cannot reduce MaxHP below the targets' current HP.");
+        m_descriptions.Add("Might", "Improves offense by 25%.");
+        m_descriptions.Add("Mightbreaker", "70 Power attack. Has a 70% chance to reduce offense by 20%.");
+        m_descriptions.Add("Mighty Roar", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 50% chance to inflict Stun, causing the targets to miss their next turn.");
+        m_descriptions.Add("Mind Blank", "Four 40% chances to delay the next turn of the target.");
+        m_descriptions.Add("Mind Blast", "40 Power attack. Has a 35% chance to inflict Stun, causing the targets to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Mind Howl", "55 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Mind Melt", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Mind Quake", "70 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Mind Reader", "Increases accuracy and evasion by 13% versus all opponents. (Bonuses are affected by Mind resistance.)");
+        m_descriptions.Add("Mind Scream", "40 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Mind Spear", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Mind Spike", "40 Power attack. Cannot miss.");
+        m_descriptions.Add("Mind Twist", "40 Power attack. Has a 50% chance to inflict Panic, causing the target's actions to sometimes be randomized. Cannot miss.");
+        m_descriptions.Add("Minor Pain", "40 Power attack. Has a 70% chance to delay the next turn of the target. Cannot miss.");
+        m_descriptions.Add("Mist Shroud", "If your last action was an Ice ability, provides a 25% chance to block Fire, Ice, and Electricity attacks.");
+        m_descriptions.Add("Mixture", "Must target a Melting enemy. 55 Power attack. Applies Melting, causing damage over time. Cannot miss.");
+        m_descriptions.Add("Mob Cover", "Gain a 15% chance to dodge attacks when adjacent to an enemy other than the attacker.");
+        m_descriptions.Add("Mobility", "Reduces the turn cost of movement and movement abilities by 30% if no Charge abilities are on cooldown.");
+        m_descriptions.Add("Muddle", "70% chance to inflict Panic, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Muddle Host", "50% chance to inflict Panic, causing the targets' actions to sometimes be randomized.");
+        m_descriptions.Add("Needle Shot", "70 Power attack.");
+        m_descriptions.Add("Needle Spray", "Attenuated 55 Power attack.");
+        m_descriptions.Add("Nightbringer", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to inflict Sleep, preventing the target from acting for a few turns or until damaged.");
+        m_descriptions.Add("Nightfall", "70 Power attack. Has a 35% chance to inflict Sleep, preventing the targets from acting for a few turns or until damaged.");
+        m_descriptions.Add("Normalize", "Removes Ignite, Chill, and Shock. Free action.");
+        m_descriptions.Add("Normalizing Aura", "Each standard turn, reduce the duration of your and all visible allies' Fire, Ice, and Electricity status effects (except Shock) by 0.5 turns.");
+        m_descriptions.Add("Normalizing Rain", "Removes Ignite, Chill, and Shock. Free action.");
+        m_descriptions.Add("Nullifying Touch", "85 Power attack. Has a 70% chance to inflict Melting, causing damage over time.");
+        m_descriptions.Add("Numbing", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to apply Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Numbing Bite", "70 Power attack. Has a 50% chance to inflict Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Numbing Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 50% chance to cause Paralysis, causing the targets to frequently miss their turns.");
+        m_descriptions.Add("Numbing Needle", "70 Power attack. Has a 50% chance to inflict Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Numbing Spear", "70 Power attack, enemies only. Has a 35% chance to cause Paralysis, causing the targets to frequently miss their turns.");
+        m_descriptions.Add("Numbing Touch", "70 Power attack. Has a 50% chance to inflict Paralysis, causing the target to frequently miss their turns.");
+        m_descriptions.Add("Obsession", "50% chance to inflict Charm, turning the target against its allies.");
+        m_descriptions.Add("Oppressor", "Increases defense by 25% against enemies with lower HP. (Bonus is affected by Dark resistance.)");
+        m_descriptions.Add("Overload", "100 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Overpower", "Reduces the chance of opponents Blocking, Dodging, or Parrying your attacks by half.");
+        m_descriptions.Add("Panacea", "Removes all negative status effects.");
+        m_descriptions.Add("Parry", "Provides a 33% chance to parry Melee, Beam, and Direct range Slash, Impact, and Pierce abilities if your last used ability was also such.");
+        m_descriptions.Add("Persevere", "Briefly raises evasion and defense by 25%. Free action.");
+        m_descriptions.Add("Petra Bite", "70 Power attack. Has a 35% chance to inflict Harden, which quickly turns the target to Stone.");
+        m_descriptions.Add("Petra Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 35% chance to cause Harden, which quickly turns the targets to Stone.");
+        m_descriptions.Add("Petra Burst", "35% chance to inflict Harden, which quickly turns the targets to Stone.");
+        m_descriptions.Add("Petra Gaze", "70% chance to inflict Harden, which quickly turns the target to Stone.");
+        m_descriptions.Add("Petra Glare", "50% chance to inflict Harden on enemies, which quickly turns the targets to Stone.");
+        m_descriptions.Add("Petra Needle", "70 Power attack. Has a 35% chance to inflict Harden, which quickly turns the target to Stone.");
+        m_descriptions.Add("Petra Spear", "70 Power attack, enemies only. Has a 20% chance to cause Harden, which quickly turns the targets to Stone.");
+        m_descriptions.Add("Petra Veil", "10% chance to inflict Harden on adjacent characters that deal damage to you, quickly turning them to Stone.");
+        m_descriptions.Add("Petrifying", "Provides a 10% chance for your Slash, Impact, and Pierce attacks to apply Harden, which quickly turns the target(s) to Stone.");
+        m_descriptions.Add("Piercing Cry", "85% chance to briefly reduce defense by 20% for enemies.");
+        m_descriptions.Add("Piercing Gaze", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Piercing Glare", "55 Power attack, enemies only. Cannot miss.");
+        m_descriptions.Add("Piercing Thrust", "70 Power attack, enemies only.");
+        m_descriptions.Add("Pink Sign", "40 Power attack, enemies only. 20% chance to inflict Charm, turning the targets against their allies. Cannot miss.");
+        m_descriptions.Add("Pink Whisper", "70% chance to cause Charm, turning the target against its allies. Free action.");
+        m_descriptions.Add("Poison Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 70% chance to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Poison Needle", "70 Power attack. Has a 70% chance to inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Poison Spear", "70 Power attack, enemies only. Has a 50% chance to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Poison Touch", "70 Power attack. Has a 70% chance to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Poison Veil", "35% chance to Poison adjacent characters that deal damage to you, causing damage over time (can stack three times).");
+        m_descriptions.Add("Polar Charge", "Must target a character. Charge to the target with a 100 Power Impact/Ice attack. Also Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Polar Rush", "Must target a character. Charge to the target with an 85 Power Impact/Ice attack. Also Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Portal Travel", "Quickly retrace your steps to a known portal on the current level.");
+        m_descriptions.Add("Possess", "Must target an enemy. Warps you adjacent to the enemy, and has a 70% chance to delay the enemy's next turn. This is not considered a movement ability. Free action.");
+        m_descriptions.Add("Pounce", "Must target a character. Leap to the target with a 70 Power attack. Inflicts Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Prepare", "Briefly improves defense by 25%. Free action.");
+        m_descriptions.Add("Preserve Host", "Only affects characters whose HP is 50% or less of their maximum. 105 Power heal.");
+        m_descriptions.Add("Preserve Life", "Must target a character whose HP is 50% or less of their maximum. 105 Power heal.");
+        m_descriptions.Add("Preserving Cut", "70 Power attack. If the attack hits, grants a 105 Power heal to you or a nearby ally whose HP is 50% or less of their maximum.");
+        m_descriptions.Add("Priesthood", "Reduces Light and Dark cooldowns by 1 (minimum 0.) Cooldowns reduced to 0 by Priesthood are removed from the ability and no longer restrict its usage.");
+        m_descriptions.Add("Protect", "Improves defense by 25%.");
+        m_descriptions.Add("Punish", "Only affects enemies whose last action was a damaging ability. 70 Power attack. Cannot miss.");
+        m_descriptions.Add("Putrid Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 70% chance to inflict Infection, preventing most HP and SP recovery.");
+        m_descriptions.Add("Pyre Rite", "Must target an Ignited enemy. No effect on the target, but triggers a 60 Power heal on and restores 10 SP for allies.");
+        m_descriptions.Add("Pyrokinesis", "Must target an Ignited character. Only affects enemies. 40 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration. Free action.");
+        m_descriptions.Add("Quake Hammer", "85 Power attack.");
+        m_descriptions.Add("Quelling Cry", "85% chance to briefly reduce offense by 20% for enemies.");
+        m_descriptions.Add("Quiet Prayer", "Reduces Light and Dark cooldowns by 2 turns. 25% chance of an extra, random benefit as well.");
+        m_descriptions.Add("Rabblerouser", "Your abilities that increase the offense, defense, accuracy, evasion, or speed of allies also accelerate their next turn.");
+        m_descriptions.Add("Rage", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Rasp Touch", "100 Power attack. Reduces the target's SP by 25%.");
+        m_descriptions.Add("Rain of Fire", "Attenuated 85 Power attack. Has a 35% chance to Ignite the targets, causing damage over a short duration.");
+        m_descriptions.Add("Rallying Cry", "Only affects allies whose HP is more than 50% of their maximum. 105 Power heal.");
+        m_descriptions.Add("Rattling Cry", "85% chance to briefly reduce accuracy by 20% for enemies.");
+        m_descriptions.Add("Razor Lashes", "70 Power attack. Has a 50% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Razor Whip", "70 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Ready Block", "If your last action was a Melee, Beam, or Direct range Slash, Impact, or Pierce ability, provides a 20% chance to block Slash, Impact, Pierce, Fire, Electricity, and Ice attacks.");
+        m_descriptions.Add("Reaper Omen", "70% chance to inflict Pariah on enemy targets, causing the targets' allies to take damage when any of the targets do (excluding reactions).");
+        m_descriptions.Add("Reaper's Mien", "Your Light and Dark attacks heal you for 50% of the damage dealt to characters whose HP is 50% or less of their maximum.");
+        m_descriptions.Add("Refresh", "Transfers up to 15 SP from the user to the target. Free action.");
+        m_descriptions.Add("Refreshing Cut", "70 Power attack. If the attack hits, restores 10 SP to you or a nearby ally.");
+        m_descriptions.Add("Regenerate", "Bestows Regeneration, restoring health over time.");
+        m_descriptions.Add("Relic Virus", "70% chance to Charm each demon currently stored in the target's Relic, turning them against their allies. Ignores Mind resistance and immunity.");
+        m_descriptions.Add("Relief", "Removes Blind, Melting, Harden, Stone, and Held.");
+        m_descriptions.Add("Relieving Aura", "Each standard turn, reduce the duration of your and all visible allies' Matter status effects (except Harden) by 0.5 turns.");
+        m_descriptions.Add("Relieving Cut", "70 Power attack. Removes Blind, Melting, Harden, Stone, and Held from you or a nearby ally.");
+        m_descriptions.Add("Relieving Rain", "Removes Blind, Melting, Harden, Stone, and Held.");
+        m_descriptions.Add("Rend Asunder", "100 Power attack split between two Slash attacks.");
+        m_descriptions.Add("Repair Flesh", "130 Power heal.");
+        m_descriptions.Add("Reprogram", "40 Power attack. Has a 35% chance to inflict Charm, turning the target against its allies.");
+        m_descriptions.Add("Reserve Power", "Restores 10 SP per Electricity ability known. Free action.");
+        m_descriptions.Add("Reserves", "If you would gain a time-based cooldown longer than 1 turn and do not have a Reserves cooldown, you instead gain a Reserves cooldown of the same amount.");
+        m_descriptions.Add("Reshape", "Removes all negative status effects, then applies a 130 Power heal. Free action.");
+        m_descriptions.Add("Resolute", "Reduces the remaining duration of each of your negative status effects by 20% of the current duration when damaged by attacks (excluding reactions). No effect on Shock, Stun, or Harden.");
+        m_descriptions.Add("Rest", "Pass time until your entire party (summoned and stocked) is fully healed. Can also be used when you need to wait to satisfy a demon's wait request.");
+        m_descriptions.Add("Restore", "105 Power heal.");
+        m_descriptions.Add("Retch", "Must target a character with Infection, Poison, or Paralysis. 40 Power attack. Delays target's next turn, and adds 2 turns of Breath and Charge cooldowns. Cannot miss. Free action.");
+        m_descriptions.Add("Reviving Cut", "70 Power attack. Briefly bestows Regeneration on you or a nearby ally, restoring health over time.");
+        m_descriptions.Add("Rhino Charge", "Must target a character. Charge to the target with a 85 Power attack. Inflicts Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Riposte", "Responds to attacks by adjacent enemies that miss you or that you dodge or parry with a 70 Power attack.");
+        m_descriptions.Add("Ritualist", "Reduces the SP cost of magical abilities that cost 20 or more SP by 5 if no Cantrip abilities are on cooldown.");
+        m_descriptions.Add("Rousing Cry", "Accelerates the next turn of all nearby allies.");
+        m_descriptions.Add("Sadist's Mien", "Your Light and Dark attacks remove Agony.");
+        m_descriptions.Add("Salvation", "Only affects allies not weak to Light. 60-130 Power heal, based on the target's Light resistance (Normal = 60 Power, Resist = 105 Power, Immune = 130 Power).");
+        m_descriptions.Add("Sanction", "Only affects enemies whose last action was a magical ability. 70 Power attack. Cannot miss.");
+        m_descriptions.Add("Sanguine Gleam", "Attenuated 70 Power attack. Heals the user for 50% of the damage dealt.");
+        // This entry is for the save action in the menu, not an ability; menu actions and
+        // abilities share one table and one key space.
+        m_descriptions.Add("Save", "Save the game, so that you can quit and resume at another time. (Note: Demon auto-saves very frequently.)");
+        m_descriptions.Add("Scorching Touch", "85 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Searing Touch", "70 Power attack. Has a 35% chance to Ignite the target, causing damage over a short duration.");
+        m_descriptions.Add("Second Wind", "Can be used while Muted. Restores 30 SP and resets your Breath and Charge cooldowns. Free action.");
+        m_descriptions.Add("Sentinel's Cry", "Briefly improves defense and evasion by 25% for you and your allies.");
+        m_descriptions.Add("Sepsis Wave", "Only affects Infected characters. Inflicts Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Set Alight", "40 Power attack. Has a 100% chance to Ignite the target, causing damage over a short duration. Cannot miss.");
+        m_descriptions.Add("Severe Pain", "70 Power attack. Has three 70% chances to delay the next turn of the target. Cannot miss.");
+        m_descriptions.Add("Shade Touch", "85 Power attack, split between HP and MaxHP damage. 66% of the MaxHP damage is drained to the user as bonus MaxHP.");
+        m_descriptions.Add("Share Pain", "Your Mind attacks deal 0-50% more damage based on your current health (less health = more damage).");
+        m_descriptions.Add("Shatter", "Only affects characters that have been turned to Stone. Attenuated 260 Power Attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Shellbreaker", "70 Power attack. Has a 70% chance to reduce defense by 20%.");
+        m_descriptions.Add("Shock Arrow", "85 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Shock Blast", "100 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Shock Dart", "70 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Shocking Aura", "Each standard turn, has a 4% chance to Shock enemies, causing them to miss their next turn.");
+        m_descriptions.Add("Shocking Bite", "85 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Shocking Spear", "85 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the targets to miss their next turn. Enemies only.");
+        m_descriptions.Add("Shocking Stab", "85 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Shocking Touch", "70 Power attack. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Short Jaunt", "Warp to a random nearby position you can see. This is not considered a movement ability.");
+        m_descriptions.Add("Silence", "70% chance to inflict Mute, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Silent Arc", "70 Power attack. Has a 35% chance to inflict Mute, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Silent Light", "50% chance to inflict Mute on enemy targets, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Silver Hand", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to apply Mute, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Siphon Touch", "Drains the target's SP by 15%, restoring your own SP by 66% of the amount drained.");
+        m_descriptions.Add("Skull Mixer", "70 Power attack. Has a 35% chance to inflict Panic, causing the targets' actions to sometimes be randomized.");
+        m_descriptions.Add("Slap Silly", "70 Power attack. Has a 50% chance to inflict Panic, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Slash Dance", "70 Power attack, enemies only. Also considered a movement ability.");
+        m_descriptions.Add("Slow", "70% chance to reduce speed by 33%.");
+        m_descriptions.Add("Slow Host", "70% chance to reduce speed by 33%.");
+        m_descriptions.Add("Smash", "85 Power attack.");
+        m_descriptions.Add("Smash Planet", "100 Power attack.");
+        m_descriptions.Add("Smite", "55 Power attack. Cannot miss.");
+        m_descriptions.Add("Snatch", "Can be used while Muted. Must target a character. Pull the target to you with a 85 Power attack. Inflicts Held, which reduces accuracy, evasion, and movement speed.");
+        m_descriptions.Add("Snipe Shot", "130 Power attack, if the damage would be fatal. Otherwise, 70 Power attack.");
+        m_descriptions.Add("Snowstorm", "Attenuated 85 Power attack. Chills the targets, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Snuff Out", "130 Power attack, but misses if the damage would not be fatal.");
+        m_descriptions.Add("Solar Burst", "Attenuated 70 Power attack, enemies only. Attenuated 105 Power heal, allies only.");
+        m_descriptions.Add("Solar Nova", "Attenuated 70 Power attack, enemies only. Attenuated 105 Power heal, allies only.");
+        m_descriptions.Add("Solar Ray", "85 Power attack, enemies only. 130 Power heal, allies only.");
+        m_descriptions.Add("Somnia", "70% chance to inflict Sleep, preventing the target from acting for a few turns or until damaged.");
+        m_descriptions.Add("Soothe", "Must target a character whose HP is more than 50% of their maximum. 105 Power heal.");
+        m_descriptions.Add("Soothe Host", "Only affects characters whose HP is more than 50% of their maximum. 105 Power heal.");
+        m_descriptions.Add("Soothing Cut", "70 Power attack. If the attack hits, grants a 105 Power heal to you or a nearby ally whose HP is more than 50% of their maximum.");
+        m_descriptions.Add("Somnia Wave", "Only affects characters with 25 or less SP. Inflicts Sleep, preventing the targets from acting for a few turns or until damaged.");
+        m_descriptions.Add("Souleater", "Responds to a visible character's death by attacking them with a drain that heals you for 10% of their maximum HP.");
+        m_descriptions.Add("Speedbreaker", "70 Power attack. Has a 50% chance to reduce speed by 33%.");
+        m_descriptions.Add("Spellbinder", "Reduces Cantrip cooldowns by 1 turn, to a minimum of 1 turn.");
+        m_descriptions.Add("Spin Slash", "70 Power attack. Also considered a movement ability.");
+        m_descriptions.Add("Spiny Veil", "Responds to damage dealt to you by adjacent enemies with a 20 Power attack. Cannot miss.");
+        m_descriptions.Add("Spite", "40 Power attack. Cannot miss.");
+        m_descriptions.Add("Spoil Touch", "55 Power attack, followed by a 80 Power attack dealt as MaxHP damage that cannot reduce MaxHP below the target's current HP.");
+        m_descriptions.Add("Sprint", "Move to the target position instantly. This is a fast action: it only takes half the time most actions do.");
+        m_descriptions.Add("Squeeze", "40 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        m_descriptions.Add("Static Field", "Responds to damage dealt to you by non-adjacent characters with a 20 Power attack that has a 5% chance to Shock the target, causing the target to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Steal Touch", "Drains the target's SP by 25%, restoring your own SP by 66% of the amount drained.");
+        m_descriptions.Add("Stellar Burst", "Attenuated 40 Power attack, enemies only. Attenuated 60 Power heal, allies only.");
+        m_descriptions.Add("Stellar Nova", "Attenuated 40 Power attack, enemies only. Attenuated 60 Power heal, allies only.");
+        m_descriptions.Add("Stellar Ray", "55 Power attack, enemies only. 80 Power heal, allies only.");
+        m_descriptions.Add("Stifle Touch", "85 Power attack. Reduces the target's SP by 20%.");
+        m_descriptions.Add("Stone", "50% chance to inflict Harden, which quickly turns the target to Stone.");
+        m_descriptions.Add("Stone Stance", "Provides a 15% chance to block Slash, Impact, Pierce, Fire, Ice, and Electricity attacks if your last action was not movement or a movement ability.");
+        m_descriptions.Add("Stone Touch", "70 Power attack. Has a 35% chance to inflict Harden, which quickly turns the target to Stone.");
+        m_descriptions.Add("Storm Arrow", "100 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Storm Breath", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power). Has a 10% chance to inflict Shock, causing the targets to miss their next turn.");
+        m_descriptions.Add("Storm Bolt", "115 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Stormcaller", "Electricity abilities that are unaffected by accuracy and evasion have an additional +15% chance to hit.");
+        m_descriptions.Add("Stormfront", "Increases your chance to apply Shock by 0% to 75% of the original chance, based on proximity to the target (adjacent = 75%, maximum range = 0%).");
+        m_descriptions.Add("Storm Heart", "Reduces the SP cost of Electricity abilities by 5 if you used an Electricity ability last turn.");
+        m_descriptions.Add("Storm Lord", "Reduces the SP costs of abilities by 20 if you can see any Shocked characters.");
+        m_descriptions.Add("Storm Needle", "85 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Storm Strike", "85 Power attack. Has a 20% chance to inflict Shock, causing the targets to miss their next turn. 70% chance to hit, unaffected by accuracy and evasion.");
+        m_descriptions.Add("Storm Veil", "Responds to damage dealt to you by adjacent characters with a 20 Power attack that has a 5% chance to Shock the target, causing the target to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Storm Ward", "Provides a 33% chance to block Electricity attacks. This works even when Stunned, Paralyzed, etc.");
+        m_descriptions.Add("Stormwalk", "Must target a Shocked character. Warps you adjacent to the target, and restores 20 of your SP. Free action.");
+        m_descriptions.Add("Strangle", "70 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        m_descriptions.Add("Stunning Blow", "70 Power attack. Has a 35% chance to inflict Stun, causing the target to miss their next turn.");
+        m_descriptions.Add("Sublimate", "Reduces the SP of all Chilled enemy targets by 20%.");
+        m_descriptions.Add("Sudden Chill", "Only affects enemies. 40 Power attack. Chills all targets, reducing their accuracy, evasion, and movement speed slightly. Cannot miss.");
+        m_descriptions.Add("Summon", "Summon a demon from your stock into the world. You may have up to 3 summoned demons at a time.");
+        m_descriptions.Add("Sudden Dark", "70 Power attack. Has a 20% chance to inflict Blind, which reduces sight radius to 1 and also reduces accuracy and evasion by 50%.");
+        m_descriptions.Add("Sure Shot", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Sure Slice", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Swiftness", "Reduces the turn cost of movement and movement abilities by 20%.");
+        m_descriptions.Add("Sympathy Veil", "Only activates when your HP is at 50% or less of the maximum. Responds to damage dealt to you by enemies with a 30 Power attack. Cannot miss.");
+        m_descriptions.Add("Tackle", "70 Power attack. Has a 50% chance to delay the next turn of the target.");
+        m_descriptions.Add("Tangler", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Tangling Veil", "35% chance to inflict Held on adjacent characters that deal damage to you, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Templar's Arc", "70 Power attack. Has a 50% chance to inflict Guilt, healing those who damage the target (excluding reactions).");
+        m_descriptions.Add("Tenebris", "Only affects enemies. Has a 70% chance to apply Pariah, and a 50% chance to apply Hex, followed by an 85 Power attack. Cannot miss.");
+        m_descriptions.Add("Terrifying", "Provides a 20% chance for your Slash, Impact, and Pierce attacks to apply Panic, causing the target's actions to sometimes be randomized.");
+        m_descriptions.Add("Terrifying Cry", "70% chance to inflict Panic on enemies, causing their actions to sometimes be randomized.");
+        m_descriptions.Add("Terror Wave", "Only affects characters whose HP is 50% or less of their maximum. Inflicts Panic, causing the targets' actions to sometimes be randomized.");
+        m_descriptions.Add("Throat Slash", "70 Power attack. Has a 50% chance to inflict Mute, which prevents the use of non-physical abilities.");
+        m_descriptions.Add("Throw Rock", "70 Power attack.");
+        m_descriptions.Add("Thunderous", "Shocking a target also has a 70% chance to delay the next turn of nearby enemies.");
+        m_descriptions.Add("Tireless", "Increases MaxSP by 25.");
+        m_descriptions.Add("Tormentor", "Restores 5 SP when you deal damage to one or more characters that have negative status effects.");
+        m_descriptions.Add("Toxic Touch", "100 Power attack. Has a 70% chance to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Toxic Vapor", "Attempts to inflict Melting on non-immune targets also have a 50% chance to briefly inflict Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Triad Ward", "Provides a 20% chance to block Fire, Ice, and Electricity attacks. This works even when Stunned, Paralyzed, etc.");
+        m_descriptions.Add("Twilight", "When your HP is 50% or less of your maximum, reduces the SP cost of Light and Dark abilities by 10 (to a minimum of 0), and if you start your turn with a Light or Dark cooldown of 2 or less, it is cleared.");
+        m_descriptions.Add("Twin Claw", "70 Power attack split between two Slash attacks.");
+        m_descriptions.Add("Unconquerable", "Responds to damage dealt to you by enemies by reducing your Endure cooldown by 1 turn.");
+        m_descriptions.Add("Uncurse", "Removes Offense Down, Defense Down, Accuracy Down, Evasion Down, and Speed Down.");
+        m_descriptions.Add("Uncurse Host", "Removes Offense Down, Defense Down, Accuracy Down, Evasion Down, and Speed Down.");
+        m_descriptions.Add("Uncursing Aura", "Each standard turn, reduce the duration of your and all visible allies' Debuff status effects by 1 turn.");
+        m_descriptions.Add("Unholy Word", "Attenuated 0-85 Power attack, based on the user's SP (max SP = 85 Power).");
+        m_descriptions.Add("Unmake", "85 Power attack, +85 Power against targets turned to Stone.");
+        m_descriptions.Add("Use Item", "Use an item from your inventory.");
+        // This key maps to an empty string, so a lookup returns "" rather than the fallback
+        // message. A caller that tests for the fallback text to hide the help box will show an
+        // empty box for this key instead.
+        m_descriptions.Add("Use Portal", string.Empty);
+        m_descriptions.Add("Vampiric Bite", "85 Power attack. Heals the user for 50% of the damage dealt (affected by Body resistance).");
+        m_descriptions.Add("Vampiric Gleam", "Attenuated 85 Power attack. Heals the user for 50% of the damage dealt.");
+        m_descriptions.Add("Vampiric Touch", "85 Power attack. Heals the user for 66% of the damage dealt.");
+        m_descriptions.Add("Vehemence", "Briefly raises accuracy and offense by 25%. Free action.");
+        m_descriptions.Add("Vengeful", "Responds to damage dealt to you by enemies by restoring 3 SP.");
+        m_descriptions.Add("Venin Touch", "85 Power attack. Has a 70% chance to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Venomous", "Provides a 35% chance for your Slash, Impact, and Pierce attacks to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("Venomous Bite", "70 Power attack. Has a 70% chance to apply Poison, causing damage over time (can stack three times).");
+        m_descriptions.Add("View Party", "Review detailed information about your party.");
+        m_descriptions.Add("View Map", "See a close-up of the current level's map.");
+        m_descriptions.Add("Vigor Drain", "70 Power attack, split between HP and MaxHP damage. 33% of the MaxHP damage is drained to the user as bonus MaxHP. Cannot miss.");
+        m_descriptions.Add("Vigor Siphon", "55 Power attack, split between HP and MaxHP damage. 33% of the MaxHP damage is drained to the user as bonus MaxHP. Cannot miss.");
+        m_descriptions.Add("Vigor Steal", "85 Power attack, split between HP and MaxHP damage. 33% of the MaxHP damage is drained to the user as bonus MaxHP. Cannot miss.");
+        m_descriptions.Add("Vigorous", "Increases base SP regeneration by 50%.");
+        m_descriptions.Add("Vigorous Aura", "Each standard turn, restores 1 SP to you and all visible allies.");
+        m_descriptions.Add("Vile Alchemy", "When you apply Poison to an already Poisoned target, you always increase the Poison stack level if it is not already at the maximum.");
+        m_descriptions.Add("Vile Dance", "85% chance to apply Infection to enemies, which prevents most HP and SP recovery. Also considered a movement ability.");
+        m_descriptions.Add("Vile Touch", "70 Power attack. Has a 70% chance to apply Infection, which prevents most HP and SP recovery.");
+        m_descriptions.Add("Vise", "55 Power attack. Has a 70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        m_descriptions.Add("Vitae", "Only affects allies. Removes all negative status changes, then applies a 150 Power heal.");
+        m_descriptions.Add("Vitiate", "85% chance to reduce defense and evasion by 20%.");
+        m_descriptions.Add("Vitiate Host", "85% chance to reduce defense and evasion by 20%.");
+        m_descriptions.Add("Vitiating Grasp", "85% chance to reduce defense and evasion by 20%.");
+        m_descriptions.Add("Vitalize", "Briefly bestows Regeneration, restoring health over time. Free action.");
+        m_descriptions.Add("Void Touch", "55 Power attack, dealt as MaxHP damage.");
+        m_descriptions.Add("Volt Bite", "100 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Volt Call", "40 Power attack. Has a 35% chance to inflict Shock, causing the target to miss their next turn. Cannot miss.");
+        m_descriptions.Add("Volt Spear", "100 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the targets to miss their next turn. Enemies only.");
+        m_descriptions.Add("Volt Thrust", "100 Power attack, split between Pierce and Electricity. Has a 10% chance to inflict Shock, causing the target to miss their next turn.");
+        m_descriptions.Add("Vorpal Cleave", "100 Power attack.");
+        m_descriptions.Add("Vorpal Slash", "100 Power attack.");
+        m_descriptions.Add("Warmth", "Increases HP and SP regeneration based on the number of Ignited characters you can see (more characters = larger bonus, with diminishing returns.)");
+        m_descriptions.Add("Warning Cry", "Briefly improves evasion by 25% for you and your allies.");
+        m_descriptions.Add("Warning Cut", "70 Power attack. Briefly increases your or a nearby ally's evasion by 25%.");
+        m_descriptions.Add("War Soul", "Responds to a visible character's death by restoring 10 of your SP.");
+        m_descriptions.Add("War Spirit", "Responds to an adjacent character's death by restoring 25 of your SP.");
+        m_descriptions.Add("Weaken", "85% chance to reduce offense by 20%.");
+        m_descriptions.Add("Weaken Host", "85% chance to reduce offense by 20%.");
+        m_descriptions.Add("Weigh Sin", "85% chance to inflict Guilt, healing those who damage the target (excluding reactions).");
+        m_descriptions.Add("Wellspring", "If you would gain an experience-based cooldown and do not have a Wellspring cooldown, you instead gain a Wellspring cooldown of the same amount.");
+        m_descriptions.Add("Wide Shock", "40 Power attack. Has a 10% chance to inflict Shock, causing the targets to miss their next turn. Free action.");
+        m_descriptions.Add("Wiggling Mass", "40 Power attack. Has a 50% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        // "Equal odds" across one, two or three hits means a 1/3 chance of each count; at 33 Power
+        // per hit the total ranges from 33 to 99 Power.
+        m_descriptions.Add("Wild Combo", "One, two, or three (equal odds) 33 Power attacks.");
+        m_descriptions.Add("Wild Dance", "Only affects enemies. Reduces targets' SP by 25%. This is considered a movement ability.");
+        m_descriptions.Add("Wild Frenzy", "One, two, or three (equal odds) 33 Power attacks per target.");
+        m_descriptions.Add("Willbreaker", "70 Power attack. Has a 20% chance to inflict Charm, turning the targets against their allies.");
+        m_descriptions.Add("Winterkill", "Only affects Chilled characters. 25 Power attack. Free action.");
+        m_descriptions.Add("Winter Lord", "Increases defense by 20% against Chilled enemies.");
+        m_descriptions.Add("Wintry Touch", "100 Power attack. Chills the target, reducing their accuracy, evasion, and movement speed slightly.");
+        m_descriptions.Add("Witch Cut", "70 Power attack. Has a 50% chance to apply Hex, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt by 50%.");
+        m_descriptions.Add("Witch's Arc", "70 Power attack. Has a 35% chance to apply Hex, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt by 50%.");
+        m_descriptions.Add("Witch's Mien", "Your Light and Dark attacks may apply Ignite, Poison, Charm, Hex, and Pariah at random to targets who have a negative status effect.");
+        m_descriptions.Add("Witch's Star", "50% chance to inflict Hex on enemy targets, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt by 50%.");
+        m_descriptions.Add("Wither", "85% chance to reduce offense and accuracy by 20%.");
+        m_descriptions.Add("Wither Host", "85% chance to reduce offense and accuracy by 20%.");
+        m_descriptions.Add("Withering Grasp", "85% chance to reduce offense and accuracy by 20%.");
+        m_descriptions.Add("Withering Vapor", "Attempts to inflict Melting on non-immune targets also have a 35% chance to briefly inflict Hex, which reduces physical resistances (not immunity) by one level, and reduces physical damage dealt by 50%.");
+        m_descriptions.Add("Wraith Strike", "85 Power attack.");
+        m_descriptions.Add("Wraith Touch", "70 Power attack, split between HP and MaxHP damage. 66% of the MaxHP damage is drained to the user as bonus MaxHP.");
+        m_descriptions.Add("Wrap Host", "70% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Wrap Up", "85% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Wrath", "70 Power attack. Cannot miss.");
+        m_descriptions.Add("Writhing Aura", "Each standard turn, has an 8% chance to apply Held to enemies, which reduces accuracy, evasion, and movement speed (can stack three times.)");
+        m_descriptions.Add("Writhing Mass", "55 Power attack. Has a 50% chance to inflict Held, which reduces accuracy, evasion, and movement speed (can stack three times.) Cannot miss.");
+        m_descriptions.Add("Yank", "Can be used while Muted. Must target a character. Pull the target to you with a 70 Power attack. Inflicts Held, which reduces accuracy, evasion, and movement speed.");
+        m_descriptions.Add("Yellow Sign", "40 Power attack, enemies only. 35% chance to inflict Panic, causing the targets' actions to sometimes be randomized. Cannot miss.");
+        m_descriptions.Add("Yellow Whisper", "85% chance to inflict Panic, causing the target's actions to sometimes be randomized. Free action.");
+        m_descriptions.Add("Zealous Aura", "Each standard turn, has an 8% chance to apply Guilt to enemies, healing those who damage them (excluding reactions).");
+
+        // Relic and menu-action descriptions follow. The number here is joined into the text by
+        // string concatenation, so the stored text reads "up to 10 points". Changing the literal
+        // changes only the text shown to the player.
+        m_descriptions.Add("Alter Self", "Reduces your Strength, Magic, Vitality, Agility, and Cunning by up to "+ 10 + " points each (to a minimum of 1). Then, you gain Bonus Points equal to the amount of stats lost in this way.");
+        // Brand-related entries are separate keys. Each must stay distinct from ability names,
+        // because all of them share one dictionary and a clash would make Add throw.
+        m_descriptions.Add("Apply Brand", "Apply a Soul Brand to yourself or an ally, overwriting any previous Brand. Applying a Brand expends only Credits, not the Brand applied.");
+        m_descriptions.Add("Brands", "Manage your Soul Brands, which you can apply to yourself or your allies to convey various effects.");
+        m_descriptions.Add("Call Demon", "Calls forth a non-unique demon of your choice from among every variety you have successfully linked with. Demons called forth in this way are hostile, though not Distrustful.");
+        m_descriptions.Add("Codex Daemonium", "Review information about demons you have recruited.");
+        m_descriptions.Add("Consume Demon", "Reduces an allied demon's MaxHP to 1 to restore your own HP, SP, and MaxHP. Effectiveness is based on the demon's current MaxHP. Free action.");
+        m_descriptions.Add("Copy Ability", "Copy an ability from a demon to another demon or to yourself.");
+        m_descriptions.Add("Create Brand", "Sacrifice a demon to create a Brand based on its modifier. The Brand's level will be equal to the sacrificed demon's level.");
+        m_descriptions.Add("Delete Ability", "Delete an ability from yourself or a demon.");
+        m_descriptions.Add("Delete Brand", "Delete a Soul Brand from your available stock. Does not remove the Brand from those it has previously been applied to.");
+        m_descriptions.Add("Delete Demon", "Delete a demon. Can be enhanced by Relic Upgrades to provide various benefits. Free action.");
+        m_descriptions.Add("Enemy Lure", "Reveals hidden demons in your surroundings. Some demons are very hard to find without this technique, but using it is not without risk...");
+        m_descriptions.Add("Fuse Demons", "Sacrifice one demon to to apply its modifier to an unmodified demon, altering its stats and granting it new resistances and/or abilities based on the modifier.");
+        m_descriptions.Add("Level Up", "Spend bonus points awarded for gaining levels to increase your Strength, Magic, Vitality, Agility, and Cunning.");
+        m_descriptions.Add("Refine Brand", "Raises the level of a Brand in your stock to match your own level. Does not change previously Applied copies of the Brand.");
+        m_descriptions.Add("Remove Brand", "Remove a Soul Brand from yourself or an ally.");
+        m_descriptions.Add("Revive Demon", "Restore a recently lost demon to life, but with its MaxHP temporarily reduced.");
+        m_descriptions.Add("Revelation", "Grants a demon a random ability based on the modifier it would pass if used with Fuse Demons.");
+        m_descriptions.Add("Scan Brand", "Adds a copy of the target's Brand to your stock of available Brands.");
+        m_descriptions.Add("Soul Armor", "Sacrifice a demon to copy its MaxHP modifier, Speed, immunities, resistances, and weaknesses to yourself.");
+        // The names listed inside this text are plain prose; they are not checked against the keys
+        // in this table.
+        m_descriptions.Add("Transmutations", "Use advanced relic functionality including Copy Ability, Fuse Demons, and Restore Demon. Most advanced functions require C to use.");
+        m_descriptions.Add("Transpose Soul", "Sacrifice a demon to choose and learn one of the bonus abilities from the modifier it would pass if used with Fuse Demons.");
+        m_descriptions.Add("Upgrade Relic", "Choose a new upgrade for your relic.");
+    }
+
+    /// <summary>
+    /// This is the single shared table for all callers. It starts empty when the type is first
+    /// used, and that emptiness is what makes the first lookup build it. Because the field is
+    /// protected and static, a derived type can reach it; anything that adds to it before the first
+    /// lookup would stop the full build from running.
+    /// </summary>
+    protected static System.Collections.Generic.Dictionary<string, string> m_descriptions = new System.Collections.Generic.Dictionary<string, string>();
+}

@@ -1,0 +1,8 @@
+public enum AbilitySelectRequestType
+{
+	Delete,
+	CopyAbility,
+	View,
+	Transpose,
+	Transmutations,
+}

@@ -1,0 +1,9 @@
+public enum AimingType
+{
+	AutoHit,
+	Physical,
+	Magical,
+	Status,
+	Neutral,
+	NeutralStatus,
+}

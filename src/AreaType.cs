@@ -1,0 +1,10 @@
+public enum AreaType
+{
+	None,
+	Circle,
+	Cone,
+	Line,
+	Burst,
+	EnemyChain,
+	SelfLine,
+}

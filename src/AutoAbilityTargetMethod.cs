@@ -1,0 +1,9 @@
+public enum AutoAbilityTargetMethod
+{
+	UseBest,
+	UseGoodRandom,
+	UseRandom,
+	UseOriginal,
+	UseTargetEntity,
+	UseTargetEntityIfGood,
+}

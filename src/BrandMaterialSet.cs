@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[AddComponentMenu("Entity/Other/Brand Material Set")]
+public class BrandMaterialSet : MonoBehaviour
+{
+	[SerializeField]
+	protected List<Material> m_brandMaterials = new List<Material>();
+
+	protected static BrandMaterialSet m_instance;
+
+	/// <summary>
+	/// Last instance awakened becomes the shared one; the static getters fail before any Awake.
+	/// </summary>
+	public void Awake()
+	{
+		m_instance = this;
+	}
+
+	/// <summary>
+	/// index must be within 0..GetMaterialCount()-1.
+	/// </summary>
+	public static Material GetMaterial(int index)
+	{
+		return m_instance.m_brandMaterials[index];
+	}
+
+	public static int GetMaterialCount()
+	{
+		return m_instance.m_brandMaterials.Count;
+	}
+}

@@ -1,0 +1,6 @@
+public enum CaptureAbilityEvaluationResult
+{
+	NoProblem,
+	AimRisk,
+	CertainViolation
+}

@@ -1,0 +1,11 @@
+public enum CaptureValidityResult
+{
+	NoProblem,
+	NoLongerPossible,
+	AlreadyHave,
+	Distrust,
+	OtherSummoner,
+	PlayerCannotTalk,
+	TargetCannotTalk,
+	ExtraRequirementFailed
+}

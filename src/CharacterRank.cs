@@ -1,0 +1,6 @@
+public enum CharacterRank
+{
+	Normal,
+	Minion,
+	Hero
+}

@@ -1,0 +1,7 @@
+public enum CharacterSheetResponse
+{
+	Cancel,
+	Accept,
+	Previous,
+	Next,
+}

@@ -1,0 +1,5 @@
+public enum CodexDaemoniumSelectRequestType
+{
+	ViewCodex,
+	CallDemon,
+}

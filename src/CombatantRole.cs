@@ -1,0 +1,5 @@
+public enum CombatantRole
+{
+	Offense,
+	Defense,
+}

@@ -1,0 +1,7 @@
+public enum DamageType
+{
+	Physical,
+	Magical,
+	Healing,
+	Neutral,
+}

@@ -1,0 +1,16 @@
+public enum DerivedStat
+{
+	Health,
+	PhysicalPower,
+	PhysicalAccuracy,
+	PhysicalDefense,
+	PhysicalEvasion,
+	MagicalPower,
+	MagicalAccuracy,
+	MagicalDefense,
+	MagicalEvasion,
+	StatusAccuracy,
+	StatusEvasion,
+	Speed,
+	AreaEvasion,
+}

@@ -1,0 +1,7 @@
+public enum EnchantmentResult
+{
+	NotApplied,
+	Bounced,
+	DurationExtended,
+	Applied,
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[AddComponentMenu ("Ability/Restrictions/Entity/Entity Is In Agony")] 
+public class EntityIsInAgony : AbilityEntityRestriction
+{
+	/// <summary>
+	/// An entity with no enchantable component fails.
+	/// </summary>
+	public override bool Check (ActiveAbility ability, Entity source, Entity entityToCheck)
+	{
+		if (entityToCheck.enchantable != null && entityToCheck.enchantable.HasEnchantment (EnchantmentType.Agony)) {
+			return true;
+		} else {
+			return false;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public enum Gender
+{
+	Neuter,
+	Female,
+	Male,
+}

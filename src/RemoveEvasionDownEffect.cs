@@ -1,0 +1,175 @@
+using System;
+
+using UnityEngine;
+
+/// <summary>
+/// Strips Evasion Down from a living target; with m_transferToSource set, the caster takes it over
+/// for the target's remaining duration.
+/// </summary>
+[AddComponentMenu("Effect/Remove Evasion Down Effect")]
+public class RemoveEvasionDownEffect : Effect
+{
+    public override bool aggro
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool buffing
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool damaging
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool debuffing
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool directlyDamaging
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool helpful
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override bool hostile
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool movement
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool restorative
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
+    {
+        // A transfer to a caster that cannot hold the condition or already has it is scored 0,
+        // matching Process.
+        if (this.m_transferToSource)
+        {
+            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.EvasionDown))
+            {
+                return 0;
+            }
+        }
+        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.EvasionDown))
+        {
+            return 0;
+        }
+        // Base weight of 50, cut to 5 for a full pacifist at full health whose last ability did no
+        // damage.
+        int num = 0x32;
+        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int num3 = num2;
+        if (target.damageable != (UnityEngine.Object)null)
+        {
+            num3 = (num3 * target.damageable.basePercentHealth) / 100;
+        }
+        int num4 = 0;
+        int attackerValue = 0;
+        int num6 = 0;
+        // The caster's loss counts only when it is not Immune and m_ignoreSourceTransferForAiEval
+        // is clear.
+        if (this.m_transferToSource && !this.m_ignoreSourceTransferForAiEval)
+        {
+            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[2]) != ResistanceLevel.Immune)
+            {
+                num4 = num;
+                attackerValue = AiEvaluationUtility.EvaluateThreatValue(source, source);
+                num6 = attackerValue;
+                if (source.damageable != (UnityEngine.Object)null)
+                {
+                    num6 = (num6 * source.damageable.basePercentHealth) / 100;
+                }
+                // lastUsedAbility is read without a null check once the pacifist and full-health
+                // tests pass.
+                if (((source.abilitySet != (UnityEngine.Object)null) && source.abilitySet.isFullPacifist) && ((source.damageable != (UnityEngine.Object)null) && source.damageable.fullHealth) && (!source.abilitySet.lastUsedAbility.damaging))
+                {
+                    num4 /= 10;
+                }
+            }
+        }
+        if (((target.abilitySet != (UnityEngine.Object)null) && target.abilitySet.isFullPacifist) && ((target.damageable != (UnityEngine.Object)null) && target.damageable.fullHealth) && (!target.abilitySet.lastUsedAbility.damaging))
+        {
+            num /= 10;
+        }
+        int num7 = AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num3);
+        // The caster's penalty always moves the result lower, whether the gain is positive or not.
+        if (num7 > 0)
+        {
+            return (num7 - AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+        }
+        return (num7 + AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+    }
+
+    public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
+    {
+        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.EvasionDown))
+        {
+            return;
+        }
+        // With transfer on, the condition is not removed at all unless the caster can take it.
+        if (this.m_transferToSource)
+        {
+            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.EvasionDown))
+            {
+                return;
+            }
+        }
+        Demon.QueueResult(new DisenchantResult(source, target, EnchantmentType.EvasionDown));
+        if (this.m_transferToSource)
+        {
+            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[2]) != ResistanceLevel.Immune)
+            {
+                // The duration is read after the disenchant is queued, which relies on it not
+                // having run yet.
+                Demon.QueueResult(new EnchantResult(source, source, target.enchantable.GetEnchantmentDuration(EnchantmentType.EvasionDown), EnchantmentType.EvasionDown));
+            }
+        }
+    }
+
+    [SerializeField]
+    protected bool m_transferToSource;
+    [SerializeField]
+    protected bool m_ignoreSourceTransferForAiEval;
+}

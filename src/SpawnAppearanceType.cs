@@ -1,0 +1,8 @@
+public enum SpawnAppearanceType
+{
+	/// <summary>
+	/// SightEdge is zero and the default.
+	/// </summary>
+	SightEdge,
+	WarpIn
+}

@@ -1,0 +1,9 @@
+public enum SpawnType
+{
+	/// <summary>
+	/// Entity is zero and the default.
+	/// </summary>
+	Entity,
+	SpawnGroup,
+	SpawnTable
+}

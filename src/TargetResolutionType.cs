@@ -1,0 +1,8 @@
+public enum TargetResolutionType
+{
+	/// <summary>
+	/// Miss is zero and the default.
+	/// </summary>
+	Miss,
+	Dodge
+}
