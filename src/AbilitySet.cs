@@ -902,7 +902,7 @@ public class AbilitySet : EntityComponent
                         }
                     }
 
-                    if (activeAbility.directlyDamaging == true && activeAbility.area != Ability.AreaTarget.Single)
+                    if (activeAbility.directlyDamaging == true && activeAbility.area != AreaType.None)
                     {
                         m_areaNuker = true;
                     }

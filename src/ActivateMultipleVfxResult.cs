@@ -26,7 +26,7 @@ public class ActivateMultipleVfxResult : Result
         }
     }
 
-    public ActivateMultipleVfxResult(Vfx[] newVfx)
+    public ActivateMultipleVfxResult(params Vfx[] newVfx)
     {
         m_vfx = newVfx;
     }

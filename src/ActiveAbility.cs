@@ -153,7 +153,7 @@ public abstract class ActiveAbility : Ability
 
 		if (sourceItem != null)
 		{
-			Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, sourceItem, "use", ".", string.Empty, string.Empty), MessageColor.Normal, relayOverAisleView: false));
+			Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, sourceItem, "use", ".", string.Empty, string.Empty), MessageColor.Normal, forceMorePrompt: false));
 		}
 		else if (m_castVerbPhrase != string.Empty)
 		{
@@ -161,15 +161,15 @@ public abstract class ActiveAbility : Ability
 
 			if(!m_castMessageUseTarget)
 			{
-				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, m_castVerbPhrase, ".", string.Empty, string.Empty), MessageColor.Normal, relayOverAisleView: false));
+				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, m_castVerbPhrase, ".", string.Empty, string.Empty), MessageColor.Normal, forceMorePrompt: false));
 			}
 			else if(firstTargetCell != null && firstTargetCell.character != null)
 			{
-				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, firstTargetCell.character, m_castVerbPhrase, ".", string.Empty, string.Empty), MessageColor.Normal, relayOverAisleView: false));
+				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, firstTargetCell.character, m_castVerbPhrase, ".", string.Empty, string.Empty), MessageColor.Normal, forceMorePrompt: false));
 			}
 			else
 			{
-				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, m_castVerbPhrase, " nothing in particular.", string.Empty, string.Empty), MessageColor.Normal, relayOverAisleView: false));
+				Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, m_castVerbPhrase, " nothing in particular.", string.Empty, string.Empty), MessageColor.Normal, forceMorePrompt: false));
 			}
 		}
 
@@ -257,7 +257,7 @@ public abstract class ActiveAbility : Ability
 		{
 			if(characterResolution.resolution == TargetResolutionType.Dodge)
 			{
-				Demon.QueueResult(new DodgeResult(source, characterResolution.entity, reactionTrigger: m_reactionTriggers.Count > 0));
+				Demon.QueueResult(new DodgeResult(source, characterResolution.entity, suppressReactions: m_reactionTriggers.Count > 0));
 				// A single-target ability loses its only target when that target dodges, so the
 				// entity is removed before effects run. Area abilities keep it and treat it as
 				// missed.
@@ -276,7 +276,7 @@ public abstract class ActiveAbility : Ability
 			}
 			else if(m_areaType == AreaType.None)
 			{
-				Demon.QueueResult(new MissResult(source, characterResolution.entity, reactionTrigger: m_reactionTriggers.Count > 0));
+				Demon.QueueResult(new MissResult(source, characterResolution.entity, suppressReactions: m_reactionTriggers.Count > 0));
 				targetEntities.Remove(characterResolution.entity);
 				dodgedSomeone = true;
 			}
@@ -735,7 +735,7 @@ public abstract class ActiveAbility : Ability
 				}
 				else if (missedTargets.Contains(target))
 				{
-					Demon.QueueResult(new MissResult(source, target, reactionTrigger: m_reactionTriggers.Count > 0));
+					Demon.QueueResult(new MissResult(source, target, suppressReactions: m_reactionTriggers.Count > 0));
 					missedTargets.Remove(target);
 				}
 				else if (immuneTargets.Contains(target))
@@ -751,7 +751,7 @@ public abstract class ActiveAbility : Ability
 				}
 				else if (dodgedTargets.Contains(target))
 				{
-					Demon.QueueResult(new DodgeResult(source, target, reactionTrigger: m_reactionTriggers.Count > 0));
+					Demon.QueueResult(new DodgeResult(source, target, suppressReactions: m_reactionTriggers.Count > 0));
 					dodgedTargets.Remove(target);
 					PassiveBenefit.ApplyLuckyDodgeCooldown(target, source, target.abilitySet);
 				}
@@ -811,7 +811,7 @@ public abstract class ActiveAbility : Ability
 							{
 								// When a capture target exists, it must approve each chain jump,
 								// just as it approves the player's own ability uses.
-								if (Demon.player.captureTarget == null || Demon.player.captureTarget.EvaluateAbilityUse(CommonAbilitySet.Get(CommonAbilityId.BoltChain), source, adjacentTile, cell.character) == AbilityEvaluationType.DesireToUse)
+								if (Demon.player.captureTarget == null || Demon.player.captureTarget.EvaluateAbilityUse(CommonAbilitySet.Get(CommonAbilityId.BoltChain), source, adjacentTile, cell.character) == CaptureAbilityEvaluationResult.NoProblem)
 								{
 									boltCandidates.Add(cell.character);
 								}
@@ -869,7 +869,7 @@ public abstract class ActiveAbility : Ability
 				ActiveAbility thunderwave = CommonAbilitySet.Get(CommonAbilityId.Thunderwave);
 				foreach (Entity shockedTarget in shockedTargets)
 				{
-					if (Demon.player.captureTarget == null || Demon.player.captureTarget.EvaluateAbilityUse(thunderwave, source, shockedTarget.position, thunderwave.GetTargetEntities(source, shockedTarget.position)) == AbilityEvaluationType.DesireToUse)
+					if (Demon.player.captureTarget == null || Demon.player.captureTarget.EvaluateAbilityUse(thunderwave, source, shockedTarget.position, thunderwave.GetTargetEntities(source, shockedTarget.position)) == CaptureAbilityEvaluationResult.NoProblem)
 					{
 						Demon.QueueResult(new UseAbilityResult(thunderwave, source, shockedTarget.position, -1, null));
 					}
@@ -1573,7 +1573,7 @@ public abstract class ActiveAbility : Ability
 			// the capture target must approve of the player's ability use
 			if (Demon.player.captureTarget != null && source.faction == Faction.Player)
 			{
-				if (Demon.player.captureTarget.EvaluateAbilityUse(this, source, finalTargetPosition, targetEntities) != AbilityEvaluationType.DesireToUse)
+				if (Demon.player.captureTarget.EvaluateAbilityUse(this, source, finalTargetPosition, targetEntities) != CaptureAbilityEvaluationResult.NoProblem)
 				{
 					return -10000;
 				}
@@ -3605,12 +3605,12 @@ public abstract class ActiveAbility : Ability
 						}
 						else
 						{
-							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are paralyzed and cannot move", "!", string.Empty, string.Empty), MessageColor.Caution, relayOverAisleView: false));
+							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are paralyzed and cannot move", "!", string.Empty, string.Empty), MessageColor.Caution, forceMorePrompt: false));
 						}
 					}
 					else
 					{
-						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are paralyzed and cannot move", "!", string.Empty, string.Empty), MessageColor.Good, relayOverAisleView: false));
+						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are paralyzed and cannot move", "!", string.Empty, string.Empty), MessageColor.Good, forceMorePrompt: false));
 					}
 
 					if (source.actor != null)
@@ -3638,12 +3638,12 @@ public abstract class ActiveAbility : Ability
 						}
 						else
 						{
-							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "fumble around uselessly", "!", string.Empty, string.Empty), MessageColor.Caution, relayOverAisleView: false));
+							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "fumble around uselessly", "!", string.Empty, string.Empty), MessageColor.Caution, forceMorePrompt: false));
 						}
 					}
 					else
 					{
-						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "fumble around uselessly", "!", string.Empty, string.Empty), MessageColor.Good, relayOverAisleView: false));
+						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "fumble around uselessly", "!", string.Empty, string.Empty), MessageColor.Good, forceMorePrompt: false));
 					}					
 						
 					PayCosts(source);
@@ -3660,12 +3660,12 @@ public abstract class ActiveAbility : Ability
 						}
 						else
 						{
-							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are out of control", "!", string.Empty, string.Empty), MessageColor.Caution, relayOverAisleView: false));
+							Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are out of control", "!", string.Empty, string.Empty), MessageColor.Caution, forceMorePrompt: false));
 						}
 					}
 					else
 					{
-						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are out of control", "!", string.Empty, string.Empty), MessageColor.Good, relayOverAisleView: false));
+						Demon.QueueResult(new MessageResult(GrammarUtility.CreateActionMessage(source, null, "are out of control", "!", string.Empty, string.Empty), MessageColor.Good, forceMorePrompt: false));
 					}
 
 					hasBeenTampered = true;

@@ -1712,7 +1712,7 @@ public class AiController : EntityComponent
         {
             // Single-target non-move abilities are scored only on visible characters; all others
             // are scored on every target cell.
-            if (activeAbility3.area == ActiveAbility.Area.Single && !activeAbility3.HasEffectOfType<MoveEffect>())
+            if (activeAbility3.area == AreaType.None && !activeAbility3.HasEffectOfType<MoveEffect>())
             {
                 foreach (Character character in enemies)
                 {

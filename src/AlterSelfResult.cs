@@ -25,7 +25,7 @@ public class AlterSelfResult : Result
     }
 
     /// <summary>
-    /// Every stat except Power drops toward a floor of 1, losing at most 10, and everything removed
+    /// Every stat (None is no stat) drops toward a floor of 1, losing at most 10, and everything removed
     /// becomes bonus points. Example: bases 15 and 4 give 10 + 3 = 13 points, leaving 5 and 1.
     /// </summary>
     public override bool Process()
@@ -33,7 +33,7 @@ public class AlterSelfResult : Result
         int num = 0;
         foreach (PrimaryStat primaryStat in System.Enum.GetValues(typeof(PrimaryStat)))
         {
-            if (primaryStat == PrimaryStat.Power)
+            if (primaryStat == PrimaryStat.None)
             {
                 continue;
             }

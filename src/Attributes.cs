@@ -1017,7 +1017,7 @@ public class Attributes : EntityComponent
 	/// entity's Health stat. Example: 10% gives 45. Against a source at the same level with Health
 	/// 200, that becomes 90. Requires source.attributes to be present.
 	/// </summary>
-	public int PercentHealthToPower(int percentHealth, Entity source, bool isHealing)
+	public int PercentHealthToPower(int percentHealth, Entity source, bool isHealing = true)
 	{
 		if (percentHealth == 0)
 		{

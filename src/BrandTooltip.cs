@@ -142,7 +142,7 @@ public class BrandTooltip : MonoBehaviour
     }
   }
 
-  public void UpdateWithBrand(Brand brand, Character brandHolder)
+  public void UpdateWithBrand(Brand brand, Character brandHolder = null)
   {
     if (brand == null)
     {

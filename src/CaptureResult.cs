@@ -50,7 +50,7 @@ public class CaptureResult : Result
         Vfx vfx = CommonVfxSet.Get(CommonVfxId.CaptureCloud);
         vfx.position = m_target.position;
         MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "join your party", "!!"), MessageColor.VeryGood);
-        DemonReference.AddToCodex(m_target, binding: true);
+        DemonReference.AddToCodex(m_target, announce: true);
         // The leader is disposed before the target moves into the stable, while it is still
         // counted among the level's characters.
         AiController.DisposeLeader(Demon.activeLevel.characters, m_target);

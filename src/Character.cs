@@ -249,7 +249,7 @@ public class Character : Entity
 		}
 	}
 	
-	public void	WriteRankTag(TextArea textArea, string prefix, bool usePadding)
+	public void	WriteRankTag(TextArea textArea, string prefix = " ", bool usePadding = false)
 	{
 		string	Tag = String.Empty;
 		// Checked before rank, so a unique minion shows as Unique or Summoner, never as Minion.

@@ -178,7 +178,7 @@ public class CharacterSelectRequest : SelectRequest {
                             if(ability.resistanceType == ResistanceType.Healing) {
                                 // A healing ability only counts if it can reach someone else,
                                 // either by range above zero or by an area that is not Self.
-                                if(ability.GetMaxRangeForUser(character) > 0 || ability.area != AreaType.Self) {
+                                if(ability.GetMaxRangeForUser(character) > 0 || ability.area != AreaType.None) {
                                     hasHealingAbility = true;
                                     break;
                                 }

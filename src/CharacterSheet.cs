@@ -607,7 +607,7 @@ public abstract class CharacterSheet : MonoBehaviour, IMainInputReceiver {
 		DisplayAbilities();
 	}
 	
-	public virtual void Initialize(Character character, CharacterSheetResult characterSheetResultDelegate) {
+	public virtual void Initialize(Character character, CharacterSheetResult characterSheetResultDelegate = null) {
 		InputManager.RegisterInputReceiver(this);
 		
 		// A character that is not active in the scene cannot be shown as it is. It is cloned,

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class ColorUtility
 {
-	public static Color32 AlternateColors(Color32 first, Color32 second, float duration)
+	public static Color32 AlternateColors(Color32 first, Color32 second, float duration = 0.25f)
 	{
 		// Each colour is shown for one duration per cycle, e.g. duration 0.5 gives 0.5s first,
 		// then 0.5s second.

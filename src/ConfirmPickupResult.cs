@@ -62,7 +62,7 @@ public class ConfirmPickupResult : Result
             if (m_source.inventory != null && m_target != null && Demon.activeLevel.Contains(m_target))
             {
                 m_confirmationRequest = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/UI/Components/ConfirmationRequest"))).GetComponent<ConfirmationRequest>();
-                m_confirmationRequest.Initialize("Pick up " + m_target.messageName + "? (Y or N)", MessageColor.Caution, input: true, ProcessConfirmationResult);
+                m_confirmationRequest.Initialize("Pick up " + m_target.messageName + "? (Y or N)", MessageColor.Caution, allowEscapeCancel: true, ProcessConfirmationResult);
                 m_confirmationRequest.EnableOCancel();
             }
             else

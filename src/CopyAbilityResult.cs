@@ -145,11 +145,11 @@ public class CopyAbilityResult : Result
 				{
 					if (m_firstCopy)
 					{
-						MessageLog.AddMessageAndAcknowledge("Nevermind then.", MessageColor.Normal, colorDialog: false);
+						MessageLog.AddMessageAndAcknowledge("Nevermind then.", MessageColor.Normal, forceMorePrompt: false);
 					}
 					else
 					{
-						MessageLog.AddMessageAndAcknowledge("Alright.", MessageColor.Normal, colorDialog: false);
+						MessageLog.AddMessageAndAcknowledge("Alright.", MessageColor.Normal, forceMorePrompt: false);
 					}
 				}
 				SetCopyAbilityResultState(CopyAbilityResultState.Complete);
@@ -162,7 +162,7 @@ public class CopyAbilityResult : Result
 				// first agree to overwrite an existing ability.
 				if (m_targetCharacter.abilitySet.abilitySlots - m_targetCharacter.abilitySet.abilityCount > 0)
 				{
-					Demon.ImmediateResult(new GiveAbilityResult(m_sourceCharacter, m_targetCharacter, m_copiedAbility, overwrite: true));
+					Demon.ImmediateResult(new GiveAbilityResult(m_sourceCharacter, m_targetCharacter, m_copiedAbility, preConfirmed: true));
 					// The cost is read from the target's ability set, so it can differ between
 					// targets; no balance check happens here, so currency can go negative.
 					m_source.currency -= m_targetCharacter.abilitySet.copyAbilityCost;
@@ -181,7 +181,7 @@ public class CopyAbilityResult : Result
 		case CopyAbilityResultState.CopyAbilityNoSlotsConfirmation:
 			if (confirmed)
 			{
-				Demon.ImmediateResult(new GiveAbilityResult(m_sourceCharacter, m_targetCharacter, m_copiedAbility, overwrite: true));
+				Demon.ImmediateResult(new GiveAbilityResult(m_sourceCharacter, m_targetCharacter, m_copiedAbility, preConfirmed: true));
 				m_source.currency -= m_targetCharacter.abilitySet.copyAbilityCost;
 				SetCopyAbilityResultState(CopyAbilityResultState.PostCopyAbilityPause);
 			}
@@ -317,11 +317,11 @@ public class CopyAbilityResult : Result
 			m_confirmationRequest = ((GameObject)Object.Instantiate((GameObject)Resources.Load("Prefabs/UI/Components/ConfirmationRequest"))).GetComponent<ConfirmationRequest>();
 			if (m_firstCopy)
 			{
-				m_confirmationRequest.Initialize("Have " + GrammarUtility.ResolveTargetName(m_source, m_sourceCharacter) + " copy abilities to other allies? (Y or N)", MessageColor.Caution, colorDialog: false, ProcessConfirmationResult);
+				m_confirmationRequest.Initialize("Have " + GrammarUtility.ResolveTargetName(m_source, m_sourceCharacter) + " copy abilities to other allies? (Y or N)", MessageColor.Caution, allowEscapeCancel: false, ProcessConfirmationResult);
 			}
 			else
 			{
-				m_confirmationRequest.Initialize("Continue copying abilities? (Y or N)", MessageColor.Caution, colorDialog: false, ProcessConfirmationResult);
+				m_confirmationRequest.Initialize("Continue copying abilities? (Y or N)", MessageColor.Caution, allowEscapeCancel: false, ProcessConfirmationResult);
 			}
 			break;
 		case CopyAbilityResultState.CopyAbilityDemonSelect:
@@ -355,17 +355,17 @@ public class CopyAbilityResult : Result
 			break;
 		case CopyAbilityResultState.CopyAbilityConfirmation:
 			m_confirmationRequest = ((GameObject)Object.Instantiate((GameObject)Resources.Load("Prefabs/UI/Components/ConfirmationRequest"))).GetComponent<ConfirmationRequest>();
-			m_confirmationRequest.Initialize("Copy " + m_copiedAbility.name + " to " + GrammarUtility.ResolveTargetName(m_source, m_targetCharacter) + " for " + m_targetCharacter.abilitySet.copyAbilityCost + " C? (Y or N)", MessageColor.Caution, colorDialog: true, ProcessConfirmationResult);
+			m_confirmationRequest.Initialize("Copy " + m_copiedAbility.name + " to " + GrammarUtility.ResolveTargetName(m_source, m_targetCharacter) + " for " + m_targetCharacter.abilitySet.copyAbilityCost + " C? (Y or N)", MessageColor.Caution, allowEscapeCancel: true, ProcessConfirmationResult);
 			break;
 		case CopyAbilityResultState.CopyAbilityNoSlotsConfirmation:
 			m_confirmationRequest = ((GameObject)Object.Instantiate((GameObject)Resources.Load("Prefabs/UI/Components/ConfirmationRequest"))).GetComponent<ConfirmationRequest>();
 			if (m_targetCharacter is Player)
 			{
-				m_confirmationRequest.Initialize("You will have to delete an ability to receive a new one. Continue? (Y or N)", MessageColor.Warning, colorDialog: true, ProcessConfirmationResult);
+				m_confirmationRequest.Initialize("You will have to delete an ability to receive a new one. Continue? (Y or N)", MessageColor.Warning, allowEscapeCancel: true, ProcessConfirmationResult);
 			}
 			else
 			{
-				m_confirmationRequest.Initialize(GrammarUtility.Capitalize(GrammarUtility.ResolveTargetName(m_source, m_targetCharacter)) + " will have to delete an ability to receive a new one. Continue? (Y or N)", MessageColor.Warning, colorDialog: true, ProcessConfirmationResult);
+				m_confirmationRequest.Initialize(GrammarUtility.Capitalize(GrammarUtility.ResolveTargetName(m_source, m_targetCharacter)) + " will have to delete an ability to receive a new one. Continue? (Y or N)", MessageColor.Warning, allowEscapeCancel: true, ProcessConfirmationResult);
 			}
 			break;
 		}

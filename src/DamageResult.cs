@@ -27,7 +27,7 @@ public class DamageResult : Result
 
 	public override bool requiresPlayerInput => false;
 
-	public DamageResult(Entity source, Entity target, int amount, bool drainBonusMaxHP, ResistanceType resistanceType, string overrideVerb, bool suppressReactions, bool suppressDamageMessage)
+	public DamageResult(Entity source, Entity target, int amount, bool drainBonusMaxHP, ResistanceType resistanceType, string overrideVerb, bool suppressReactions = false, bool suppressDamageMessage = false)
 	{
 		m_source = source;
 		m_target = target;

@@ -296,7 +296,7 @@ public class Damageable : EntityComponent
         return healthTotal;
     }
     
-    public void Damage(Entity source, int amount, bool drainBonusMaxHP, bool forceSummonerWarnings)
+    public void Damage(Entity source, int amount, bool drainBonusMaxHP, bool forceSummonerWarnings = false)
     {
         // A dead entity ignores further damage, so its death is not announced twice.
         if (health <= 0 || amount <= 0)

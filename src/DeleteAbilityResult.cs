@@ -24,7 +24,7 @@ public class DeleteAbilityResult : Result
 	public override bool Process()
 	{
 		// The message is logged before removal so the ability name is still available.
-		MessageLog.AddMessageAndAcknowledge(GrammarUtility.CreateActionMessage(m_source, m_target, "delete " + m_targetAbility.name + " from", "!"), MessageColor.Caution, colorDialog: false);
+		MessageLog.AddMessageAndAcknowledge(GrammarUtility.CreateActionMessage(m_source, m_target, "delete " + m_targetAbility.name + " from", "!"), MessageColor.Caution, forceMorePrompt: false);
 		m_target.abilitySet.RemoveAbility(m_targetAbility);
 		if (m_target is Player)
 		{

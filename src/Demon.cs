@@ -1046,7 +1046,7 @@ public class Demon : MonoBehaviour, IClickReceiver
 
 	public static void SetFPS(FPSOption.Setting newSetting)
 	{
-		if(newSetting == FPSOption.Setting.UNLIMITED)
+		if(newSetting == FPSOption.Setting.FPS60)
 		{
 			Application.targetFrameRate = 60;
 		}

@@ -314,7 +314,7 @@ public class DemonAutoExplorer : MonoBehaviour
 			cell = Demon.activeLevel.GetCell(current3);
 			if (cell != null)
 			{
-				if (cell.visibilityLevel == VisibilityLevel.None)
+				if (cell.visibilityLevel == VisibilityLevel.OutOfSight)
 				{
 					current2.x = 0;
 					current2.y = 0;
@@ -357,7 +357,7 @@ public class DemonAutoExplorer : MonoBehaviour
 			cell = Demon.activeLevel.GetCell(current4);
 			if (cell != null)
 			{
-				if (cell.visibilityLevel == VisibilityLevel.None)
+				if (cell.visibilityLevel == VisibilityLevel.OutOfSight)
 				{
 					current2.x = 0;
 					current2.y = 0;
@@ -370,7 +370,7 @@ public class DemonAutoExplorer : MonoBehaviour
 							Cell cell3 = Demon.activeLevel.GetCell(current2);
 							if (cell3 != null)
 							{
-								if (cell3.visibilityLevel != VisibilityLevel.None && !cell3.solid)
+								if (cell3.visibilityLevel != VisibilityLevel.OutOfSight && !cell3.solid)
 								{
 									int num4 = DemonAutoExplorer.GetExploredPercentage(current4, 12);
 									int num5 = GridUtility.GetWalkDistanceTo(Demon.player.position, current4);
@@ -651,7 +651,7 @@ public class DemonAutoExplorer : MonoBehaviour
 		{
 			if (!current.ignored)
 			{
-				if (Demon.activeLevel.GetCell(current.position).visibilityLevel != VisibilityLevel.None)
+				if (Demon.activeLevel.GetCell(current.position).visibilityLevel != VisibilityLevel.OutOfSight)
 				{
 					if (!DemonAutoExplorer.m_ignoreItemPositions.Contains(current.position))
 					{
@@ -694,7 +694,7 @@ public class DemonAutoExplorer : MonoBehaviour
 			else
 			{
 				num++;
-				if (cell.visibilityLevel != VisibilityLevel.None || cell.solid)
+				if (cell.visibilityLevel != VisibilityLevel.OutOfSight || cell.solid)
 				{
 					num2++;
 				}

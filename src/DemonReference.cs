@@ -46,12 +46,12 @@ public class DemonReference
     if (announce == true)
     {
       // The Complete setting is never announced because it counts every demon as recorded anyway.
-      if (addedToCharacterCodex == true && OptionManager.codexDaemonium.currentSetting == (int) OptionManager.CodexDaemoniumSetting.Personal)
+      if (addedToCharacterCodex == true && OptionManager.codexDaemonium.currentSetting == (int) CodexDaemoniumOption.Setting.Solo)
       {
         MessageLog.AddMessage(GrammarUtility.Capitalize(demon.defaultName) + " was added to your personal Codex Daemonium.",
                               MessageColor.VeryGood);
       }
-      else if (addedToSharedCodex == true && OptionManager.codexDaemonium.currentSetting == (int) OptionManager.CodexDaemoniumSetting.Shared)
+      else if (addedToSharedCodex == true && OptionManager.codexDaemonium.currentSetting == (int) CodexDaemoniumOption.Setting.Shared)
       {
         MessageLog.AddMessage(GrammarUtility.Capitalize(demon.defaultName) + " was added to your shared Codex Daemonium.",
                               MessageColor.VeryGood);
@@ -207,13 +207,13 @@ public class DemonReference
 
     switch (OptionManager.codexDaemonium.currentSetting)
     {
-      case (int) OptionManager.CodexDaemoniumSetting.Personal:
+      case (int) CodexDaemoniumOption.Setting.Solo:
         return m_characterCodex.Contains(demon.defaultName);
 
-      case (int) OptionManager.CodexDaemoniumSetting.Shared:
+      case (int) CodexDaemoniumOption.Setting.Shared:
         return m_sharedCodex.Contains(demon.defaultName);
 
-      case (int) OptionManager.CodexDaemoniumSetting.Complete:
+      case (int) CodexDaemoniumOption.Setting.Spoiler:
         return true;
 
       default:

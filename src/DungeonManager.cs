@@ -658,7 +658,7 @@ public class DungeonManager : MonoBehaviour
 	/// <summary>
 	/// An empty spawn result counts as success. Characters succeed only if at least one spawns.
 	/// </summary>
-	public static bool Spawn(Level level, IVector2 position, SpawnTableType spawnTableType, bool afterMarket)
+	public static bool Spawn(Level level, IVector2 position, SpawnTableType spawnTableType, bool afterMarket = false)
 	{
 		// Grab a spawn table
 		SpawnTable spawnTable = m_instance.m_mainBranch.SelectSpawnTable(level.levelName, spawnTableType, false);

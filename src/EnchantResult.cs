@@ -362,7 +362,7 @@ public class EnchantResult : Result
             // message; Stone clears Harden only if it actually reached the target.
             EnchantmentResult result = m_target.enchantable.ApplyEnchantment(m_enchantmentType, m_source, m_duration);
 
-            if (result == EnchantmentResult.Immune)
+            if (result == EnchantmentResult.NotApplied)
             {
                 return true;
             }

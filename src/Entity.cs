@@ -175,7 +175,7 @@ public abstract class Entity : MonoBehaviour, ISpawnable {
 	/// Bad enchantments always fail the check, whatever the flags. A negative maximum health
 	/// modifier fails unless ignoreMaximumHealthLoss is set.
 	/// </summary>
-	public bool FullyHealed( bool ignoreStamina, bool ignoreMaximumHealthLoss ) {
+	public bool FullyHealed( bool ignoreStamina = false, bool ignoreMaximumHealthLoss = false ) {
 		if ( enchantable != null && enchantable.AnyBadEnchantment() ) {
 			return false;
 		}

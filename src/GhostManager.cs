@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using UnityEngine;
 using System.Xml;
-using SaveDataStructure;
 
 /// <summary>
 /// Keeps the recorded runs in YourGhosts.xml under the records directory and picks one at random to

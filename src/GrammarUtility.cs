@@ -60,7 +60,7 @@ public class GrammarUtility : MonoBehaviour
 		return msg;
 	}
 
-	public static string ResolveSourceName(Entity entity, string agentName)
+	public static string ResolveSourceName(Entity entity, string agentName = "")
 	{
 		string namePrefix = ResolveNamePrefix(entity, agentName);
 		string name = ResolveName(entity, agentName);
@@ -86,7 +86,7 @@ public class GrammarUtility : MonoBehaviour
 		return result;
 	}
 
-	public static string ResolveTargetName(Entity source, Entity target, string sourceAgentName, string targetAgentName)
+	public static string ResolveTargetName(Entity source, Entity target, string sourceAgentName = "", string targetAgentName = "")
 	{
 		// Reflexive pronouns need the same object and no agent on either side; otherwise the
 		// target is named in full.
@@ -109,7 +109,7 @@ public class GrammarUtility : MonoBehaviour
 		}
 	}
 
-	public static string ResolveName(Entity entity, string agentName)
+	public static string ResolveName(Entity entity, string agentName = "")
 	{
 		if (entity != null)
 		{
@@ -150,7 +150,7 @@ public class GrammarUtility : MonoBehaviour
 			if (entity is Player || entity.messageName.Substring(0, 1) == firstLetterLowerCase.Substring(0, 1))
 				return string.Empty;
 
-			if (entity.faction != Faction.Default)
+			if (entity.faction != Faction.NonCombatant)
 			{
 				if (entity.faction == Faction.Player)
 					return "your";

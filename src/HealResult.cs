@@ -11,7 +11,7 @@ public class HealResult : Result
     protected bool m_bypassInfection = false;
     protected bool m_suppressVfx = false;
 
-    public HealResult(Entity source, Entity target, int amount, bool bypassInfection, bool suppressVfx)
+    public HealResult(Entity source, Entity target, int amount, bool bypassInfection = false, bool suppressVfx = false)
     {
         m_source = source;
         m_target = target;

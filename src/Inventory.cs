@@ -69,7 +69,7 @@ public class Inventory : EntityComponent
 
 
     //ADDS any type of item
-    public void AddItem(Item newItem, bool sendNotifications)
+    public void AddItem(Item newItem, bool sendNotifications = true)
     {
         // Always do this! The item is no longer sitting in a room, that state is no longer applicable.
         newItem.SetVisibilityLevel(VisibilityLevel.OutOfSight);

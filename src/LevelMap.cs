@@ -119,7 +119,7 @@ public class LevelMap {
 		// Markers are drawn in order portals, interactables, items, enemies and then the player,
 		// so later ones cover earlier ones on the same cell.
 		foreach (Portal portal in m_level.portals) {
-			if (portal.usable && m_level.GetCell(portal.position).visibilityLevel != VisibilityLevel.Unseen) {
+			if (portal.usable && m_level.GetCell(portal.position).visibilityLevel != VisibilityLevel.OutOfSight) {
 				switch (portal.portalType) {
 				case Portal.PortalType.UpLevel:
 					AssignColorForCell(colorMatrix, portal.position, k_upLevelMapColor, 1);
@@ -138,7 +138,7 @@ public class LevelMap {
 			}
 		}
 		foreach (Interactable interactable in m_level.interactables) {
-			if (m_level.GetCell(interactable.position).visibilityLevel != VisibilityLevel.Unseen) {
+			if (m_level.GetCell(interactable.position).visibilityLevel != VisibilityLevel.OutOfSight) {
 				if (interactable.knownDanger) {
 					AssignColorForCell(colorMatrix, interactable.position, k_dangerousInteractableColor, 1);
 					m_anyDangerousInteractable = true;
@@ -150,7 +150,7 @@ public class LevelMap {
 		}
 		foreach (Item item in m_level.items) {
 			// ItemSense shows items even on unseen cells.
-			if (m_level.GetCell(item.position).visibilityLevel != VisibilityLevel.Unseen || Demon.player.HasUpgradeFlag(UpgradeFlag.ItemSense)) {
+			if (m_level.GetCell(item.position).visibilityLevel != VisibilityLevel.OutOfSight || Demon.player.HasUpgradeFlag(UpgradeFlag.ItemSense)) {
 				AssignColorForCell(colorMatrix, item.position, k_itemColor, 1);
 				m_anyItem = true;
 			}

@@ -9,7 +9,7 @@ public class LinkAbility : DirectAbility
 		foreach (Entity entity in targetCell.entities)
 		{
 			// The entity must be Valid and must not already be the player's capture target.
-			if (entity.captureable != null && entity.captureable.valid == CaptureValidityResult.Valid && entity != Demon.player.captureTargetEntity)
+			if (entity.captureable != null && entity.captureable.valid == CaptureValidityResult.NoProblem && entity != Demon.player.captureTargetEntity)
 			{
 				captureablePresent = true;
 				break;

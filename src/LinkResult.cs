@@ -33,7 +33,7 @@ public class LinkResult : Result
         // A target without captureable only gets the attempt message, with no outcome shown.
         if (m_target.captureable != null)
         {
-            if (m_target.captureable.valid == Validity.Valid)
+            if (m_target.captureable.valid == CaptureValidityResult.NoProblem)
             {
                 m_target.captureable.Begin();
             }

@@ -250,7 +250,7 @@ public class ModifierListing : Listing
   /// <summary>
   ///  Readjusts the display in light of changes to the column structure.
   /// </summary>
-  public void ReconfigureDisplay( int prefixSize, string prefixHeading, bool showName )
+  public void ReconfigureDisplay( int prefixSize, string prefixHeading, bool showName = true )
   {
     m_showName = showName;
 

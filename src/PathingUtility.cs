@@ -280,7 +280,7 @@ public class PathingUtility
     /// Returns the number of steps, or int.MaxValue when no path exists. Reaching the start itself
     /// also returns int.MaxValue, because its path is empty.
     /// </summary>
-    public static int GetPathDistanceTo(Entity entity, IVector2 start, IVector2 destination, PathingMode mode, bool allowUpgrade)
+    public static int GetPathDistanceTo(Entity entity, IVector2 start, IVector2 destination, PathingMode mode, bool allowUpgrade = false)
     {
         LinkedList<IVector2> path = GetPath(entity, start, destination, mode, allowUpgrade);
 
@@ -299,7 +299,7 @@ public class PathingUtility
     /// costs. Short also allows swaps and a cost cap. Short and Medium can retry in Travel mode
     /// when allowUpgrade is set.
     /// </summary>
-    public static LinkedList<IVector2> GetPath(Entity entity, IVector2 start, IVector2 destination, PathingMode mode, bool allowUpgrade)
+    public static LinkedList<IVector2> GetPath(Entity entity, IVector2 start, IVector2 destination, PathingMode mode, bool allowUpgrade = false)
     {
         //Clear lists
         m_openList.Clear();
@@ -539,7 +539,7 @@ public class PathingUtility
 
                         testCell = Demon.activeLevel.GetCell(testPosition);
 
-                        if (testCell.visibilityLevel == VisibilityLevel.Hidden)
+                        if (testCell.visibilityLevel == VisibilityLevel.OutOfSight)
                             continue;
                         break;
                     }

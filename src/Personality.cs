@@ -178,7 +178,7 @@ public abstract class Personality : EntityComponent
 	/// </summary>
 	[SerializeField] protected bool m_parameterToUpper;
 
-	public string GetDialogueString( DialogueType type, string[] parameters )
+	public string GetDialogueString( DialogueType type, string[] parameters = null )
 	{
 		// A derived personality returns string.Empty to mean it has no line of its own for this
 		// type.

@@ -436,7 +436,7 @@ public class PlayerController : EntityComponent, IMainInputReceiver
                 LinkedList<Character> visibleCharacters = Demon.player.sightTracker.GetAllVisibleCharacters();
                 foreach (Character character in visibleCharacters)
                 {
-                    if (character.captureable != null && character.captureable.valid == Captureable.ValidityState.Valid)
+                    if (character.captureable != null && character.captureable.valid == CaptureValidityResult.NoProblem)
                     {
                         linkablePresent = true;
                         m_recruitHintBannerNeeded = true;
@@ -777,8 +777,7 @@ public class PlayerController : EntityComponent, IMainInputReceiver
                         }
                     }
                     if (isOnForkedPath
-                        && (portal.portalType == Portal.PortalType.Down
-                            || portal.portalType == Portal.PortalType.DownLevel
+                        && (portal.portalType == Portal.PortalType.DownLevel
                             || portal.portalType == Portal.PortalType.OutOfBranch))
                     {
                         resultList.AddLast(ConfirmationType.NoReturnPortalBranchAvailable);
@@ -4683,7 +4682,7 @@ public class PlayerController : EntityComponent, IMainInputReceiver
                     // target the user, so the prompt says so instead of the generic aiming hint.
                     if (m_possibleTargets.Count == 1 && m_selectedActiveAbility.minRange == 0 && m_selectedActiveAbility.GetMaxRangeForUser(entity) == 0)
                     {
-                        if (m_selectedActiveAbility.area == ActiveAbility.Area.Single)
+                        if (m_selectedActiveAbility.area == AreaType.None)
                         {
                             MessageLog.AddMessageAndAcknowledge((m_selectedActiveAbility.name + " can only be aimed at yourself. Press Enter to execute, Escape to cancel."), MessageColor.Caution);
                         }
@@ -4709,7 +4708,7 @@ public class PlayerController : EntityComponent, IMainInputReceiver
                     int bestAlternateGoal = 0;
                     IVector2 bestAlternatePosition = entity.position;
                     Character lastHostile = null;
-                    if (m_selectedActiveAbility.area == ActiveAbility.Area.Single)
+                    if (m_selectedActiveAbility.area == AreaType.None)
                     {
                         if (m_selectedActiveAbility.hostile)
                         {

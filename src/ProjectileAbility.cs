@@ -79,7 +79,7 @@ public class ProjectileAbility : ActiveAbility
 
 						// Range(1, 101) yields 1 to 100, so a dodge chance of 30 succeeds 30 times
 						// in 100. Unaimed shots are never dodged.
-						if (m_aimingType != AimingType.Unaimed && targetCharacter.abilitySet != null && UnityEngine.Random.Range(1, 101) <= dodgeChance)
+						if (m_aimingType != AimingType.AutoHit && targetCharacter.abilitySet != null && UnityEngine.Random.Range(1, 101) <= dodgeChance)
 						{
 							result.AddPreDodgedCharacter(targetCharacter, false);
 							continue;
@@ -135,7 +135,7 @@ public class ProjectileAbility : ActiveAbility
 				if (cell.character != null)
 				{
 					// if we're unaimed, just count any character as a hit
-					if (m_aimingType == AimingType.Unaimed)
+					if (m_aimingType == AimingType.AutoHit)
 					{
 						predictedPositions.AddLast(position);
 						break;

@@ -8,7 +8,7 @@ public class RefreshResult : Result
 	protected bool m_bypassInfection;
 	protected bool m_suppressVfx;
 
-	public RefreshResult(Entity source, Entity target, int amount, bool bypassInfection, bool suppressVfx)
+	public RefreshResult(Entity source, Entity target, int amount, bool bypassInfection = false, bool suppressVfx = false)
 	{
 		m_source = source;
 		m_target = target;

@@ -688,7 +688,7 @@ public class Resistances : EntityComponent
 	/// Writes a comparison between this entity's resistance levels and a character's new resistance levels,
 	/// color-coding the resistance lists as positive and negative changes.
 	/// </summary>
-	public void WriteResistanceData(TextArea textArea, CharacterModifier previewModifier)
+	public void WriteResistanceData(TextArea textArea, CharacterModifier previewModifier = null)
 	{
 		string resistances = string.Empty;
 		

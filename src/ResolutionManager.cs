@@ -17,6 +17,11 @@ public class ResolutionManager : MonoBehaviour
 	});
 
 	/// <summary>
+	/// The supported resolutions by their index in k_supportedResolutions.
+	/// </summary>
+	public enum Resolution { Standard, High, Final }
+
+	/// <summary>
 	/// If the currently chosen resolution is this far revered from the max available resolution, it is considered comfortable.
 	/// It is recommended that the game gets windowed instead.
 	/// </summary>

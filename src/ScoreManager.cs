@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using System.Xml;
-using SaveDataStructure;
 
 public class ScoreManager
 {

@@ -34,7 +34,7 @@ public class SpawnAttackersResult : Result
         // Positions are gathered per appearance type; any other type leaves this list empty, so
         // nothing spawns.
         List<IVector2> availableSpawnPoints = new List<IVector2>();
-        if (m_appearanceType == SpawnAppearanceType.AroundPartySight)
+        if (m_appearanceType == SpawnAppearanceType.SightEdge)
         {
             // Cells up to 9 steps out that the player cannot see but that touch a visible open
             // cell, so attackers appear just out of sight.
@@ -105,7 +105,7 @@ public class SpawnAttackersResult : Result
             IVector2 trySpawnPosition = availableSpawnPoints[index];
             availableSpawnPoints.RemoveAt(index);
 
-            if (m_appearanceType == SpawnAppearanceType.AroundPartySight)
+            if (m_appearanceType == SpawnAppearanceType.SightEdge)
             {
                 // The last argument differs by appearance type; warp-in passes true.
                 spawnedEntityList = DungeonManager.SpawnCharacters(Demon.activeLevel, spawnedEntities, trySpawnPosition, false);

@@ -299,7 +299,7 @@ public class TalkResult : Result {
 					m_failureCount = m_talkCaptureable.demandRejectionsAllowed;
 				}
 				
-				m_demandViewer = FindObjectOfType(typeof(DemandViewer)) as DemandViewer;
+				m_demandViewer = UnityEngine.Object.FindObjectOfType(typeof(DemandViewer)) as DemandViewer;
 				m_demandViewer.Show();
 				m_demandViewer.UpdateApprovalAndPatience(0, m_successesRequired, missingFailures);
 				m_demandViewer.UpdateSpeakers(m_target, m_source);

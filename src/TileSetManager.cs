@@ -14,7 +14,7 @@ public class TileSetManager : MonoBehaviour
 	public enum			TileSet
 	{
 		Original,
-		Geminimax
+		Jalderia
 	}
 
 	public Material		m_interactableMaterial;

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: what the engine's player loop does, as calls for the host
+// program: load a built hierarchy into the scene, queue input events, run a frame, quit.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+  public static class Engine
+  {
+    private static readonly Queue<Event> m_events = new Queue<Event>();
+
+    /// <summary>Puts a hierarchy that the host built into the scene, as a scene load does, and sends Awake.</summary>
+    public static void Load(GameObject root) => Scene.Load(root);
+
+    /// <summary>Queues an input event for the next frame's OnGUI.</summary>
+    public static void QueueEvent(Event inputEvent) => m_events.Enqueue(inputEvent);
+
+    /// <summary>
+    /// One frame: advances the clock by the step, sends Start and Update, then OnGUI once for
+    /// each queued event with Event.current set to it.
+    /// </summary>
+    public static void RunFrame(float step)
+    {
+      Time.deltaTime = step;
+      Time.time += step;
+      Scene.Update();
+      while (m_events.Count > 0)
+      {
+        Event.current = m_events.Dequeue();
+        Scene.Broadcast("OnGUI");
+      }
+      Event.current = null;
+    }
+
+    /// <summary>Sends OnApplicationQuit, as the engine does when the player closes.</summary>
+    public static void Quit() => Scene.Broadcast("OnApplicationQuit");
+
+    /// <summary>Empties the scene: every object in it is destroyed, and the clock and quit flag start again.</summary>
+    public static void Reset()
+    {
+      foreach (GameObject root in Scene.m_roots.ToArray())
+      {
+        Object.DestroyImmediate(root);
+      }
+      m_events.Clear();
+      Time.time = 0;
+      Application.Restart();
+    }
+  }
+}
