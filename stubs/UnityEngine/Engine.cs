@@ -30,6 +30,26 @@ namespace UnityEngine
         Scene.Broadcast("OnGUI");
       }
       Event.current = null;
+      foreach (Object destroyed in Scene.m_destroyAtEndOfFrame.ToArray())
+      {
+        Object.DestroyImmediate(destroyed);
+      }
+      Scene.m_destroyAtEndOfFrame.Clear();
+    }
+
+    /// <summary>Sets a serialized field of a component or object, by its name, as the editor does.</summary>
+    public static void SetField(object target, string fieldName, object value)
+    {
+      for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+      {
+        System.Reflection.FieldInfo field = type.GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+        if (field != null)
+        {
+          field.SetValue(target, value);
+          return;
+        }
+      }
+      throw new System.MissingFieldException(target.GetType().Name, fieldName);
     }
 
     /// <summary>Sends OnApplicationQuit, as the engine does when the player closes.</summary>

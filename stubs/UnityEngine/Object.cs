@@ -61,7 +61,8 @@ namespace UnityEngine
 
     public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-    public static void Destroy(Object obj) => DestroyImmediate(obj);
+    /// <summary>Destroys the object at the end of the frame, as the engine does.</summary>
+    public static void Destroy(Object obj) => Scene.m_destroyAtEndOfFrame.Add(obj);
 
     public static void DestroyImmediate(Object obj)
     {
@@ -203,7 +204,15 @@ namespace UnityEngine
         m_parent = value;
         m_parent?.m_children.Add(this);
         position = worldPosition;
-        if (m_parent != null && m_parent.gameObject.m_inScene && !gameObject.m_inScene)
+        if (gameObject.m_inScene)
+        {
+          Scene.m_roots.Remove(gameObject);
+          if (m_parent == null)
+          {
+            Scene.m_roots.Add(gameObject);
+          }
+        }
+        else if (m_parent != null && m_parent.gameObject.m_inScene)
         {
           Scene.Load(gameObject);
         }

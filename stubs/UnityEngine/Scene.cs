@@ -11,6 +11,7 @@ namespace UnityEngine
   internal static class Scene
   {
     internal static readonly List<GameObject> m_roots = new List<GameObject>();
+    internal static readonly List<Object> m_destroyAtEndOfFrame = new List<Object>();
     private static readonly HashSet<Component> m_started = new HashSet<Component>();
     private static readonly Dictionary<(Type, string), MethodInfo> m_messages = new Dictionary<(Type, string), MethodInfo>();
     private static readonly Dictionary<Type, FieldInfo[]> m_serializedFields = new Dictionary<Type, FieldInfo[]>();
@@ -156,9 +157,9 @@ namespace UnityEngine
         component.m_destroyed = true;
         m_started.Remove(component);
       }
+      gameObject.m_destroyed = true;
       gameObject.transform.parent = null;
       m_roots.Remove(gameObject);
-      gameObject.m_destroyed = true;
     }
 
     /// <summary>
