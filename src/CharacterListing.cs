@@ -846,7 +846,7 @@ public class CharacterListing : Listing
 			m_tooltip.UpdateWithCharacter(m_character);
 	}
 
-	public void ReconfigureDisplay(int prefixSize, string prefixHeading, bool showLevel, bool showCharacterIcon, bool showShortName = false, bool showName = false, bool showExtendedName = false, bool showHealthReadout = false, bool showStaminaReadout = false, bool showStatusReadout = false, bool showXpPercentage = false, bool showSummonAvailability = false, bool showCopyAbilityCost = false, bool showEmptyAbilitySlots = false, bool showPassedModifier = false, bool showModifyCost = false, bool showConsumeBonuses = false, bool showRecycleBonuses = false, bool showRevelationCost = false, bool showTransposeCost = false, bool showSoulArmorCost = false, bool showApplyBrandCost = false, bool showCurrentBrand = false)
+	public void ReconfigureDisplay(int prefixSize, string prefixHeading, bool showLevel, bool showCharacterIcon, bool showShortName = false, bool showName = false, bool showExtendedName = true, bool showHealthReadout = false, bool showStaminaReadout = false, bool showStatusReadout = false, bool showXpPercentage = false, bool showSummonAvailability = false, bool showCopyAbilityCost = false, bool showEmptyAbilitySlots = false, bool showPassedModifier = false, bool showModifyCost = false, bool showConsumeBonuses = false, bool showRecycleBonuses = false, bool showRevelationCost = false, bool showTransposeCost = false, bool showSoulArmorCost = false, bool showApplyBrandCost = false, bool showCurrentBrand = false)
 	{
 		m_prefixSize            = prefixSize;
 		m_prefixHeading         = prefixHeading;

@@ -34,9 +34,10 @@ public class SightUtility
             {
                 line = GridUtility.GetLineTo(originPosition, targetPosition, k_biasValues[index]);
                 // The end cells are removed, so a solid observer or target cell does not block its
-                // own line.
+                // own line. A line to the origin's own cell has one cell only.
                 line.RemoveFirst();
-                line.RemoveLast();
+                if (line.Count > 0)
+                    line.RemoveLast();
                 lineClear = true;
 
                 //Analyze for terrain blocking line

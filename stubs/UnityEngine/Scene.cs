@@ -90,7 +90,8 @@ namespace UnityEngine
       }
       catch (TargetInvocationException exception)
       {
-        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+        // As in the engine, an exception in a message is logged and the frame goes on.
+        Debug.LogError(exception.InnerException);
       }
     }
 

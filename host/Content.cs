@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The least game content that the jobs need, one of each kind, as templates registered where the
+/// code loads them: lego tiles, levels with the project's own architects, a branch with its
+/// portals and spawn tables, abilities, a relic with its player and element, a starting ally, and
+/// the common ability, effect and vfx sets. Art is blank: each sprite shows one ASCII tile.
+/// </summary>
+public static class Content
+{
+  public static Material CharacterMaterial { get; private set; }
+  public static Branch MainBranch { get; private set; }
+  public static List<Relic> Relics { get; private set; }
+  public static List<Character> StartingAllies { get; private set; }
+
+  private static readonly Dictionary<CommonAbilityId, ActiveAbility> m_commonAbilities = new Dictionary<CommonAbilityId, ActiveAbility>();
+
+  /// <summary>A blank atlas texture, 16 by 16 tiles of 32 pixels.</summary>
+  public static Texture Atlas(string name) => new Texture2D(512, 512, TextureFormat.ARGB32, false) { name = name };
+
+  public static void Register()
+  {
+    CharacterMaterial = new Material { name = "Characters" };
+    LegoDefinition wall = Lego("Wall", '#', true);
+    LegoDefinition floor = Lego("Floor", '.', false);
+
+    ActiveAbility attack = Ability<DirectAbility>("Attack", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Slash);
+    attack.gameObject.AddComponent<DamageEffect>();
+    CommonAbilities();
+
+    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player);
+    ally.gameObject.AddComponent<AiController>();
+    ally.gameObject.AddComponent<BuddyPersonality>();
+    ally.gameObject.AddComponent<DefeatCaptureable>();
+    StartingAllies = Build.List(ally);
+
+    ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6);
+    Build.Add<DamageEffect>(firebolt.gameObject, "m_resistanceType", ResistanceType.Fire);
+    ActiveAbility flameWard = Ability<DirectAbility>("Flame Ward", "m_maxRange", 0);
+    flameWard.gameObject.AddComponent<DefenseUpEffect>();
+    CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", flameWard,
+      "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
+
+    Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", new List<Upgrade>());
+    player.gameObject.AddComponent<PlayerController>();
+    Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
+      "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
+
+    Portal deeper = Portal("Stairs Down", '>', global::Portal.PortalType.DownLevel);
+    Portal shallower = Portal("Stairs Up", '<', global::Portal.PortalType.UpLevel);
+    MainBranch = Build.Add<Branch>(Build.Object("Dungeon"), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", deeper, "m_branchExit", shallower,
+      "m_levelList", Build.List(Level<ForestArchitect>("Forest", wall, floor), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)),
+      "m_characterSpawnTable", Build.List(SpawnTable("Monsters")), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
+  }
+
+  /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
+  public static void CommonSets(GameObject gameObject)
+  {
+    CommonAbilitySet abilitySet = gameObject.AddComponent<CommonAbilitySet>();
+    foreach (KeyValuePair<CommonAbilityId, ActiveAbility> pair in m_commonAbilities)
+    {
+      Build.Set(abilitySet, "m_" + char.ToLower(pair.Key.ToString()[0]) + pair.Key.ToString().Substring(1), pair.Value);
+    }
+    gameObject.AddComponent<CommonEffectSet>();
+    CommonVfxSet vfxSet = gameObject.AddComponent<CommonVfxSet>();
+    foreach (FieldInfo field in typeof(CommonVfxSet).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+    {
+      if (field.FieldType == typeof(Vfx))
+      {
+        field.SetValue(vfxSet, Vfx(field.Name.Substring(2)));
+      }
+    }
+  }
+
+  /// <summary>A blank vfx: a one-frame animation that ends at once.</summary>
+  private static Vfx Vfx(string name)
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Sprite<AnimatedSprite>(gameObject);
+    Build.Set(gameObject.GetComponent<AnimatedSprite>(), "m_frameData", Build.List(new SpriteAnimationFrame()));
+    return gameObject.AddComponent<StationaryAnimate>();
+  }
+
+  /// <summary>
+  /// Each common ability is the project's ability class of the same name where there is one (with
+  /// its effect of the same name), else a placeholder that the player controller handles itself.
+  /// </summary>
+  private static void CommonAbilities()
+  {
+    foreach (CommonAbilityId id in Enum.GetValues(typeof(CommonAbilityId)))
+    {
+      if (id == CommonAbilityId.Count)
+      {
+        continue;
+      }
+      Type abilityType = typeof(Demon).Assembly.GetType(id + "Ability") ?? typeof(PlaceholderAbility);
+      ActiveAbility ability = (ActiveAbility)Build.Sprite<TintedSprite>(Build.Object(Spaced(id.ToString())), '*').gameObject.AddComponent(abilityType);
+      Type effectType = typeof(Demon).Assembly.GetType(id + "Effect");
+      if (effectType != null && typeof(Effect).IsAssignableFrom(effectType))
+      {
+        ability.gameObject.AddComponent(effectType);
+      }
+      m_commonAbilities[id] = ability;
+    }
+    Build.Set(m_commonAbilities[CommonAbilityId.BasicPass], "m_maxRange", 0, "m_ignoreNothingResult", true);
+    Build.Set(m_commonAbilities[CommonAbilityId.BasicHalfPass], "m_maxRange", 0, "m_energyCost", 500, "m_ignoreNothingResult", true);
+    Build.Add<MoveEffect>(m_commonAbilities[CommonAbilityId.BasicMove].gameObject, "m_allowSwap", true, "m_sourceEffect", true);
+    m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
+  }
+
+  private static string Spaced(string name) => System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+
+  private static LegoDefinition Lego(string name, char letter, bool collision)
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Sprite<TintedSprite>(gameObject, letter);
+    return Build.Template("Prefabs/Lego/" + name, Build.Add<LegoDefinition>(gameObject, "m_hasCollision", collision));
+  }
+
+  private static T Ability<T>(string name, params object[] fields) where T : ActiveAbility
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Sprite<TintedSprite>(gameObject, '*');
+    return Build.Template("Prefabs/Ability/" + name, Build.Add<T>(gameObject, fields));
+  }
+
+  /// <summary>A character template with the components that its code reads, registered by its runtime type.</summary>
+  private static T Character<T>(string name, char letter, ActiveAbility basicAttack, params object[] fields) where T : Character
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Sprite<TintedSprite>(gameObject, letter);
+    gameObject.GetComponent<Renderer>().sharedMaterial = CharacterMaterial;
+    T character = Build.Add<T>(gameObject, fields);
+    gameObject.AddComponent<Actor>();
+    gameObject.AddComponent<Attributes>();
+    Build.Add<AbilitySet>(gameObject, "m_basicAttack", basicAttack);
+    gameObject.AddComponent<Damageable>();
+    gameObject.AddComponent<Resistances>();
+    gameObject.AddComponent<Enchantable>();
+    gameObject.AddComponent<Inventory>();
+    gameObject.AddComponent<FullSightTracker>();
+    return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, character);
+  }
+
+  private static Portal Portal(string name, char letter, Portal.PortalType type)
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Sprite<TintedSprite>(gameObject, letter);
+    return Build.Template("Prefabs/Portal/" + name, Build.Add<Portal>(gameObject, "m_portalType", type));
+  }
+
+  private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor) where T : Architect
+  {
+    GameObject gameObject = Build.Object(name);
+    T architect = gameObject.AddComponent<T>();
+    return Build.Template("Prefabs/Level/" + name, Build.Add<Level>(gameObject, "m_defaultWall", wall, "m_defaultFloor", floor, "m_displayName", name, "m_architect", architect,
+      "m_characterSpawnCount", 0, "m_itemSpawnCount", 0, "m_interactableSpawnCount", 0));
+  }
+
+  private static SpawnTable SpawnTable(string name) => Build.Object(name).AddComponent<SpawnTable>();
+}
