@@ -98,6 +98,7 @@ public static class Content
       }
       Type abilityType = typeof(Demon).Assembly.GetType(id + "Ability") ?? typeof(PlaceholderAbility);
       ActiveAbility ability = (ActiveAbility)Build.Sprite<TintedSprite>(Build.Object(Spaced(id.ToString())), '*').gameObject.AddComponent(abilityType);
+      Build.Template("Prefabs/Ability/" + ability.name, ability);
       Type effectType = typeof(Demon).Assembly.GetType(id + "Effect");
       if (effectType != null && typeof(Effect).IsAssignableFrom(effectType))
       {

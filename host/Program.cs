@@ -11,6 +11,9 @@ public static class Program
   /// <summary>One frame's step: the game runs at 60 frames a second.</summary>
   public const float k_frameStep = 1f / 60f;
 
+  /// <summary>The most frames run for one key: a minute of the game's time.</summary>
+  public const int k_mostFrames = 3600;
+
   public static int Main()
   {
     Start();
@@ -38,9 +41,16 @@ public static class Program
     return 0;
   }
 
+  /// <summary>The environment variable that seeds the game's random numbers, so that a run can be repeated.</summary>
+  public const string SeedVariable = "GAME_SEED";
+
   /// <summary>Builds the scene and runs it until the title has shown and the game waits for a key.</summary>
   public static void Start()
   {
+    if (int.TryParse(Environment.GetEnvironmentVariable(SeedVariable), out int seed))
+    {
+      UnityEngine.Random.InitState(seed);
+    }
     GameScene.Create();
     Settle();
   }
@@ -52,10 +62,13 @@ public static class Program
     Settle();
   }
 
+  /// <summary>The line printed after each screen.</summary>
+  public const string k_screenEnd = "========";
+
   private static void Print()
   {
-    Console.WriteLine("========");
     Console.Write(ScreenText.Render());
+    Console.WriteLine(k_screenEnd);
     Console.Out.Flush();
   }
 
@@ -68,7 +81,7 @@ public static class Program
   {
     string last = null;
     int still = 0;
-    for (int frame = 0; frame < 20000 && still < 12 && !Application.isQuitting; frame++)
+    for (int frame = 0; frame < k_mostFrames && still < 12 && !Application.isQuitting; frame++)
     {
       Engine.RunFrame(k_frameStep);
       string screen = ScreenText.Render();

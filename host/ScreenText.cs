@@ -7,10 +7,14 @@ using UnityEngine;
 /// Reads what the screen shows as text. Each shown letter of a text area stands where the screen
 /// shows it, at one column a letter's width and one row a line's height; the map's cells, one
 /// character a cell from the ASCII atlas tile that the game set, stand from the map grid's corner.
-/// What is nearer the camera covers what is behind it. Rows with nothing shown are left out.
+/// What is nearer the camera covers what is behind it, and a window over the map hides the map.
+/// Rows with nothing shown are left out.
 /// </summary>
 public static class ScreenText
 {
+  /// <summary>Windows over the map stand nearer the camera than this; the panels beside the map stand at 0 and their letters at -0.1.</summary>
+  public const float k_windowLayer = -0.5f;
+
   private static readonly Dictionary<(int column, int row), (float z, char letter)> m_canvas = new Dictionary<(int, int), (float, char)>();
 
   /// <summary>The world position of a screen column and row.</summary>
@@ -27,8 +31,10 @@ public static class ScreenText
         Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, Character(letter.lastIndexSet));
       }
     }
+    // A window over the map (shown letters nearer the camera than the window layer) covers the map.
     LegoRendererGrid grid = Object.FindObjectOfType<LegoRendererGrid>();
-    if (grid != null && Demon.activeLevel != null && Demon.activeLevel.IsReady() && Demon.player != null)
+    bool covered = m_canvas.Values.Any(cell => cell.z < k_windowLayer && cell.letter != ' ');
+    if (!covered && grid != null && Demon.activeLevel != null && Demon.activeLevel.IsReady() && Demon.player != null)
     {
       Map(grid);
     }

@@ -89,18 +89,11 @@ namespace UnityEngine
       }
     }
 
-    public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+    public static Object FindObjectOfType(Type type) => Scene.ActiveObjectsOfType(type).FirstOrDefault();
 
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-    public static Object[] FindObjectsOfType(Type type)
-    {
-      if (type == typeof(GameObject))
-      {
-        return Scene.ActiveGameObjects().ToArray();
-      }
-      return Scene.ActiveGameObjects().SelectMany(go => go.m_components).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
-    }
+    public static Object[] FindObjectsOfType(Type type) => (Object[])Scene.ActiveObjectsOfType(type).Clone();
   }
 
   public sealed class GameObject : Object
@@ -122,7 +115,11 @@ namespace UnityEngine
     public bool activeSelf => m_activeSelf;
     public bool activeInHierarchy => m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public void SetActive(bool value) => m_activeSelf = value;
+    public void SetActive(bool value)
+    {
+      m_activeSelf = value;
+      Scene.Changed();
+    }
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -131,6 +128,7 @@ namespace UnityEngine
       Component component = (Component)Activator.CreateInstance(type, true);
       component.m_gameObject = this;
       m_components.Add(component);
+      Scene.Changed();
       if (m_awake)
       {
         Scene.SendMessage(component, "Awake");
@@ -204,6 +202,7 @@ namespace UnityEngine
         m_parent = value;
         m_parent?.m_children.Add(this);
         position = worldPosition;
+        Scene.Changed();
         if (gameObject.m_inScene)
         {
           Scene.m_roots.Remove(gameObject);

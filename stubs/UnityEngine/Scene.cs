@@ -29,12 +29,37 @@ namespace UnityEngine
       }
     }
 
-    internal static IEnumerable<GameObject> ActiveGameObjects()
+    /// <summary>Counts the changes to the scene; the lookups below are kept until the next change.</summary>
+    private static int m_version;
+    private static int m_cachedVersion = -1;
+    private static GameObject[] m_activeGameObjects;
+    private static readonly Dictionary<Type, Object[]> m_byType = new Dictionary<Type, Object[]>();
+
+    internal static void Changed() => m_version++;
+
+    internal static GameObject[] ActiveGameObjects()
     {
-      List<GameObject> found = new List<GameObject>();
-      foreach (GameObject root in m_roots.ToArray())
+      if (m_cachedVersion != m_version)
       {
-        Walk(root, go => go.activeInHierarchy, found.Add);
+        List<GameObject> found = new List<GameObject>();
+        foreach (GameObject root in m_roots.ToArray())
+        {
+          Walk(root, go => go.activeInHierarchy, found.Add);
+        }
+        m_activeGameObjects = found.ToArray();
+        m_byType.Clear();
+        m_cachedVersion = m_version;
+      }
+      return m_activeGameObjects;
+    }
+
+    internal static Object[] ActiveObjectsOfType(Type type)
+    {
+      GameObject[] active = ActiveGameObjects();
+      if (!m_byType.TryGetValue(type, out Object[] found))
+      {
+        found = type == typeof(GameObject) ? active : active.SelectMany(go => go.m_components).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
+        m_byType[type] = found;
       }
       return found;
     }
@@ -44,6 +69,7 @@ namespace UnityEngine
     /// <summary>Puts a hierarchy into the scene and sends Awake to each of its components.</summary>
     internal static void Load(GameObject root)
     {
+      Changed();
       if (root.transform.parent == null)
       {
         m_roots.Add(root);
@@ -100,7 +126,8 @@ namespace UnityEngine
     /// <summary>Sends Start to the components that have not had it yet, then Update.</summary>
     internal static void Update()
     {
-      Component[] components = ActiveComponents().ToArray();
+      Component[] components = ActiveObjectsOfType(typeof(Component)).Cast<Component>()
+        .Where(component => FindMessage(component.GetType(), "Start", 0) != null || FindMessage(component.GetType(), "Update", 0) != null).ToArray();
       foreach (Component component in components)
       {
         if (IsRunning(component) && m_started.Add(component))
@@ -130,6 +157,7 @@ namespace UnityEngine
 
     internal static void DestroyComponent(Component component)
     {
+      Changed();
       if (component.gameObject.m_awake)
       {
         SendMessage(component, "OnDestroy");
@@ -145,6 +173,7 @@ namespace UnityEngine
       {
         return;
       }
+      Changed();
       foreach (Transform child in gameObject.transform.m_children.ToArray())
       {
         DestroyGameObject(child.gameObject);

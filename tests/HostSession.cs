@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Xml;
+using Xunit;
+
+/// <summary>
+/// Runs the start command (the host) as a player would: types lines of keys on its standard input
+/// and reads the screen it prints after each. Each session has its own data folder and a fixed seed.
+/// </summary>
+internal sealed class HostSession : IDisposable
+{
+  public const int k_seed = 7;
+
+  private readonly Process m_process;
+  private readonly StringBuilder m_errors = new StringBuilder();
+
+  public string DataFolder { get; }
+
+  /// <summary>The screen printed after the last line typed.</summary>
+  public string Screen { get; private set; }
+
+  public HostSession(string dataFolder = null)
+  {
+    DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+    ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+    {
+      RedirectStandardInput = true,
+      RedirectStandardOutput = true,
+      RedirectStandardError = true,
+    };
+    start.Environment[UnityEngine.Application.DataPathVariable] = DataFolder;
+    start.Environment[Program.SeedVariable] = k_seed.ToString();
+    m_process = Process.Start(start);
+    m_process.ErrorDataReceived += (sender, line) => { lock (m_errors) { m_errors.AppendLine(line.Data); } };
+    m_process.BeginErrorReadLine();
+    Screen = ReadScreen();
+  }
+
+  /// <summary>Types a line of keys and returns the screen that follows.</summary>
+  public string Type(string keys)
+  {
+    m_process.StandardInput.WriteLine(keys);
+    m_process.StandardInput.Flush();
+    Screen = ReadScreen();
+    return Screen;
+  }
+
+  /// <summary>Types a line that ends the program and waits for it to exit.</summary>
+  public void TypeAndExit(string keys)
+  {
+    m_process.StandardInput.WriteLine(keys);
+    m_process.StandardInput.Close();
+    Assert.True(m_process.WaitForExit(60000), "the host did not exit");
+    Assert.Equal(0, m_process.ExitCode);
+  }
+
+  /// <summary>Creates a character through the creation screens (relic, element, ally, sheet, name) and enters the first level.</summary>
+  public string NewGame(string name = "shift+B O B")
+  {
+    Type("A");
+    Type("A");
+    Type("A");
+    Type("Return");
+    Type(name);
+    return Type("Return");
+  }
+
+  private string ReadScreen()
+  {
+    StringBuilder screen = new StringBuilder();
+    Stopwatch waited = Stopwatch.StartNew();
+    string line;
+    while ((line = m_process.StandardOutput.ReadLine()) != Program.k_screenEnd)
+    {
+      Assert.True(line != null, "the host ended: " + screen + Errors());
+      Assert.True(waited.Elapsed < TimeSpan.FromMinutes(2), "no screen came");
+      screen.AppendLine(line);
+    }
+    string errors = Errors();
+    Assert.False(errors.Contains("Exception"), errors);
+    return screen.ToString();
+  }
+
+  private string Errors()
+  {
+    lock (m_errors)
+    {
+      return m_errors.ToString();
+    }
+  }
+
+  /// <summary>The column and row of a character on the screen's map, and the character at an offset from it.</summary>
+  public char MapAt(char centre, int dx, int dy)
+  {
+    string[] lines = Screen.Split('\n');
+    for (int row = 0; row < lines.Length; row++)
+    {
+      int column = lines[row].IndexOf(centre);
+      if (column >= 0)
+      {
+        string target = row - dy >= 0 && row - dy < lines.Length ? lines[row - dy] : string.Empty;
+        return column + dx >= 0 && column + dx < target.Length ? target[column + dx] : ' ';
+      }
+    }
+    throw new InvalidOperationException(centre + " is not on the screen");
+  }
+
+  /// <summary>The positions of the entities in the slot's saved level, by their asset path (Player/Summoner, Character/Imp).</summary>
+  public Dictionary<string, (int x, int y)> SavedPositions(int slot = 1)
+  {
+    string folder = SaveManager.convertedVersionNumber;
+    string saves = Path.Combine(DataFolder, "Save" + folder, slot.ToString());
+    XmlDocument dungeon = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, "Dungeon.xml"));
+    string level = dungeon.GetElementsByTagName("activeLevel")[0].InnerText;
+    XmlDocument data = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, level + "_Data.xml"));
+    Dictionary<string, string> paths = new Dictionary<string, string>();
+    foreach (XmlNode asset in data.GetElementsByTagName("AssetPath"))
+    {
+      paths[asset["pathId"].InnerText] = asset["path"].InnerText;
+    }
+    Dictionary<string, (int, int)> positions = new Dictionary<string, (int, int)>();
+    foreach (XmlNode entity in data.GetElementsByTagName("Entity"))
+    {
+      XmlNode position = entity["position"];
+      if (entity.Attributes["activeInLevel"].Value == "true" && position != null)
+      {
+        positions[paths[entity.Attributes["pathId"].Value]] = (int.Parse(position["x"].InnerText), int.Parse(position["y"].InnerText));
+      }
+    }
+    return positions;
+  }
+
+  public void Dispose()
+  {
+    if (!m_process.HasExited)
+    {
+      m_process.Kill();
+    }
+    m_process.Dispose();
+  }
+}

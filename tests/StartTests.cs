@@ -1,0 +1,163 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>The first jobs, each run from the start command with typed keys.</summary>
+public class StartTests
+{
+  [Fact]
+  public void TitleLeadsToTheSaveSlotsAndAnEmptySlotStartsCreation()
+  {
+    using HostSession first = new HostSession();
+    // With no save at all, slot 1 goes straight to character creation.
+    Assert.Contains("Choose your summoning relic.", first.Screen);
+    first.NewGame();
+    first.Type("shift+Q");
+    first.TypeAndExit("Y");
+
+    using HostSession second = new HostSession(first.DataFolder);
+    Assert.Contains("Choose a save slot to start or resume a game.", second.Screen);
+    Assert.Contains("Bob", second.Screen);
+    Assert.Contains("Choose your summoning relic.", second.Type("B"));
+  }
+
+  [Fact]
+  public void CreationRefusesAShortNameAndEntersTheFirstLevelWithItsDisplays()
+  {
+    using HostSession game = new HostSession();
+    Assert.Contains("Choose your starting element.", game.Type("A"));
+    Assert.Contains("Choose your starting ally.", game.Type("A"));
+    Assert.Contains("Build: Crown/Fire", game.Type("A"));
+    Assert.Contains("What is your summoner's name?", game.Type("Return"));
+    game.Type("shift+B O");
+    Assert.Contains("What is your summoner's name?", game.Type("Return"));
+    game.Type("B");
+    string level = game.Type("Return");
+    Assert.Contains("Welcome to the Tower, Bob!", level);
+    Assert.Contains("Forest", level);
+    Assert.Contains("0 C", level);
+    Assert.Contains(" Bob ", level);
+    Assert.Contains(" Imp ", level);
+    Assert.Contains("@", level);
+  }
+
+  [Fact]
+  public void MovingTakesOpenCellsAndWallsStopIt()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    (string key, int dx, int dy)[] directions = { ("Keypad7", -1, 1), ("UpArrow", 0, 1), ("Keypad9", 1, 1), ("LeftArrow", -1, 0), ("RightArrow", 1, 0), ("Keypad1", -1, -1), ("DownArrow", 0, -1), ("Keypad3", 1, -1) };
+    game.Type("shift+S");
+    (int x, int y) allyStart = game.SavedPositions()["Character/Imp"];
+    int moved = 0;
+    foreach ((string key, int dx, int dy) in directions)
+    {
+      char target = game.MapAt('@', dx, dy);
+      (int x, int y) before = game.SavedPositions()["Player/Summoner"];
+      game.Type(key + " shift+S");
+      (int x, int y) after = game.SavedPositions()["Player/Summoner"];
+      Assert.Equal(target == '#' ? before : (before.x + dx, before.y + dy), after);
+      moved += target == '.' ? 1 : 0;
+    }
+    Assert.True(moved > 0);
+    // Walk left up to a wall, then walk into it.
+    for (int step = 0; step < 50 && game.MapAt('@', -1, 0) != '#'; step++)
+    {
+      game.Type("LeftArrow");
+    }
+    game.Type("shift+S");
+    (int x, int y) atWall = game.SavedPositions()["Player/Summoner"];
+    game.Type("LeftArrow shift+S");
+    Assert.Equal(atWall, game.SavedPositions()["Player/Summoner"]);
+    // The ally takes its turns: it follows the player.
+    Assert.NotEqual(allyStart, game.SavedPositions()["Character/Imp"]);
+
+    (int x, int y) standing = game.SavedPositions()["Player/Summoner"];
+    game.Type("Period Comma shift+S");
+    Assert.Equal(standing, game.SavedPositions()["Player/Summoner"]);
+    Assert.DoesNotContain("Nothing happens", game.Screen);
+  }
+
+  [Fact]
+  public void RestAndAutoExplore()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    Assert.Contains("Your party is already fully rested.", game.Type("R"));
+    Assert.Contains("This level is now fully explored.", game.Type("O"));
+  }
+
+  [Fact]
+  public void MapViewOpensAndCloses()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    Assert.Contains("Exit map view", game.Type("M"));
+    string back = game.Type("Escape");
+    Assert.DoesNotContain("Exit map view", back);
+    Assert.Contains("@", back);
+  }
+
+  [Fact]
+  public void AnOptionChangedHoldsAfterARestart()
+  {
+    using HostSession first = new HostSession();
+    first.NewGame();
+    Assert.Contains("Allow use of Vi keys?             No        [Yes]", first.Type("Minus"));
+    Assert.Contains("Allow use of Vi keys?            [No]        Yes", first.Type("B"));
+    first.Type("Escape");
+    first.Type("shift+Q");
+    first.TypeAndExit("Y");
+
+    using HostSession second = new HostSession(first.DataFolder);
+    second.Type("A");
+    Assert.Contains("Allow use of Vi keys?            [No]        Yes", second.Type("Minus"));
+  }
+
+  [Fact]
+  public void SaveQuitAndContinueBringBackTheLevelPositionAndMessages()
+  {
+    using HostSession first = new HostSession();
+    first.NewGame();
+    first.Type("UpArrow LeftArrow DownArrow RightArrow");
+    Assert.Contains("Your game has been saved.", first.Type("shift+S"));
+    (int x, int y) saved = first.SavedPositions()["Player/Summoner"];
+    Assert.Contains("Save and exit? (Y or N)", first.Type("shift+Q"));
+    first.TypeAndExit("Y");
+
+    using HostSession second = new HostSession(first.DataFolder);
+    string resumed = second.Type("A");
+    Assert.Contains("Your game has been saved.", resumed);
+    Assert.Contains("Forest", resumed);
+    second.Type("shift+S");
+    Assert.Equal(saved, second.SavedPositions()["Player/Summoner"]);
+  }
+
+  [Fact]
+  public void AbandoningTheGameEndsTheRun()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    Assert.Contains("re-enter your", game.Type("ctrl+Q"));
+    game.Type("shift+B O B");
+    string ended = game.Type("Return");
+    Assert.Contains("You quit...", ended);
+    Assert.Contains("0 /  28", ended);
+  }
+
+  [Fact]
+  public void HistoryPartyDumpVersionAndHelp()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    Assert.Contains("Welcome to the Tower, Bob!", game.Type("F12"));
+    Assert.Contains("Escape: Return to game.", game.Screen);
+    game.Type("Escape");
+    Assert.Contains("A record of your current party has been saved.", game.Type("F10"));
+    string records = Path.Combine(game.DataFolder, "Records" + SaveManager.convertedVersionNumber);
+    Assert.Contains("Imp", File.ReadAllText(Directory.GetFiles(records, "Bob_*.txt").Single()));
+    Assert.Contains("This is the 3/2/2020 version", game.Type("shift+BackQuote"));
+    Assert.Contains("-end of file-", game.Type("F1"));
+    Assert.DoesNotContain("-end of file-", game.Type("Escape"));
+  }
+}
