@@ -39,9 +39,11 @@ public static class Content
 
     ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6);
     Build.Add<DamageEffect>(firebolt.gameObject, "m_resistanceType", ResistanceType.Fire);
-    ActiveAbility flameWard = Ability<DirectAbility>("Flame Ward", "m_maxRange", 0);
-    flameWard.gameObject.AddComponent<DefenseUpEffect>();
-    CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", flameWard,
+    ActiveAbility ignite = Ability<AimedAbility>("Ignite", "m_aimingType", AimingType.Status, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 4,
+      "m_areaType", AreaType.Circle, "m_areaMaximum", 1);
+    Build.Add<DamageEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_power", 20);
+    Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 100);
+    CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", ignite,
       "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
 
     Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", new List<Upgrade>());
@@ -49,11 +51,18 @@ public static class Content
     Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
       "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
 
+    Character hound = Monster<SnakePersonality>("Hellhound", 'h', attack, "m_fire", ResistanceLevel.Weak);
+    // The wisp is old but frail and feeble: one kill is worth a level to a new summoner.
+    ActiveAbility touch = Ability<DirectAbility>("Touch", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Impact);
+    Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 4);
+    Character wisp = Monster<WeirdPersonality>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
+    Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 6, "m_startingLevel", 6, "m_healthModifier", -90);
+
     Portal deeper = Portal("Stairs Down", '>', global::Portal.PortalType.DownLevel);
     Portal shallower = Portal("Stairs Up", '<', global::Portal.PortalType.UpLevel);
     MainBranch = Build.Add<Branch>(Build.Object("Dungeon"), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", deeper, "m_branchExit", shallower,
       "m_levelList", Build.List(Level<ForestArchitect>("Forest", wall, floor), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)),
-      "m_characterSpawnTable", Build.List(SpawnTable("Monsters")), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
+      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", hound, wisp)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
   }
 
   /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
@@ -158,8 +167,34 @@ public static class Content
     GameObject gameObject = Build.Object(name);
     T architect = gameObject.AddComponent<T>();
     return Build.Template("Prefabs/Level/" + name, Build.Add<Level>(gameObject, "m_defaultWall", wall, "m_defaultFloor", floor, "m_displayName", name, "m_architect", architect,
-      "m_characterSpawnCount", 0, "m_itemSpawnCount", 0, "m_interactableSpawnCount", 0));
+      "m_characterSpawnCount", 3, "m_itemSpawnCount", 0, "m_interactableSpawnCount", 0));
   }
 
-  private static SpawnTable SpawnTable(string name) => Build.Object(name).AddComponent<SpawnTable>();
+  /// <summary>A spawn table drawing one of its entries (entities or groups), each of the same weight.</summary>
+  private static SpawnTable SpawnTable(string name, params UnityEngine.Object[] contents)
+  {
+    SpawnTableEntry[] entries = Array.ConvertAll(contents, content => content is SpawnGroup group
+      ? new SpawnTableEntry { type = SpawnType.SpawnGroup, spawnGroup = group } : new SpawnTableEntry { type = SpawnType.Entity, entity = (Entity)content });
+    return Build.Add<SpawnTable>(Build.Object(name), "m_contents", entries);
+  }
+
+  /// <summary>A spawn group bringing one of each of its entities together, the first leading.</summary>
+  private static SpawnGroup SpawnGroup(string name, params Entity[] entities)
+  {
+    SpawnGroupEntry[] entries = Array.ConvertAll(entities, entity => new SpawnGroupEntry { type = SpawnType.Entity, entity = entity });
+    return Build.Add<SpawnGroup>(Build.Object(name), "m_contents", entries);
+  }
+
+  /// <summary>A monster of the spawn tables: a character that its AI drives, with its resistances.</summary>
+  private static Character Monster<T>(string name, char letter, ActiveAbility basicAttack, params object[] resistances) where T : Personality
+  {
+    Character monster = Character<Character>(name, letter, basicAttack);
+    Build.Set(monster.GetComponent<Resistances>(), resistances);
+    UnityEngine.Object.DestroyImmediate(monster.GetComponent<FullSightTracker>());
+    monster.gameObject.AddComponent<SimpleSightTracker>();
+    monster.gameObject.AddComponent<AiController>();
+    monster.gameObject.AddComponent<T>();
+    monster.gameObject.AddComponent<DefeatCaptureable>();
+    return monster;
+  }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// shows it, at one column a letter's width and one row a line's height; the map's cells, one
 /// character a cell from the ASCII atlas tile that the game set, stand from the map grid's corner.
 /// What is nearer the camera covers what is behind it, and a window over the map hides the map.
-/// Rows with nothing shown are left out.
+/// Rows where nothing is shown are left out; the map's rows and the log's always show.
 /// </summary>
 public static class ScreenText
 {
@@ -52,11 +52,7 @@ public static class ScreenText
       {
         line[cell.Key.column - left] = cell.Value.letter;
       }
-      string text = new string(line).TrimEnd();
-      if (text.Length > 0)
-      {
-        screen.AppendLine(text);
-      }
+      screen.AppendLine(new string(line).TrimEnd());
     }
     return screen.ToString();
   }
@@ -69,7 +65,10 @@ public static class ScreenText
     }
   }
 
-  /// <summary>The map grid's shown cells, with the shown entity on top of each cell (a character over the rest).</summary>
+  /// <summary>
+  /// The map grid's cells (blank where hidden), with the shown entity on top of each cell (a
+  /// character over the rest) and the shown map widgets over them.
+  /// </summary>
   private static void Map(LegoRendererGrid grid)
   {
     IVector2 size = grid.size;
@@ -82,10 +81,7 @@ public static class ScreenText
       LegoRenderer cell = child.GetComponent<LegoRenderer>();
       if (cell != null)
       {
-        if (cell.GetComponent<Renderer>().enabled)
-        {
-          Draw(left + index % size.x, bottom + index / size.x, child.position.z, Tile(cell.GetComponent<SimpleSprite>()));
-        }
+        Draw(left + index % size.x, bottom + index / size.x, child.position.z, cell.GetComponent<Renderer>().enabled ? Tile(cell.GetComponent<SimpleSprite>()) : ' ');
         index++;
       }
     }
@@ -100,6 +96,23 @@ public static class ScreenText
         {
           Draw(left + x, bottom + y, shown.transform.position.z, Tile(shown.GetComponent<SimpleSprite>()));
         }
+      }
+    }
+    Widgets(left, bottom, size, centre);
+  }
+
+  /// <summary>The map widgets shown over the map: the target cursor, the area and target indicators.</summary>
+  private static void Widgets(int left, int bottom, IVector2 size, IVector2 centre)
+  {
+    foreach (MapWidget widget in Object.FindObjectsOfType(typeof(MapWidget)).Cast<MapWidget>())
+    {
+      int x = widget.position.x - centre.x + size.x / 2;
+      int y = widget.position.y - centre.y + size.y / 2;
+      Renderer renderer = widget.GetComponent<Renderer>();
+      char letter = Tile(widget.GetComponent<SimpleSprite>());
+      if (x >= 0 && y >= 0 && x < size.x && y < size.y && renderer != null && renderer.enabled && letter != ' ')
+      {
+        Draw(left + x, bottom + y, widget.transform.position.z, letter);
       }
     }
   }

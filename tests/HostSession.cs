@@ -92,20 +92,39 @@ internal sealed class HostSession : IDisposable
     }
   }
 
-  /// <summary>The column and row of a character on the screen's map, and the character at an offset from it.</summary>
-  public char MapAt(char centre, int dx, int dy)
+  /// <summary>The map's lines on the screen: below the five lines of the message log, 26 rows of 26 cells.</summary>
+  public string[] Map()
   {
     string[] lines = Screen.Split('\n');
-    for (int row = 0; row < lines.Length; row++)
+    string[] map = new string[26];
+    for (int row = 0; row < map.Length; row++)
     {
-      int column = lines[row].IndexOf(centre);
-      if (column >= 0)
+      string line = 5 + row < lines.Length ? lines[5 + row] : string.Empty;
+      map[row] = line.Substring(0, Math.Min(26, line.Length)).PadRight(26);
+    }
+    return map;
+  }
+
+  /// <summary>Where a character first stands on the map (column, row from the top), if it does.</summary>
+  public (int column, int row)? Find(char shown)
+  {
+    string[] map = Map();
+    for (int row = 0; row < map.Length; row++)
+    {
+      if (map[row].IndexOf(shown) >= 0)
       {
-        string target = row - dy >= 0 && row - dy < lines.Length ? lines[row - dy] : string.Empty;
-        return column + dx >= 0 && column + dx < target.Length ? target[column + dx] : ' ';
+        return (map[row].IndexOf(shown), row);
       }
     }
-    throw new InvalidOperationException(centre + " is not on the screen");
+    return null;
+  }
+
+  /// <summary>The cell of the map at an offset (dy up) from where a character stands.</summary>
+  public char MapAt(char centre, int dx, int dy)
+  {
+    (int column, int row) = Find(centre) ?? throw new InvalidOperationException(centre + " is not on the map");
+    string[] map = Map();
+    return row - dy >= 0 && row - dy < map.Length && column + dx >= 0 && column + dx < 26 ? map[row - dy][column + dx] : ' ';
   }
 
   /// <summary>The positions of the entities in the slot's saved level, by their asset path (Player/Summoner, Character/Imp).</summary>

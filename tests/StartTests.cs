@@ -84,7 +84,12 @@ public class StartTests
     using HostSession game = new HostSession();
     game.NewGame();
     Assert.Contains("Your party is already fully rested.", game.Type("R"));
-    Assert.Contains("This level is now fully explored.", game.Type("O"));
+    game.Type("shift+S");
+    (int x, int y) start = game.SavedPositions()["Player/Summoner"];
+    // Auto-explore walks until the level is explored or an enemy comes in sight.
+    Assert.Matches("fully explored|spotted an enemy", game.Type("O"));
+    game.Type("shift+S");
+    Assert.NotEqual(start, game.SavedPositions()["Player/Summoner"]);
   }
 
   [Fact]

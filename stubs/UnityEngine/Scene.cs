@@ -262,7 +262,7 @@ namespace UnityEngine
           foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
           {
             bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-            if (serialized && !field.IsInitOnly && !field.IsNotSerialized && IsSerializable(field.FieldType))
+            if (serialized && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false) && IsSerializable(field.FieldType))
             {
               list.Add(field);
             }
@@ -285,7 +285,7 @@ namespace UnityEngine
         return IsSerializable(type.GetGenericArguments()[0]);
       }
       return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
-        || (type.IsValueType && type.Namespace == "UnityEngine") || (type.IsSerializable && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type));
+        || (type.IsValueType && type.Namespace == "UnityEngine") || ((type.Attributes & TypeAttributes.Serializable) != 0 && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type));
     }
 
     private static object CopyValue(object value, Type type, Dictionary<Object, Object> map)
