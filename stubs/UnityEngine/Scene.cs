@@ -285,7 +285,7 @@ namespace UnityEngine
         return IsSerializable(type.GetGenericArguments()[0]);
       }
       return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
-        || (type.IsValueType && type.Namespace == "UnityEngine") || ((type.Attributes & TypeAttributes.Serializable) != 0 && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type));
+        || (type.IsValueType && type.Namespace == "UnityEngine") || (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type));
     }
 
     private static object CopyValue(object value, Type type, Dictionary<Object, Object> map)
