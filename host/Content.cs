@@ -42,7 +42,7 @@ public static class Content
     ActiveAbility ignite = Ability<AimedAbility>("Ignite", "m_aimingType", AimingType.Status, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 4,
       "m_areaType", AreaType.Circle, "m_areaMaximum", 1);
     Build.Add<DamageEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_power", 20);
-    Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 100);
+    Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 400, "m_duration", 3);
     CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", ignite,
       "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
 
@@ -56,13 +56,13 @@ public static class Content
     ActiveAbility touch = Ability<DirectAbility>("Touch", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Impact);
     Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 4);
     Character wisp = Monster<WeirdPersonality>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
-    Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 6, "m_startingLevel", 6, "m_healthModifier", -90);
+    Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
 
     Portal deeper = Portal("Stairs Down", '>', global::Portal.PortalType.DownLevel);
     Portal shallower = Portal("Stairs Up", '<', global::Portal.PortalType.UpLevel);
     MainBranch = Build.Add<Branch>(Build.Object("Dungeon"), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", deeper, "m_branchExit", shallower,
       "m_levelList", Build.List(Level<ForestArchitect>("Forest", wall, floor), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)),
-      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", hound, wisp)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
+      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
   }
 
   /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
@@ -107,7 +107,7 @@ public static class Content
       }
       Type abilityType = typeof(Demon).Assembly.GetType(id + "Ability") ?? typeof(PlaceholderAbility);
       ActiveAbility ability = (ActiveAbility)Build.Sprite<TintedSprite>(Build.Object(Spaced(id.ToString())), '*').gameObject.AddComponent(abilityType);
-      Build.Template("Prefabs/Ability/" + ability.name, ability);
+      Build.Template("Prefabs/Ability/" + ability.name, Build.Add(ability, "m_aimingType", AimingType.Neutral));
       Type effectType = typeof(Demon).Assembly.GetType(id + "Effect");
       if (effectType != null && typeof(Effect).IsAssignableFrom(effectType))
       {
@@ -119,6 +119,7 @@ public static class Content
     Build.Set(m_commonAbilities[CommonAbilityId.BasicHalfPass], "m_maxRange", 0, "m_energyCost", 500, "m_ignoreNothingResult", true);
     Build.Add<MoveEffect>(m_commonAbilities[CommonAbilityId.BasicMove].gameObject, "m_allowSwap", true, "m_sourceEffect", true);
     m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
+    Build.Set(m_commonAbilities[CommonAbilityId.Examine], "m_maxRange", SightUtility.k_sightRange, "m_alwaysSafe", true, "m_ignoreNothingResult", true);
   }
 
   private static string Spaced(string name) => System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");

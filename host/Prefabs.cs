@@ -71,10 +71,13 @@ public static class Prefabs
     return listing;
   }
 
-  /// <summary>A character sheet over the map, its text filling the screen below the message log.</summary>
+  /// <summary>
+  /// A character sheet, which the game places at the camera, in the middle of the screen: its
+  /// text fills the screen below the message log.
+  /// </summary>
   public static T Sheet<T>(string name) where T : CharacterSheet
   {
-    GameObject gameObject = Build.Object(name, null, 0, -37, -2);
+    GameObject gameObject = Build.Object(name, null, 0, 0, -2);
     T sheet = gameObject.AddComponent<T>();
     Build.Set(sheet, "m_textArea", Build.Text("Text", gameObject.transform, 78, 32), "m_characterIcon", Build.Icon("CharacterIcon", gameObject.transform),
       "m_statusDisplay", StatusDisplay(gameObject.transform), "m_backgroundMouseReceiver", Build.Receiver("Background", gameObject.transform));
@@ -105,7 +108,7 @@ public static class Prefabs
 
   private static T Viewer<T>(string name) where T : Component
   {
-    GameObject gameObject = Build.Object(name, null, 0, -37, -2);
+    GameObject gameObject = Build.Object(name, null, 0, 0, -2);
     T viewer = gameObject.AddComponent<T>();
     Build.Set(viewer, "m_textArea", Build.Text("Text", gameObject.transform, 78, 32), "m_backgroundMouseReceiver", Build.Receiver("Background", gameObject.transform));
     return viewer;

@@ -53,6 +53,8 @@ public static class Program
     }
     GameScene.Create();
     Settle();
+    // The mouse rests at the middle of the screen, over the player: aiming starts there.
+    Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
   }
 
   /// <summary>Hands one key to the game and runs the frames it takes to answer it.</summary>

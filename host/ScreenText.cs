@@ -15,6 +15,9 @@ public static class ScreenText
   /// <summary>Windows over the map stand nearer the camera than this; the panels beside the map stand at 0 and their letters at -0.1.</summary>
   public const float k_windowLayer = -0.5f;
 
+  /// <summary>The column and row of the middle of the screen, where the camera looks.</summary>
+  public static readonly (int column, int row) k_centre = (42, -20);
+
   private static readonly Dictionary<(int column, int row), (float z, char letter)> m_canvas = new Dictionary<(int, int), (float, char)>();
 
   /// <summary>The world position of a screen column and row.</summary>
@@ -23,11 +26,19 @@ public static class ScreenText
   public static string Render()
   {
     m_canvas.Clear();
+    // The interface stands on the screen as built; what the game places at the camera (sheets,
+    // viewers) stands where it is from the camera.
+    Camera camera = Camera.main;
+    Vector3 view = camera != null ? camera.transform.position : Vector3.zero;
     foreach (TextSprite letter in Object.FindObjectsOfType(typeof(TextSprite)).Cast<TextSprite>())
     {
       if (letter.GetComponent<Renderer>().enabled && letter.transform.parent != null && letter.transform.parent.GetComponent<TextArea>() != null)
       {
         Vector3 position = letter.transform.position;
+        if (camera != null && Root(letter.transform) == Root(camera.transform))
+        {
+          position = position - new Vector3(view.x, view.y, 0) + At(k_centre.column, k_centre.row);
+        }
         Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, Character(letter.lastIndexSet));
       }
     }
@@ -43,7 +54,8 @@ public static class ScreenText
       return string.Empty;
     }
     StringBuilder screen = new StringBuilder();
-    int left = m_canvas.Keys.Min(cell => cell.column);
+    // The screen's left edge is column 0: what stands left of it is off the screen.
+    const int left = 0;
     foreach (IGrouping<int, KeyValuePair<(int column, int row), (float z, char letter)>> row in m_canvas.GroupBy(cell => cell.Key.row).OrderByDescending(row => row.Key))
     {
       char[] line = new char[row.Max(cell => cell.Key.column) - left + 1];
@@ -57,8 +69,21 @@ public static class ScreenText
     return screen.ToString();
   }
 
+  private static Transform Root(Transform transform)
+  {
+    while (transform.parent != null)
+    {
+      transform = transform.parent;
+    }
+    return transform;
+  }
+
   private static void Draw(int column, int row, float z, char letter)
   {
+    if (column < 0)
+    {
+      return;
+    }
     if (!m_canvas.TryGetValue((column, row), out (float z, char letter) drawn) || z <= drawn.z)
     {
       m_canvas[(column, row)] = (z, letter);
@@ -86,6 +111,7 @@ public static class ScreenText
       }
     }
     IVector2 centre = Demon.player.position;
+    HashSet<(int, int)> occupied = new HashSet<(int, int)>();
     for (int y = 0; y < size.y; y++)
     {
       for (int x = 0; x < size.x; x++)
@@ -95,14 +121,18 @@ public static class ScreenText
         if (shown != null)
         {
           Draw(left + x, bottom + y, shown.transform.position.z, Tile(shown.GetComponent<SimpleSprite>()));
+          occupied.Add((x, y));
         }
       }
     }
-    Widgets(left, bottom, size, centre);
+    Widgets(left, bottom, size, centre, occupied);
   }
 
-  /// <summary>The map widgets shown over the map: the target cursor, the area and target indicators.</summary>
-  private static void Widgets(int left, int bottom, IVector2 size, IVector2 centre)
+  /// <summary>
+  /// The map widgets shown over the map: the area and target indicators, and the target cursor,
+  /// which frames a cell and so leaves an entity on it to be read.
+  /// </summary>
+  private static void Widgets(int left, int bottom, IVector2 size, IVector2 centre, HashSet<(int, int)> occupied)
   {
     foreach (MapWidget widget in Object.FindObjectsOfType(typeof(MapWidget)).Cast<MapWidget>())
     {
@@ -110,7 +140,7 @@ public static class ScreenText
       int y = widget.position.y - centre.y + size.y / 2;
       Renderer renderer = widget.GetComponent<Renderer>();
       char letter = Tile(widget.GetComponent<SimpleSprite>());
-      if (x >= 0 && y >= 0 && x < size.x && y < size.y && renderer != null && renderer.enabled && letter != ' ')
+      if (x >= 0 && y >= 0 && x < size.x && y < size.y && renderer != null && renderer.enabled && letter != ' ' && !(widget is TargetCursor && occupied.Contains((x, y))))
       {
         Draw(left + x, bottom + y, widget.transform.position.z, letter);
       }

@@ -127,6 +127,88 @@ internal sealed class HostSession : IDisposable
     return row - dy >= 0 && row - dy < map.Length && column + dx >= 0 && column + dx < 26 ? map[row - dy][column + dx] : ' ';
   }
 
+  private static readonly Dictionary<(int, int), string> k_directions = new Dictionary<(int, int), string>
+  {
+    [(-1, 1)] = "Keypad7", [(0, 1)] = "UpArrow", [(1, 1)] = "Keypad9", [(-1, 0)] = "LeftArrow",
+    [(1, 0)] = "RightArrow", [(-1, -1)] = "Keypad1", [(0, -1)] = "DownArrow", [(1, -1)] = "Keypad3",
+  };
+
+  /// <summary>The direction key from one shown character toward another, going round a wall in the way; null when either is not shown.</summary>
+  public string Toward(char from, char to)
+  {
+    if (Find(from) is not (int column, int row) || Find(to) is not (int toColumn, int toRow))
+    {
+      return null;
+    }
+    int dx = Math.Sign(toColumn - column);
+    int dy = Math.Sign(row - toRow);
+    foreach ((int x, int y) step in new[] { (dx, dy), (dx, 0), (0, dy) })
+    {
+      if (step != (0, 0) && MapAt(from, step.x, step.y) != '#')
+      {
+        return k_directions[step];
+      }
+    }
+    return k_directions[(dx, dy)];
+  }
+
+  /// <summary>Answers a waiting -next- prompt; true when there was one.</summary>
+  public bool Acknowledge()
+  {
+    if (Screen.Contains("-next-") || Screen.Contains("-more-"))
+    {
+      Type("Return");
+      return true;
+    }
+    return false;
+  }
+
+  /// <summary>Auto-explores, or waits while an enemy is near, until one of the characters is shown on the map.</summary>
+  public void ExploreUntilSeen(string shown)
+  {
+    for (int step = 0; step < 300; step++)
+    {
+      if (Acknowledge())
+      {
+        continue;
+      }
+      foreach (char target in shown)
+      {
+        if (Find(target) != null)
+        {
+          return;
+        }
+      }
+      string screen = Type("O");
+      if (screen.Contains("cannot auto-explore") || screen.Contains("fully explored"))
+      {
+        Type("Period");
+      }
+    }
+    throw new InvalidOperationException("none of " + shown + " came in sight");
+  }
+
+  /// <summary>Walks into a shown monster (bump-attacking it), exploring while none is shown, until the screen says the text.</summary>
+  public void Hunt(char monster, string until)
+  {
+    for (int step = 0; step < 300 && !Screen.Contains(until); step++)
+    {
+      if (!Acknowledge())
+      {
+        string key = Toward('@', monster);
+        if (key == null)
+        {
+          ExploreUntilSeen(monster.ToString());
+        }
+        else
+        {
+          Type(key);
+        }
+      }
+    }
+    Assert.Contains(until, Screen);
+  }
+
   /// <summary>The positions of the entities in the slot's saved level, by their asset path (Player/Summoner, Character/Imp).</summary>
   public Dictionary<string, (int x, int y)> SavedPositions(int slot = 1)
   {
