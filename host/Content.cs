@@ -54,7 +54,7 @@ public static class Content
     Character hound = Monster<SnakePersonality>("Hellhound", 'h', attack, "m_fire", ResistanceLevel.Weak);
     // The wisp is old but frail and feeble: one kill is worth a level to a new summoner.
     ActiveAbility touch = Ability<DirectAbility>("Touch", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Impact);
-    Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 4);
+    Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 0);
     Character wisp = Monster<WeirdPersonality>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
     Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
 
