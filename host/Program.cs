@@ -11,6 +11,9 @@ public static class Program
   /// <summary>One frame's step: the game runs at 60 frames a second.</summary>
   public const float k_frameStep = 1f / 60f;
 
+  /// <summary>Frames run after a request to the server ends: the game shows its answer after 0.75 s.</summary>
+  public const int k_afterRequest = 60;
+
   /// <summary>The most frames run for one key: a minute of the game's time.</summary>
   public const int k_mostFrames = 3600;
 
@@ -76,18 +79,22 @@ public static class Program
 
   /// <summary>
   /// Runs frames until the game is idle: something waits for keys, no key is waiting, no level is
-  /// being built, and the screen has not changed for a few frames (fewer than a text cursor's
-  /// blink).
+  /// being built, no request to the server went on within the last second, and the screen has not
+  /// changed for a few frames (fewer than a text cursor's blink).
   /// </summary>
   public static void Settle()
   {
     string last = null;
     int still = 0;
+    int requests = Engine.RequestsMade;
+    int sinceRequest = k_afterRequest;
     for (int frame = 0; frame < k_mostFrames && still < 12 && !Application.isQuitting; frame++)
     {
       Engine.RunFrame(k_frameStep);
       string screen = ScreenText.Render();
-      bool busy = InputManager.TopInputRequester() == null || !InputManager.NoInputEvents() || (Demon.activeLevel != null && !Demon.activeLevel.IsReady());
+      sinceRequest = Engine.RequestsInFlight || Engine.RequestsMade != requests ? 0 : sinceRequest + 1;
+      requests = Engine.RequestsMade;
+      bool busy = InputManager.TopInputRequester() == null || !InputManager.NoInputEvents() || (Demon.activeLevel != null && !Demon.activeLevel.IsReady()) || sinceRequest < k_afterRequest;
       still = screen == last && !busy ? still + 1 : 0;
       last = screen;
     }

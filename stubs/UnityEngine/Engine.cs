@@ -2,6 +2,7 @@
 // program: load a built hierarchy into the scene, queue input events, run a frame, quit.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -11,6 +12,12 @@ namespace UnityEngine
 
     /// <summary>Puts a hierarchy that the host built into the scene, as a scene load does, and sends Awake.</summary>
     public static void Load(GameObject root) => Scene.Load(root);
+
+    /// <summary>Whether some web request (WWW) has not finished yet.</summary>
+    public static bool RequestsInFlight => Volatile.Read(ref WWW.m_inFlight) > 0;
+
+    /// <summary>How many web requests (WWW) were made since the start.</summary>
+    public static int RequestsMade => Volatile.Read(ref WWW.m_made);
 
     /// <summary>Queues an input event for the next frame's OnGUI.</summary>
     public static void QueueEvent(Event inputEvent) => m_events.Enqueue(inputEvent);

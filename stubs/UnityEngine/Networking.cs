@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -55,8 +56,14 @@ namespace UnityEngine
       return server.TrimEnd('/') + uri.PathAndQuery;
     }
 
+    /// <summary>How many requests have not finished yet, and how many were ever made.</summary>
+    internal static int m_inFlight;
+    internal static int m_made;
+
     private static async Task<(string, string)> Send(Func<Task<HttpResponseMessage>> request)
     {
+      Interlocked.Increment(ref m_inFlight);
+      Interlocked.Increment(ref m_made);
       try
       {
         using HttpResponseMessage response = await request();
@@ -66,6 +73,10 @@ namespace UnityEngine
       catch (Exception exception)
       {
         return (string.Empty, exception.Message);
+      }
+      finally
+      {
+        Interlocked.Decrement(ref m_inFlight);
       }
     }
   }
