@@ -1,0 +1,77 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+/// <summary>The game's server requests, from the start command, against the server stand-in.</summary>
+public class OnlineTests
+{
+  private static int FreePort()
+  {
+    TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    listener.Start();
+    int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+    listener.Stop();
+    return port;
+  }
+
+  [Fact]
+  public void HighScoresAndGhostStatsComeFromTheServerAndAFailedRequestCanBeRetriedOrDropped()
+  {
+    using (GameServer server = new GameServer(FreePort()))
+    using (HostSession game = new HostSession(serverUrl: server.Url))
+    {
+      using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+      {
+        // An earlier run's score, posted as the game posts one.
+        client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+        {
+          ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Tower", ["version"] = "3/1/2020", ["ghostId"] = "-1",
+          ["hauntedFloor"] = "Dungeon_2", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Crown\" />",
+        })).Wait();
+      }
+      game.NewGame();
+      Assert.Matches(@"1\s+Player\s+12\s+1\s+Tower", game.Type("Backslash"));
+      game.Type("Escape");
+      Assert.Contains("Press Enter or Escape to exit.", game.Type("shift+Backslash"));
+      game.Type("Escape");
+    }
+
+    // No server answers at this address: the request fails.
+    using (HostSession offline = new HostSession(serverUrl: "http://127.0.0.1:" + FreePort()))
+    {
+      offline.NewGame();
+      Assert.Contains("Could not connect to server!", offline.Type("Backslash"));
+      Assert.Contains("Could not connect to server!", offline.Type("Return"));
+      Assert.DoesNotContain("Could not connect to server!", offline.Type("Escape"));
+      // With online features off, no request is made at all.
+      offline.Type("Minus");
+      offline.Type("A");
+      offline.Type("Escape");
+      Assert.Contains("not available when online features are disabled", offline.Type("Backslash"));
+    }
+  }
+
+  [Fact]
+  public void AtGameOverTheScoreIsPostedAndItsRankShownInTheHighScores()
+  {
+    using GameServer server = new GameServer(FreePort());
+    using HostSession game = new HostSession(serverUrl: server.Url);
+    game.NewGame();
+    game.Hunt('w', "You reach Level 2!");
+    game.Hunt('h', "You kill the hellhound");
+    while (game.Acknowledge())
+    {
+    }
+    game.Type("ctrl+Q");
+    game.Type("shift+B O B");
+    game.Type("Return");
+    for (int key = 0; key < 12 && !game.Screen.Contains("Rank    Name"); key++)
+    {
+      game.Type("Escape");
+    }
+    Assert.Contains("Rank    Name         Score", game.Screen);
+    // The new score is marked in the list.
+    Assert.Matches(@"\*1\s+Bob\s+[1-9]", game.Screen);
+  }
+}
