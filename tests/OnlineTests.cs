@@ -16,7 +16,7 @@ public class OnlineTests
   }
 
   [Fact]
-  public void HighScoresAndGhostStatsComeFromTheServerAndAFailedRequestCanBeRetriedOrDropped()
+  public async System.Threading.Tasks.Task HighScoresAndGhostStatsComeFromTheServerAndAFailedRequestCanBeRetriedOrDropped()
   {
     using (GameServer server = new GameServer(FreePort()))
     using (HostSession game = new HostSession(serverUrl: server.Url))
@@ -24,11 +24,11 @@ public class OnlineTests
       using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
       {
         // An earlier run's score, posted as the game posts one.
-        client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+        await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
         {
           ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Tower", ["version"] = "3/1/2020", ["ghostId"] = "-1",
           ["hauntedFloor"] = "Dungeon_2", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Crown\" />",
-        })).Wait();
+        }));
       }
       game.NewGame();
       Assert.Matches(@"1\s+Player\s+12\s+1\s+Tower", game.Type("Backslash"));
