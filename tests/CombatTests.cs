@@ -10,15 +10,9 @@ public class CombatTests
     using HostSession game = new HostSession();
     game.NewGame();
     game.Type("shift+S");
-    Assert.Contains(game.SavedPositions().Keys, path => path == "Character/Hellhound" || path == "Character/Wisp");
+    Assert.Contains(game.SavedEntities(), entity => entity.path == "Character/Hellhound" || entity.path == "Character/Wisp");
     game.ExploreUntilSeen("hw");
-    for (int turn = 0; turn < 30 && !game.Screen.Contains(" hits "); turn++)
-    {
-      if (!game.Acknowledge())
-      {
-        game.Type("Period");
-      }
-    }
+    game.PassUntil("The (hellhound|wisp) hits");
     Assert.Matches("The (hellhound|wisp) hits", game.Screen);
   }
 
@@ -28,14 +22,15 @@ public class CombatTests
     using HostSession game = new HostSession();
     game.NewGame();
     game.Type("shift+S");
-    int wisps = game.SavedPositions().Keys.Count(path => path == "Character/Wisp");
+    int wisps = game.SavedEntities().Count(entity => entity.path == "Character/Wisp");
     game.Hunt('w', "You reach Level 2!");
     game.Acknowledge();
     Assert.Contains(" 2 Bob ", game.Screen);
     Assert.Contains("You kill the wisp!!", game.Type("F12"));
     game.Type("Escape");
     game.Type("shift+S");
-    Assert.True(game.SavedPositions().Keys.Count(path => path == "Character/Wisp") < wisps || wisps == 1);
+    // The dead wisp has left the level.
+    Assert.Equal(wisps - 1, game.SavedEntities().Count(entity => entity.path == "Character/Wisp"));
   }
 
   [Fact]
@@ -62,13 +57,7 @@ public class CombatTests
     string hit = game.Type("Return");
     Assert.Contains("It's super effective!", hit);
     Assert.Contains("The hellhound is set on fire!", hit);
-    for (int turn = 0; turn < 10 && !game.Screen.Contains("no longer on fire") && !game.Screen.Contains("kill the hellhound"); turn++)
-    {
-      if (!game.Acknowledge())
-      {
-        game.Type("Period");
-      }
-    }
+    game.PassUntil("The hellhound is no longer on fire|kill the hellhound");
     Assert.Matches("The hellhound is no longer on fire|kill the hellhound", game.Screen);
   }
 
@@ -78,19 +67,11 @@ public class CombatTests
     using HostSession game = new HostSession();
     game.NewGame();
     game.ExploreUntilSeen("h");
-    (int x, int y) = game.Find('@').Value;
-    (int column, int row) = game.Find('h').Value;
+    (int column, int row) player = game.Find('@').Value;
+    (int column, int row) monster = game.Find('h').Value;
     Assert.Contains("Using Examine...", game.Type("X"));
     // Aiming starts on the player: step the cursor over to the monster.
-    System.Collections.Generic.List<string> steps = new System.Collections.Generic.List<string>();
-    while ((x, y) != (column, row))
-    {
-      (int dx, int dy) = (System.Math.Sign(column - x), System.Math.Sign(row - y));
-      steps.Add(new System.Collections.Generic.Dictionary<(int, int), string> { [(-1, -1)] = "Keypad7", [(0, -1)] = "UpArrow", [(1, -1)] = "Keypad9", [(-1, 0)] = "LeftArrow",
-        [(1, 0)] = "RightArrow", [(-1, 1)] = "Keypad1", [(0, 1)] = "DownArrow", [(1, 1)] = "Keypad3" }[(dx, dy)]);
-      (x, y) = (x + dx, y + dy);
-    }
-    game.Type(string.Join(" ", steps));
+    game.Type(HostSession.Steps(player, monster));
     string sheet = game.Type("Return");
     Assert.Contains("Hellhound", sheet);
     Assert.Contains("Weak  : Fire", sheet);

@@ -153,6 +153,32 @@ internal sealed class HostSession : IDisposable
     return k_directions[(dx, dy)];
   }
 
+  /// <summary>The direction keys that step a cursor from one cell of the map to another (columns, rows from the top).</summary>
+  public static string Steps((int column, int row) from, (int column, int row) to)
+  {
+    List<string> steps = new List<string>();
+    while (from != to)
+    {
+      (int dx, int dy) = (Math.Sign(to.column - from.column), Math.Sign(from.row - to.row));
+      steps.Add(k_directions[(dx, dy)]);
+      from = (from.column + dx, from.row - dy);
+    }
+    return string.Join(" ", steps);
+  }
+
+  /// <summary>Passes turns, answering -next- prompts, until the screen matches the pattern (or 30 turns went by).</summary>
+  public string PassUntil(string pattern)
+  {
+    for (int turn = 0; turn < 30 && !System.Text.RegularExpressions.Regex.IsMatch(Screen, pattern); turn++)
+    {
+      if (!Acknowledge())
+      {
+        Type("Period");
+      }
+    }
+    return Screen;
+  }
+
   /// <summary>Answers a waiting -next- prompt; true when there was one.</summary>
   public bool Acknowledge()
   {
@@ -210,11 +236,10 @@ internal sealed class HostSession : IDisposable
     Assert.Contains(until, Screen);
   }
 
-  /// <summary>The positions of the entities in the slot's saved level, by their asset path (Player/Summoner, Character/Imp).</summary>
-  public Dictionary<string, (int x, int y)> SavedPositions(int slot = 1)
+  /// <summary>The entities placed in the slot's saved level: each one's asset path (Player/Summoner, Character/Imp) and position.</summary>
+  public List<(string path, int x, int y)> SavedEntities(int slot = 1)
   {
-    string folder = SaveManager.convertedVersionNumber;
-    string saves = Path.Combine(DataFolder, "Save" + folder, slot.ToString());
+    string saves = Path.Combine(DataFolder, "Save" + SaveManager.convertedVersionNumber, slot.ToString());
     XmlDocument dungeon = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, "Dungeon.xml"));
     string level = dungeon.GetElementsByTagName("activeLevel")[0].InnerText;
     XmlDocument data = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, level + "_Data.xml"));
@@ -223,14 +248,25 @@ internal sealed class HostSession : IDisposable
     {
       paths[asset["pathId"].InnerText] = asset["path"].InnerText;
     }
-    Dictionary<string, (int, int)> positions = new Dictionary<string, (int, int)>();
+    List<(string, int, int)> entities = new List<(string, int, int)>();
     foreach (XmlNode entity in data.GetElementsByTagName("Entity"))
     {
       XmlNode position = entity["position"];
       if (entity.Attributes["activeInLevel"].Value == "true" && position != null)
       {
-        positions[paths[entity.Attributes["pathId"].Value]] = (int.Parse(position["x"].InnerText), int.Parse(position["y"].InnerText));
+        entities.Add((paths[entity.Attributes["pathId"].Value], int.Parse(position["x"].InnerText), int.Parse(position["y"].InnerText)));
       }
+    }
+    return entities;
+  }
+
+  /// <summary>The positions of the saved level's entities by asset path (the last of each).</summary>
+  public Dictionary<string, (int x, int y)> SavedPositions(int slot = 1)
+  {
+    Dictionary<string, (int, int)> positions = new Dictionary<string, (int, int)>();
+    foreach ((string path, int x, int y) in SavedEntities(slot))
+    {
+      positions[path] = (x, y);
     }
     return positions;
   }
