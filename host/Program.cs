@@ -21,6 +21,8 @@ public static class Program
   {
     Start();
     Print();
+    Settle();
+    Print();
     string line;
     while (!Application.isQuitting && (line = Console.ReadLine()) != null)
     {
@@ -47,7 +49,7 @@ public static class Program
   /// <summary>The environment variable that seeds the game's random numbers, so that a run can be repeated.</summary>
   public const string SeedVariable = "GAME_SEED";
 
-  /// <summary>Builds the scene and runs it until the title has shown and the game waits for a key.</summary>
+  /// <summary>Builds the scene and runs it until the title shows.</summary>
   public static void Start()
   {
     if (int.TryParse(Environment.GetEnvironmentVariable(SeedVariable), out int seed))
@@ -55,7 +57,10 @@ public static class Program
       UnityEngine.Random.InitState(seed);
     }
     GameScene.Create();
-    Settle();
+    for (int frame = 0; frame < k_mostFrames && ScreenText.Render().Trim().Length == 0; frame++)
+    {
+      Engine.RunFrame(k_frameStep);
+    }
     // The mouse rests at the middle of the screen, over the player: aiming starts there.
     Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
   }

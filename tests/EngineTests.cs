@@ -15,6 +15,7 @@ public class EngineTests
   static EngineTests()
   {
     Program.Start();
+    Program.Settle();
   }
 
   private static void KeyUp(KeyCode key)

@@ -37,8 +37,12 @@ internal sealed class HostSession : IDisposable
     m_process = Process.Start(start);
     m_process.ErrorDataReceived += (sender, line) => { lock (m_errors) { m_errors.AppendLine(line.Data); } };
     m_process.BeginErrorReadLine();
+    Title = ReadScreen();
     Screen = ReadScreen();
   }
+
+  /// <summary>The screen printed first, while the title shows.</summary>
+  public string Title { get; }
 
   /// <summary>Types a line of keys and returns the screen that follows.</summary>
   public string Type(string keys)

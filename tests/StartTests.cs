@@ -9,6 +9,7 @@ public class StartTests
   public void TitleLeadsToTheSaveSlotsAndAnEmptySlotStartsCreation()
   {
     using HostSession first = new HostSession();
+    Assert.Contains("Demon", first.Title);
     // With no save at all, slot 1 goes straight to character creation.
     Assert.Contains("Choose your summoning relic.", first.Screen);
     first.NewGame();
