@@ -64,7 +64,6 @@ namespace UnityEngine
       return found;
     }
 
-    internal static IEnumerable<Component> ActiveComponents() => ActiveGameObjects().SelectMany(go => go.m_components.ToArray());
 
     /// <summary>Puts a hierarchy into the scene and sends Awake to each of its components.</summary>
     internal static void Load(GameObject root)
@@ -146,7 +145,7 @@ namespace UnityEngine
 
     internal static void Broadcast(string message, params object[] arguments)
     {
-      foreach (Component component in ActiveComponents().ToArray())
+      foreach (Component component in ActiveObjectsOfType(typeof(Component)).Cast<Component>().ToArray())
       {
         if (IsRunning(component))
         {
