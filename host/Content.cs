@@ -58,11 +58,23 @@ public static class Content
     Character wisp = Monster<WeirdPersonality>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
     Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
 
-    Portal deeper = Portal("Stairs Down", '>', global::Portal.PortalType.DownLevel);
-    Portal shallower = Portal("Stairs Up", '<', global::Portal.PortalType.UpLevel);
+    // A relic wraith: the ghost of an earlier run, shaped by its ghost data when it is fetched.
+    RelicWraith wraith = Character<RelicWraith>("Crown Wraith", 'W', attack, "m_upgrades", new List<Upgrade>());
+    wraith.gameObject.AddComponent<AiController>();
+    wraith.gameObject.AddComponent<SnakePersonality>();
+
+    ActiveAbility salve = Ability<DirectAbility>("Salve", "m_aimingType", AimingType.Neutral, "m_resistanceType", ResistanceType.Body, "m_maxRange", 1);
+    salve.gameObject.AddComponent<HealEffect>();
+    ActiveAbility haunt = Ability<DirectAbility>("Haunt", "m_aimingType", AimingType.Neutral, "m_maxRange", 0, "m_ignoreNothingResult", true);
+    Build.Add<SpawnRelicWraithEffect>(haunt.gameObject, "m_sourceEffect", true);
+    SpawnTable items = SpawnTable("Items", Thing<Consumable>("Healing Salve", '!', "m_onUseAbility", salve, "m_description", "Heals a wound."),
+      Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 10));
+
+    Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
+    Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
     MainBranch = Build.Add<Branch>(Build.Object("Dungeon"), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", deeper, "m_branchExit", shallower,
       "m_levelList", Build.List(Level<ForestArchitect>("Forest", wall, floor), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)),
-      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(SpawnTable("Items")));
+      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(items));
   }
 
   /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
@@ -156,11 +168,12 @@ public static class Content
     return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, character);
   }
 
-  private static Portal Portal(string name, char letter, Portal.PortalType type)
+  /// <summary>A template of an entity that shows one tile, registered by its runtime type.</summary>
+  private static T Thing<T>(string name, char letter, params object[] fields) where T : Entity
   {
     GameObject gameObject = Build.Object(name);
     Build.Sprite<TintedSprite>(gameObject, letter);
-    return Build.Template("Prefabs/Portal/" + name, Build.Add<Portal>(gameObject, "m_portalType", type));
+    return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, Build.Add<T>(gameObject, fields));
   }
 
   private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor) where T : Architect
@@ -168,7 +181,7 @@ public static class Content
     GameObject gameObject = Build.Object(name);
     T architect = gameObject.AddComponent<T>();
     return Build.Template("Prefabs/Level/" + name, Build.Add<Level>(gameObject, "m_defaultWall", wall, "m_defaultFloor", floor, "m_displayName", name, "m_architect", architect,
-      "m_characterSpawnCount", 3, "m_itemSpawnCount", 0, "m_interactableSpawnCount", 0));
+      "m_characterSpawnCount", 3, "m_itemSpawnCount", 4, "m_interactableSpawnCount", 0));
   }
 
   /// <summary>A spawn table drawing one of its entries (entities or groups), each of the same weight.</summary>

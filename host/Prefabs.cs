@@ -49,7 +49,8 @@ public static class Prefabs
     Build.Template("Prefabs/UI/Entity/FactionIndicator", Build.Sprite<TintedSprite>(Build.Object("FactionIndicator")).gameObject.AddComponent<FactionIndicator>());
     Build.Template("Prefabs/UI/Entity/RankIndicator", Build.Sprite<SimpleSprite>(Build.Object("RankIndicator")).gameObject.AddComponent<RankIndicator>());
     Build.Template("Prefabs/UI/Entity/StatusDisplay", Build.Sprite<SimpleSprite>(Build.Object("StatusDisplay")));
-    Build.Template("Prefabs/UI/Entity/CaptureTargetIndicator", Build.Sprite<SimpleSprite>(Build.Object("CaptureTargetIndicator")).gameObject.AddComponent<CaptureTargetIndicator>());
+    SimpleSprite captureSprite = Build.Sprite<SimpleSprite>(Build.Object("CaptureTargetIndicator"));
+    Build.Template("Prefabs/UI/Entity/CaptureTargetIndicator", Build.Add<CaptureTargetIndicator>(captureSprite.gameObject, "m_simpleSprite", captureSprite));
   }
 
   /// <summary>

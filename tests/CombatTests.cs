@@ -23,7 +23,7 @@ public class CombatTests
     game.NewGame();
     game.Type("shift+S");
     int wisps = game.SavedEntities().Count(entity => entity.path == "Character/Wisp");
-    game.Hunt('w', "You reach Level 2!");
+    game.Hunt("w", "You reach Level 2!");
     game.Acknowledge();
     Assert.Contains(" 2 Bob ", game.Screen);
     Assert.Contains("You kill the wisp!!", game.Type("F12"));
@@ -50,10 +50,7 @@ public class CombatTests
     game.Type(string.Join(" ", Enumerable.Repeat("UpArrow", 8)));
     Assert.Matches("invalid|not going to hit", game.Type("Return"));
     game.Type("N");
-    for (int step = 0; step < 20 && game.Find('+') != game.Find('h') && game.Find('+') != null; step++)
-    {
-      game.Type(game.Toward('+', 'h'));
-    }
+    game.Type(HostSession.Steps(game.Find('+').Value, game.Find('h').Value));
     string hit = game.Type("Return");
     Assert.Contains("It's super effective!", hit);
     Assert.Contains("The hellhound is set on fire!", hit);

@@ -210,26 +210,36 @@ internal sealed class HostSession : IDisposable
           return;
         }
       }
-      string screen = Type("O");
-      if (screen.Contains("cannot auto-explore") || screen.Contains("fully explored"))
-      {
-        Type("Period");
-      }
+      Explore();
     }
     throw new InvalidOperationException("none of " + shown + " came in sight");
   }
 
+  /// <summary>One step of auto-exploring, or a turn passed when it is refused or done.</summary>
+  private void Explore()
+  {
+    string screen = Type("O");
+    if (screen.Contains("cannot auto-explore") || screen.Contains("fully explored"))
+    {
+      Type("Period");
+    }
+  }
+
   /// <summary>Walks into a shown monster (bump-attacking it), exploring while none is shown, until the screen says the text.</summary>
-  public void Hunt(char monster, string until)
+  public void Hunt(string monsters, string until)
   {
     for (int step = 0; step < 300 && !Screen.Contains(until); step++)
     {
       if (!Acknowledge())
       {
-        string key = Toward('@', monster);
+        string key = null;
+        foreach (char monster in monsters)
+        {
+          key ??= Toward('@', monster);
+        }
         if (key == null)
         {
-          ExploreUntilSeen(monster.ToString());
+          Explore();
         }
         else
         {

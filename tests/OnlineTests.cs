@@ -58,8 +58,8 @@ public class OnlineTests
     using GameServer server = new GameServer(FreePort());
     using HostSession game = new HostSession(serverUrl: server.Url);
     game.NewGame();
-    game.Hunt('w', "You reach Level 2!");
-    game.Hunt('h', "You kill the hellhound");
+    game.Hunt("w", "You reach Level 2!");
+    game.Hunt("h", "You kill the hellhound");
     while (game.Acknowledge())
     {
     }
@@ -73,5 +73,55 @@ public class OnlineTests
     Assert.Contains("Rank    Name         Score", game.Screen);
     // The new score is marked in the list.
     Assert.Matches(@"\*1\s+Bob\s+[1-9]", game.Screen);
+  }
+
+  /// <summary>Finds grave dust in the first level and uses it, answering a failed server request with Escape.</summary>
+  private static string UseGraveDust(HostSession game)
+  {
+    game.NewGame();
+    game.Hunt("hw", "You pick up the grave dust.");
+    while (game.Acknowledge())
+    {
+    }
+    game.Type("I");
+    game.Type(game.Screen.Contains("Healing salve") ? "B" : "A");
+    game.Type("Return");
+    for (int key = 0; key < 6 && !game.Screen.Contains("relic wraith appears") && !game.Screen.Contains("passes after a moment"); key++)
+    {
+      game.Type(game.Screen.Contains("Could not connect") ? "Escape" : "Return");
+    }
+    return game.Screen;
+  }
+
+  [Fact]
+  public async System.Threading.Tasks.Task ARelicWraithComesFromAGhostOnTheServerOrInTheOfflineGhostFile()
+  {
+    using (GameServer server = new GameServer(FreePort()))
+    using (HostSession game = new HostSession(serverUrl: server.Url))
+    {
+      using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+      {
+        await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+        {
+          ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Forest", ["version"] = "3/1/2020", ["ghostId"] = "-1",
+          ["hauntedFloor"] = "Forest", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Crown Wraith\" floor=\"Forest\" level=\"10\" />",
+        }));
+      }
+      Assert.Contains("A foreign relic wraith appears!", UseGraveDust(game));
+      Assert.NotNull(game.Find('W'));
+    }
+
+    // An earlier run's ghost in the offline file, and no server.
+    string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+    string records = System.IO.Path.Combine(dataFolder, "Records" + SaveManager.convertedVersionNumber);
+    System.IO.Directory.CreateDirectory(records);
+    System.Xml.XmlDocument ghosts = new System.Xml.XmlDocument();
+    ghosts.LoadXml("<Ghosts><ghostData name=\"Ann\" relicWraithType=\"Crown Wraith\" floor=\"Forest\" level=\"10\" /></Ghosts>");
+    XmlUtility.SaveXmlDocumentAsBinary(System.IO.Path.Combine(records, "YourGhosts.xml"), ghosts);
+    using (HostSession offline = new HostSession(dataFolder))
+    {
+      Assert.Contains("A relic wraith appears!", UseGraveDust(offline));
+      Assert.Contains("Ann appears out of nowhere!", offline.Screen);
+    }
   }
 }

@@ -34,10 +34,11 @@ public class StartTests
     Assert.Contains("What is your summoner's name?", game.Type("Return"));
     game.Type("B");
     string level = game.Type("Return");
-    Assert.Contains("Welcome to the Tower, Bob!", level);
     Assert.Contains("Forest", level);
     Assert.Contains("0 C", level);
     Assert.Contains(" Bob ", level);
+    // The message history (F12) holds the welcome.
+    Assert.Contains("Welcome to the Tower, Bob!", game.Type("F12"));
     Assert.Contains(" Imp ", level);
     Assert.Contains("@", level);
   }
@@ -87,8 +88,8 @@ public class StartTests
     Assert.Contains("Your party is already fully rested.", game.Type("R"));
     game.Type("shift+S");
     (int x, int y) start = game.SavedPositions()["Player/Summoner"];
-    // Auto-explore walks until the level is explored or an enemy comes in sight.
-    Assert.Matches("fully explored|spotted an enemy", game.Type("O"));
+    // Auto-explore walks until the level is explored, an enemy comes in sight or an item is picked up.
+    Assert.Matches("fully explored|spotted an enemy|You pick up", game.Type("O"));
     game.Type("shift+S");
     Assert.NotEqual(start, game.SavedPositions()["Player/Summoner"]);
   }
