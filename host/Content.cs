@@ -72,9 +72,17 @@ public static class Content
 
     Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
     Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
-    MainBranch = Build.Add<Branch>(Build.Object("Dungeon"), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", deeper, "m_branchExit", shallower,
-      "m_levelList", Build.List(Level<ForestArchitect>("Forest", wall, floor), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)),
-      "m_characterSpawnTable", Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp)), "m_itemSpawnTable", Build.List(items));
+    // Monsters and items lie on the first floor only; a side branch opens on the second floor and
+    // the victory portal on the third.
+    List<SpawnTable> monsters = Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp));
+    Portal exit = Thing<Portal>("Crypt Exit", 'E', "m_portalType", Portal.PortalType.OutOfBranch);
+    Branch crypt = Branch("Crypt", deeper, shallower, Thing<Portal>("Crypt Gate", 'O', "m_portalType", Portal.PortalType.IntoBranch), exit,
+      Build.List(Level<AnomalyArchitect>("Crypt", wall, floor)), monsters, items);
+    Branch sanctum = Branch("Sanctum", deeper, shallower, Thing<Portal>("Victory Gate", 'V', "m_portalType", Portal.PortalType.IntoBranch, "m_victoryPortal", true), exit,
+      Build.List(Level<AnomalyArchitect>("Sanctum", wall, floor)), monsters, items);
+    MainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
+      Build.List(Level<ForestArchitect>("Forest", wall, floor, 3, 4), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)), monsters, items);
+    Build.Set(MainBranch, "m_branchSets", Build.List(BranchSet(crypt, 2), BranchSet(sanctum, 3)));
   }
 
   /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
@@ -176,12 +184,28 @@ public static class Content
     return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, Build.Add<T>(gameObject, fields));
   }
 
-  private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor) where T : Architect
+  private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor, int monsters = 0, int items = 0) where T : Architect
   {
     GameObject gameObject = Build.Object(name);
     T architect = gameObject.AddComponent<T>();
     return Build.Template("Prefabs/Level/" + name, Build.Add<Level>(gameObject, "m_defaultWall", wall, "m_defaultFloor", floor, "m_displayName", name, "m_architect", architect,
-      "m_characterSpawnCount", 3, "m_itemSpawnCount", 4, "m_interactableSpawnCount", 0));
+      "m_characterSpawnCount", monsters, "m_itemSpawnCount", items, "m_interactableSpawnCount", 0));
+  }
+
+  private static Branch Branch(string name, Portal deeper, Portal shallower, Portal entrance, Portal exit, List<Level> levels, List<SpawnTable> monsters, SpawnTable items)
+  {
+    return Build.Add<Branch>(Build.Object(name), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", entrance, "m_branchExit", exit,
+      "m_levelList", levels, "m_characterSpawnTable", monsters, "m_itemSpawnTable", Build.List(items));
+  }
+
+  /// <summary>A branch set that always places the branch on the floor given.</summary>
+  private static BranchSet BranchSet(Branch branch, int floor)
+  {
+    BranchSetEntry entry = new BranchSetEntry();
+    Build.Set(entry, "m_branch", branch, "m_minimumFloor", floor, "m_maximumFloor", floor);
+    BranchSet branchSet = new BranchSet();
+    Build.Set(branchSet, "m_branchSetEntries", Build.List(entry));
+    return branchSet;
   }
 
   /// <summary>A spawn table drawing one of its entries (entities or groups), each of the same weight.</summary>

@@ -250,6 +250,70 @@ internal sealed class HostSession : IDisposable
     Assert.Contains(until, Screen);
   }
 
+  /// <summary>Fights the monsters that come in sight and explores until the character is shown on the map.</summary>
+  public void SeekOut(char shown)
+  {
+    for (int step = 0; step < 300 && Find(shown) == null; step++)
+    {
+      if (!Acknowledge())
+      {
+        string key = Toward('@', 'h') ?? Toward('@', 'w');
+        if (key == null)
+        {
+          Explore();
+        }
+        else
+        {
+          Type(key);
+        }
+      }
+    }
+    Assert.NotNull(Find(shown));
+  }
+
+  /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter.</summary>
+  public string Choose(string name)
+  {
+    List<string> rows = new List<string>();
+    foreach (string line in Screen.Split('\n'))
+    {
+      if (line.StartsWith("    ") && line.Length > 4 && line[4] != ' ')
+      {
+        rows.Add(line);
+      }
+    }
+    int index = rows.FindIndex(1, row => row.Contains(name)) - 1;
+    Assert.True(index >= 0, name + " is not listed: " + Screen);
+    return Type(((char)('A' + index)).ToString());
+  }
+
+  /// <summary>Quick-travels (Shift+P) to the known portal that leads to the destination, fighting the monsters that stop the way, until the portal is reached.</summary>
+  public string Travel(string destination)
+  {
+    string arrived = " to " + destination + " here.";
+    bool travelled = false;
+    for (int step = 0; step < 100 && !(travelled && Screen.Contains(arrived)); step++)
+    {
+      string key = Toward('@', 'h') ?? Toward('@', 'w');
+      if (Acknowledge())
+      {
+        continue;
+      }
+      if (key != null)
+      {
+        Type(key);
+      }
+      else
+      {
+        Type("shift+P");
+        Choose(destination);
+        travelled = true;
+      }
+    }
+    Assert.Contains(arrived, Screen);
+    return Screen;
+  }
+
   /// <summary>The entities placed in the slot's saved level: each one's asset path (Player/Summoner, Character/Imp) and position.</summary>
   public List<(string path, int x, int y)> SavedEntities(int slot = 1)
   {
