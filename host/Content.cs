@@ -72,7 +72,7 @@ public static class Content
 
     Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
     Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
-    // Monsters and items lie on the first floor only; a side branch opens on the second floor and
+    // Monsters, items and corpses lie on the first floor only; a side branch opens on the second floor and
     // the victory portal on the third.
     List<SpawnTable> monsters = Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp));
     Portal exit = Thing<Portal>("Crypt Exit", 'E', "m_portalType", Portal.PortalType.OutOfBranch);
@@ -81,7 +81,7 @@ public static class Content
     Branch sanctum = Branch("Sanctum", deeper, shallower, Thing<Portal>("Victory Gate", 'V', "m_portalType", Portal.PortalType.IntoBranch, "m_victoryPortal", true), exit,
       Build.List(Level<AnomalyArchitect>("Sanctum", wall, floor)), monsters, items);
     MainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
-      Build.List(Level<ForestArchitect>("Forest", wall, floor, 3, 4), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)), monsters, items);
+      Build.List(Level<ForestArchitect>("Forest", wall, floor, 3, 4, SpawnTable("Remains", Thing<Corpse>("Corpse", '%'))), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)), monsters, items);
     Build.Set(MainBranch, "m_branchSets", Build.List(BranchSet(crypt, 2), BranchSet(sanctum, 3)));
   }
 
@@ -184,12 +184,12 @@ public static class Content
     return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, Build.Add<T>(gameObject, fields));
   }
 
-  private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor, int monsters = 0, int items = 0) where T : Architect
+  private static Level Level<T>(string name, LegoDefinition wall, LegoDefinition floor, int monsters = 0, int items = 0, SpawnTable interactables = null) where T : Architect
   {
     GameObject gameObject = Build.Object(name);
     T architect = gameObject.AddComponent<T>();
     return Build.Template("Prefabs/Level/" + name, Build.Add<Level>(gameObject, "m_defaultWall", wall, "m_defaultFloor", floor, "m_displayName", name, "m_architect", architect,
-      "m_characterSpawnCount", monsters, "m_itemSpawnCount", items, "m_interactableSpawnCount", 0));
+      "m_characterSpawnCount", monsters, "m_itemSpawnCount", items, "m_interactableSpawnCount", interactables == null ? 0 : 2, "m_interactableSpawnTable", interactables));
   }
 
   private static Branch Branch(string name, Portal deeper, Portal shallower, Portal entrance, Portal exit, List<Level> levels, List<SpawnTable> monsters, SpawnTable items)

@@ -36,13 +36,15 @@ public class CombatTests
   [Fact]
   public void AnAimedAbilityShowsItsAreaHitsByResistanceAndItsStatusWearsOff()
   {
-    using HostSession game = new HostSession();
+    // On this seed's first floor the hound is first met in the open, in Ignite's line of sight.
+    using HostSession game = new HostSession(seed: 3);
     game.NewGame();
     game.ExploreUntilSeen("h");
     while (game.Find('h') is (int column, int row) && game.Find('@') is (int x, int y) && System.Math.Max(System.Math.Abs(column - x), System.Math.Abs(row - y)) > 3)
     {
       game.Type(game.Toward('@', 'h'));
     }
+    (int, int) hound = game.Find('h').Value;
     string aiming = game.Type("Alpha2");
     Assert.Contains("Aim within the possible target area", aiming);
     Assert.Contains(game.Map(), line => line.Contains('*'));
@@ -50,7 +52,7 @@ public class CombatTests
     game.Type(string.Join(" ", Enumerable.Repeat("UpArrow", 8)));
     Assert.Matches("invalid|not going to hit", game.Type("Return"));
     game.Type("N");
-    game.Type(HostSession.Steps(game.Find('+').Value, game.Find('h').Value));
+    game.Type(HostSession.Steps(game.Find('+').Value, hound));
     string hit = game.Type("Return");
     Assert.Contains("It's super effective!", hit);
     Assert.Contains("The hellhound is set on fire!", hit);

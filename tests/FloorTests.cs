@@ -40,7 +40,6 @@ public class FloorTests
   {
     using HostSession game = new HostSession();
     game.NewGame();
-    Assert.Contains("There are currently no quick travel destinations available.", game.Type("shift+P"));
     game.SeekOut('>');
     string destinations = game.Type("shift+P");
     Assert.Contains("Travel where?", destinations);

@@ -22,7 +22,7 @@ internal sealed class HostSession : IDisposable
   /// <summary>The screen printed after the last line typed.</summary>
   public string Screen { get; private set; }
 
-  public HostSession(string dataFolder = null, string serverUrl = null)
+  public HostSession(string dataFolder = null, string serverUrl = null, int seed = k_seed)
   {
     DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
     ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
@@ -32,7 +32,7 @@ internal sealed class HostSession : IDisposable
       RedirectStandardError = true,
     };
     start.Environment[UnityEngine.Application.DataPathVariable] = DataFolder;
-    start.Environment[Program.SeedVariable] = k_seed.ToString();
+    start.Environment[Program.SeedVariable] = seed.ToString();
     start.Environment[UnityEngine.WWW.ServerVariable] = serverUrl ?? "http://127.0.0.1:9";
     m_process = Process.Start(start);
     m_process.ErrorDataReceived += (sender, line) => { lock (m_errors) { m_errors.AppendLine(line.Data); } };
