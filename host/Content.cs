@@ -15,6 +15,10 @@ public static class Content
   public static Branch MainBranch { get; private set; }
   public static List<Relic> Relics { get; private set; }
   public static List<Character> StartingAllies { get; private set; }
+  public static List<Upgrade> Upgrades { get; private set; }
+
+  /// <summary>The brand modifiers that brands roll: a boon, a bane, a condition and a requirement.</summary>
+  public static GameObject[] BrandModifiers { get; private set; }
 
   private static readonly Dictionary<CommonAbilityId, ActiveAbility> m_commonAbilities = new Dictionary<CommonAbilityId, ActiveAbility>();
 
@@ -31,7 +35,19 @@ public static class Content
     attack.gameObject.AddComponent<DamageEffect>();
     CommonAbilities();
 
-    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player);
+    // Brands, the modifiers they roll, and the Crown's starting relic upgrades that open the brand
+    // menu's scan, refine and create.
+    BrandModifiers = new[] { BrandModifier<StatIncreaseBoon>("Boon", "Might", "m_statToIncrease", PrimaryStat.Strength), BrandModifier<SpeedDecreaseBane>("Bane", "Sloth"),
+      BrandModifier<VisibleAlliesCondition>("Condition", "Company"), BrandModifier<NoActiveAbilitiesRequirement>("Requirement", "Stillness") };
+    Brand brand = Thing<Brand>("Brand", '=');
+    for (int number = 1; number <= 7; number++)
+    {
+      Build.Template("Prefabs/Brand/SimpleBrand" + number, brand);
+    }
+    Upgrades = Build.List(Upgrade("Scan Brand", UpgradeFlag.ScanBrand), Upgrade("Refine Brand", UpgradeFlag.RefineBrand), Upgrade("Create Brand", UpgradeFlag.CreateBrand));
+    CharacterModifier fiery = Build.Template("Prefabs/Modifier/Fiery", Build.Add<CharacterModifier>(Build.Object("Fiery"), "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0]))));
+
+    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player, "m_passedModifier", fiery);
     ally.gameObject.AddComponent<AiController>();
     ally.gameObject.AddComponent<BuddyPersonality>();
     ally.gameObject.AddComponent<DefeatCaptureable>();
@@ -46,7 +62,7 @@ public static class Content
     CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", ignite,
       "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
 
-    Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", new List<Upgrade>());
+    Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", new List<Upgrade>(Upgrades));
     player.gameObject.AddComponent<PlayerController>();
     Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
       "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
@@ -68,7 +84,7 @@ public static class Content
     ActiveAbility haunt = Ability<DirectAbility>("Haunt", "m_aimingType", AimingType.Neutral, "m_maxRange", 0, "m_ignoreNothingResult", true);
     Build.Add<SpawnRelicWraithEffect>(haunt.gameObject, "m_sourceEffect", true);
     SpawnTable items = SpawnTable("Items", Thing<Consumable>("Healing Salve", '!', "m_onUseAbility", salve, "m_description", "Heals a wound."),
-      Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 10));
+      Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 10), brand);
 
     Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
     Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
@@ -172,6 +188,7 @@ public static class Content
     gameObject.AddComponent<Resistances>();
     gameObject.AddComponent<Enchantable>();
     gameObject.AddComponent<Inventory>();
+    gameObject.AddComponent<Brandable>();
     gameObject.AddComponent<FullSightTracker>();
     return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, character);
   }
@@ -206,6 +223,25 @@ public static class Content
     BranchSet branchSet = new BranchSet();
     Build.Set(branchSet, "m_branchSetEntries", Build.List(entry));
     return branchSet;
+  }
+
+  /// <summary>A brand modifier, registered where a brand's save names it.</summary>
+  private static GameObject BrandModifier<T>(string kind, string name, params object[] fields) where T : BrandModifier
+  {
+    GameObject gameObject = Build.Object(name);
+    Build.Add<T>(gameObject, fields);
+    return Build.Template("Prefabs/BrandModifier/" + kind + "/" + name, gameObject);
+  }
+
+  /// <summary>A weighted list of the objects given, each of the same weight.</summary>
+  public static WeightedList WeightedList(string name, params GameObject[] contents)
+  {
+    return Build.Add<WeightedList>(Build.Object(name), "m_entries", new List<WeightedListEntry>(Array.ConvertAll(contents, content => new WeightedListEntry { content = content })));
+  }
+
+  private static Upgrade Upgrade(string name, UpgradeFlag flag)
+  {
+    return Build.Template("Prefabs/Upgrade/" + name, Build.Add<Upgrade>(Build.Object(name), "m_flagsGranted", Build.List(flag)));
   }
 
   /// <summary>A spawn table drawing one of its entries (entities or groups), each of the same weight.</summary>

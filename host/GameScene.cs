@@ -45,7 +45,12 @@ public static class GameScene
     Build.Add<ResolutionManager>(resolution, "m_984x720Camera", Camera("Camera984x720"), "m_1080x720Camera", Camera("Camera1080x720"), "m_1152x864Camera", Camera("Camera1152x864"));
 
     Build.Add<CharacterCreation>(Build.Object("CharacterCreation", parent), "m_relics", Content.Relics, "m_startingAllies", Content.StartingAllies);
-    Build.Add<UpgradeSets>(Build.Object("UpgradeSets", parent), "m_commonUpgrades", new List<Upgrade>());
+    Build.Add<UpgradeSets>(Build.Object("UpgradeSets", parent), "m_commonUpgrades", Content.Upgrades);
+    BrandModifierSet brandModifiers = Build.Object("BrandModifierSet", parent).AddComponent<BrandModifierSet>();
+    brandModifiers.m_boons = Content.WeightedList("Boons", Content.BrandModifiers[0]);
+    brandModifiers.m_banes = Content.WeightedList("Banes", Content.BrandModifiers[1]);
+    brandModifiers.m_conditions = Content.WeightedList("Conditions", Content.BrandModifiers[2]);
+    brandModifiers.m_requirements = Content.WeightedList("Requirements", Content.BrandModifiers[3]);
     Build.Add<CharacterMaterialSet>(Build.Object("CharacterMaterialSet", parent), "m_characterMaterials", Build.List(Content.CharacterMaterial));
     Build.Add<BrandMaterialSet>(Build.Object("BrandMaterialSet", parent), "m_brandMaterials", Build.List(new Material { name = "Brand" }));
     return root;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Xunit;
@@ -183,12 +184,18 @@ internal sealed class HostSession : IDisposable
     return Screen;
   }
 
-  /// <summary>Answers a waiting -next- prompt; true when there was one.</summary>
+  /// <summary>Answers a waiting -next- prompt, or a brand's pickup question with yes; true when there was one.</summary>
   public bool Acknowledge()
   {
     if (Screen.Contains("-next-") || Screen.Contains("-more-"))
     {
       Type("Return");
+      return true;
+    }
+    string[] log = Screen.Split('\n');
+    if (log.Take(5).Last(line => line.Trim().Length > 0).StartsWith(" Pick up"))
+    {
+      Type("Y");
       return true;
     }
     return false;

@@ -7,11 +7,13 @@ public class ItemTests
   [Fact]
   public void ItemsArePickedUpAndAConsumableRunsItsAbilityWhenItHasSomethingToUseItOn()
   {
-    // This seed's first floor holds gold.
-    using HostSession game = new HostSession(seed: 12);
+    // This seed's first floor holds gold, found before the hounds win.
+    using HostSession game = new HostSession(seed: 24);
     game.NewGame();
-    game.Hunt("hw", "You pick up the gold. Your relic absorbs 101 C.");
-    Assert.Contains("   101 C", game.Screen);
+    game.Hunt("hw", "You pick up the gold. Your relic absorbs");
+    string amount = System.Text.RegularExpressions.Regex.Match(game.Screen, @"absorbs (\d+) C\.").Groups[1].Value;
+    // The currency display shows what was absorbed.
+    Assert.Contains("   " + amount + " C", game.Screen);
     while (game.Acknowledge())
     {
     }
@@ -35,7 +37,8 @@ public class ItemTests
   [Fact]
   public void ACorpseIsSearchedWithG()
   {
-    using HostSession game = new HostSession();
+    // On this seed the party clears the first floor.
+    using HostSession game = new HostSession(seed: 21);
     game.NewGame();
     game.Hunt("hw", "This level is now fully explored.");
     // Auto-explore on an explored level goes to its points of interest: the corpses first.

@@ -75,6 +75,9 @@ public class OnlineTests
     Assert.Matches(@"\*1\s+Bob\s+[1-9]", game.Screen);
   }
 
+  /// <summary>A seed whose first floor gives up grave dust before the hounds win.</summary>
+  private const int k_graveDustSeed = 21;
+
   /// <summary>Finds grave dust in the first level and uses it, answering a failed server request with Escape.</summary>
   private static string UseGraveDust(HostSession game)
   {
@@ -97,7 +100,7 @@ public class OnlineTests
   public async System.Threading.Tasks.Task ARelicWraithComesFromAGhostOnTheServerOrInTheOfflineGhostFile()
   {
     using (GameServer server = new GameServer(FreePort()))
-    using (HostSession game = new HostSession(serverUrl: server.Url))
+    using (HostSession game = new HostSession(serverUrl: server.Url, seed: k_graveDustSeed))
     {
       using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
       {
@@ -118,7 +121,7 @@ public class OnlineTests
     System.Xml.XmlDocument ghosts = new System.Xml.XmlDocument();
     ghosts.LoadXml("<Ghosts><ghostData name=\"Ann\" relicWraithType=\"Crown Wraith\" floor=\"Forest\" level=\"10\" /></Ghosts>");
     XmlUtility.SaveXmlDocumentAsBinary(System.IO.Path.Combine(records, "YourGhosts.xml"), ghosts);
-    using (HostSession offline = new HostSession(dataFolder))
+    using (HostSession offline = new HostSession(dataFolder, seed: k_graveDustSeed))
     {
       Assert.Contains("A relic wraith appears!", UseGraveDust(offline));
       Assert.Contains("Ann appears out of nowhere!", offline.Screen);
