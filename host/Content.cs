@@ -45,7 +45,8 @@ public static class Content
       Build.Template("Prefabs/Brand/SimpleBrand" + number, brand);
     }
     Upgrades = Build.List(Upgrade("Scan Brand", UpgradeFlag.ScanBrand), Upgrade("Refine Brand", UpgradeFlag.RefineBrand), Upgrade("Create Brand", UpgradeFlag.CreateBrand));
-    CharacterModifier fiery = Build.Template("Prefabs/Modifier/Fiery", Build.Add<CharacterModifier>(Build.Object("Fiery"), "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0]))));
+    CharacterModifier fiery = Build.Add<CharacterModifier>(Build.Sprite<TintedSprite>(Build.Object("Fiery"), '~').gameObject, "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0])));
+    Build.Template("Prefabs/Modifier/Fiery", fiery);
 
     Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player, "m_passedModifier", fiery);
     ally.gameObject.AddComponent<AiController>();
@@ -84,7 +85,7 @@ public static class Content
     ActiveAbility haunt = Ability<DirectAbility>("Haunt", "m_aimingType", AimingType.Neutral, "m_maxRange", 0, "m_ignoreNothingResult", true);
     Build.Add<SpawnRelicWraithEffect>(haunt.gameObject, "m_sourceEffect", true);
     SpawnTable items = SpawnTable("Items", Thing<Consumable>("Healing Salve", '!', "m_onUseAbility", salve, "m_description", "Heals a wound."),
-      Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 10), brand);
+      Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 40), brand);
 
     Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
     Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
@@ -156,6 +157,7 @@ public static class Content
     Build.Add<MoveEffect>(m_commonAbilities[CommonAbilityId.BasicMove].gameObject, "m_allowSwap", true, "m_sourceEffect", true);
     m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
     Build.Set(m_commonAbilities[CommonAbilityId.Examine], "m_maxRange", SightUtility.k_sightRange, "m_alwaysSafe", true, "m_ignoreNothingResult", true);
+    Build.Set(m_commonAbilities[CommonAbilityId.ScanBrand], "m_maxRange", SightUtility.k_sightRange);
   }
 
   private static string Spaced(string name) => System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");

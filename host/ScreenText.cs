@@ -30,6 +30,7 @@ public static class ScreenText
     // viewers) stands where it is from the camera.
     Camera camera = Camera.main;
     Vector3 view = camera != null ? camera.transform.position : Vector3.zero;
+    bool selecting = false;
     foreach (TextSprite letter in Object.FindObjectsOfType(typeof(TextSprite)).Cast<TextSprite>())
     {
       if (letter.GetComponent<Renderer>().enabled && letter.transform.parent != null && letter.transform.parent.GetComponent<TextArea>() != null)
@@ -39,12 +40,15 @@ public static class ScreenText
         {
           position = position - new Vector3(view.x, view.y, 0) + At(k_centre.column, k_centre.row);
         }
-        Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, Character(letter.lastIndexSet));
+        char shown = Character(letter.lastIndexSet);
+        Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, shown);
+        selecting |= shown != ' ' && InSelectRequest(letter.transform);
       }
     }
-    // A window over the map (shown letters nearer the camera than the window layer) covers the map.
+    // A window over the map (shown letters nearer the camera than the window layer), or a list to
+    // choose from, covers the map.
     LegoRendererGrid grid = Object.FindObjectOfType<LegoRendererGrid>();
-    bool covered = m_canvas.Values.Any(cell => cell.z < k_windowLayer && cell.letter != ' ');
+    bool covered = selecting || m_canvas.Values.Any(cell => cell.z < k_windowLayer && cell.letter != ' ');
     if (!covered && grid != null && Demon.activeLevel != null && Demon.activeLevel.IsReady() && Demon.player != null)
     {
       Map(grid);
@@ -67,6 +71,18 @@ public static class ScreenText
       screen.AppendLine(new string(line).TrimEnd());
     }
     return screen.ToString();
+  }
+
+  private static bool InSelectRequest(Transform transform)
+  {
+    for (; transform != null; transform = transform.parent)
+    {
+      if (transform.GetComponent<SelectRequest>() != null)
+      {
+        return true;
+      }
+    }
+    return false;
   }
 
   private static Transform Root(Transform transform)

@@ -278,9 +278,14 @@ internal sealed class HostSession : IDisposable
     Assert.NotNull(Find(shown));
   }
 
-  /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter.</summary>
+  /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter (shown as "a)" or not).</summary>
   public string Choose(string name)
   {
+    System.Text.RegularExpressions.Match keyed = System.Text.RegularExpressions.Regex.Match(Screen, @"^([a-z])\) .*" + System.Text.RegularExpressions.Regex.Escape(name), System.Text.RegularExpressions.RegexOptions.Multiline);
+    if (keyed.Success)
+    {
+      return Type(keyed.Groups[1].Value.ToUpperInvariant());
+    }
     List<string> rows = new List<string>();
     foreach (string line in Screen.Split('\n'))
     {

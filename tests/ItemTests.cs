@@ -48,4 +48,51 @@ public class ItemTests
     }
     Assert.Contains("You search the corpse...", game.Type("G"));
   }
+
+  /// <summary>Opens the brand menu (e), chooses the entry and answers what follows; returns the screen after all is acknowledged.</summary>
+  private static string Brands(HostSession game, string entry, params string[] keys)
+  {
+    game.Type("E");
+    game.Choose(entry);
+    foreach (string key in keys)
+    {
+      if (key.Length > 1 && key != "Return")
+      {
+        game.Choose(key);
+      }
+      else
+      {
+        game.Type(key);
+      }
+    }
+    string screen = game.Screen;
+    while (game.Acknowledge())
+    {
+    }
+    return screen;
+  }
+
+  [Fact]
+  public void TheBrandMenuAppliesScansRefinesRemovesDeletesAndCreatesBrands()
+  {
+    // On this seed the first floor gives up brands and gold, and the party clears it.
+    using HostSession game = new HostSession(seed: 31);
+    game.NewGame();
+    game.Hunt("hw", "This level is now fully explored.");
+    Assert.Matches("You apply .+ to your imp.", Brands(game, "Apply Brand", "A", "Imp", "Return"));
+    // Scan takes a copy of the brand the imp now bears: the cursor goes from the player to the imp.
+    string toImp = HostSession.Steps(game.Find('@').Value, game.Find('i').Value);
+    game.Type("E");
+    game.Choose("Scan Brand");
+    game.Type(toImp);
+    game.Type("Return");
+    Assert.Matches("You gain a copy of .+!", game.Type("Y"));
+    while (game.Acknowledge())
+    {
+    }
+    Assert.Matches("You refine .+ is now level 2!", Brands(game, "Refine Brand", "A", "Y"));
+    Assert.Matches("You remove .+ from your imp.", Brands(game, "Remove Brand", "Imp", "Return"));
+    Assert.Matches("You delete .+\\.", Brands(game, "Delete Brand", "A", "Y"));
+    Assert.Contains("You create a brand!", Brands(game, "Create Brand", "Imp", "Y"));
+  }
 }
