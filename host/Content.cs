@@ -158,6 +158,8 @@ public static class Content
     m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
     Build.Set(m_commonAbilities[CommonAbilityId.Examine], "m_maxRange", SightUtility.k_sightRange, "m_alwaysSafe", true, "m_ignoreNothingResult", true);
     Build.Set(m_commonAbilities[CommonAbilityId.ScanBrand], "m_maxRange", SightUtility.k_sightRange);
+    // The summoner summons onto the cell aimed at, which holds no one to affect.
+    Build.Set(m_commonAbilities[CommonAbilityId.Summon].GetComponent<SummonEffect>(), "m_sourceEffect", true);
   }
 
   private static string Spaced(string name) => System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");

@@ -139,6 +139,19 @@ internal sealed class HostSession : IDisposable
     [(1, 0)] = "RightArrow", [(-1, -1)] = "Keypad1", [(0, -1)] = "DownArrow", [(1, -1)] = "Keypad3",
   };
 
+  /// <summary>The direction key toward an open floor cell beside the player.</summary>
+  public string OpenSide()
+  {
+    foreach (KeyValuePair<(int, int), string> direction in k_directions)
+    {
+      if (MapAt('@', direction.Key.Item1, direction.Key.Item2) == '.')
+      {
+        return direction.Value;
+      }
+    }
+    throw new InvalidOperationException("no open cell beside the player");
+  }
+
   /// <summary>The direction key from one shown character toward another, going round a wall in the way; null when either is not shown.</summary>
   public string Toward(char from, char to)
   {

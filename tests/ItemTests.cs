@@ -25,8 +25,7 @@ public class ItemTests
     }
     game.Choose("Healing salve");
     // An open cell beside the player holds no one to heal.
-    string empty = new[] { "LeftArrow", "RightArrow", "UpArrow", "DownArrow" }.First(key => game.MapAt('@', key == "LeftArrow" ? -1 : key == "RightArrow" ? 1 : 0, key == "UpArrow" ? 1 : key == "DownArrow" ? -1 : 0) == '.');
-    game.Type(empty);
+    game.Type(game.OpenSide());
     Assert.Contains("Salve is not going to hit any valid targets. Proceed anyway?", game.Type("Return"));
     game.Type("N");
     Assert.Contains("Healing salve", game.Type("I"));

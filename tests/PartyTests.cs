@@ -1,0 +1,29 @@
+using Xunit;
+
+/// <summary>The party, from the start command.</summary>
+public class PartyTests
+{
+  [Fact]
+  public void TheStableIsDismissedSummonedViewedReportedAndCommanded()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    game.Type("D");
+    Assert.Contains("You unsummon your imp!", game.Choose("Imp"));
+    // The imp is summoned onto the open cell that the aim starts on.
+    Assert.Contains("Summon who?", game.Type("S"));
+    game.Choose("Imp");
+    Assert.Matches("You summon (the|your) imp!", game.Type("Return"));
+    while (game.Acknowledge())
+    {
+    }
+    game.Type("V");
+    Assert.Contains("Imp (Shift-n: Rename)", game.Choose("Imp"));
+    game.Type("Escape");
+    game.Type("Escape");
+    Assert.Contains("* denotes summoner is included in the count.", game.Type("shift+V"));
+    game.Type("Escape");
+    Assert.Contains("Give which command?", game.Type("C"));
+    Assert.Contains("Cancel Command", game.Screen);
+  }
+}
