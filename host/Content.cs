@@ -130,6 +130,15 @@ public static class Content
     return gameObject.AddComponent<StationaryAnimate>();
   }
 
+  /// <summary>The common abilities whose class in the project has another name.</summary>
+  private static readonly Dictionary<CommonAbilityId, Type> k_abilityClasses = new Dictionary<CommonAbilityId, Type>
+  {
+    [CommonAbilityId.CodexDaemonium] = typeof(DemonReferenceAbility),
+    [CommonAbilityId.FocusFire] = typeof(OrderAbility),
+    [CommonAbilityId.AllOutAttack] = typeof(OrderAbility),
+    [CommonAbilityId.CancelCommand] = typeof(OrderAbility),
+  };
+
   /// <summary>
   /// Each common ability is the project's ability class of the same name where there is one (with
   /// its effect of the same name), else a placeholder that the player controller handles itself.
@@ -142,7 +151,7 @@ public static class Content
       {
         continue;
       }
-      Type abilityType = typeof(Demon).Assembly.GetType(id + "Ability") ?? typeof(PlaceholderAbility);
+      Type abilityType = k_abilityClasses.TryGetValue(id, out Type named) ? named : typeof(Demon).Assembly.GetType(id + "Ability") ?? typeof(PlaceholderAbility);
       ActiveAbility ability = (ActiveAbility)Build.Sprite<TintedSprite>(Build.Object(Spaced(id.ToString())), '*').gameObject.AddComponent(abilityType);
       Build.Template("Prefabs/Ability/" + ability.name, Build.Add(ability, "m_aimingType", AimingType.Neutral));
       Type effectType = typeof(Demon).Assembly.GetType(id + "Effect");
@@ -158,6 +167,13 @@ public static class Content
     m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
     Build.Set(m_commonAbilities[CommonAbilityId.Examine], "m_maxRange", SightUtility.k_sightRange, "m_alwaysSafe", true, "m_ignoreNothingResult", true);
     Build.Set(m_commonAbilities[CommonAbilityId.ScanBrand], "m_maxRange", SightUtility.k_sightRange);
+    // The commands: all allies on one enemy, every ally on it, or the orders called off.
+    Build.Set(m_commonAbilities[CommonAbilityId.FocusFire], "m_maxRange", SightUtility.k_sightRange);
+    Build.Add<GiveOrderEffect>(m_commonAbilities[CommonAbilityId.FocusFire].gameObject, "m_orderType", GiveOrderEffect.OrderType.FocusFire);
+    Build.Set(m_commonAbilities[CommonAbilityId.AllOutAttack], "m_maxRange", SightUtility.k_sightRange);
+    Build.Add<GiveOrderEffect>(m_commonAbilities[CommonAbilityId.AllOutAttack].gameObject, "m_orderType", GiveOrderEffect.OrderType.KillOrder);
+    Build.Set(m_commonAbilities[CommonAbilityId.CancelCommand], "m_maxRange", 0);
+    Build.Add<GiveOrderEffect>(m_commonAbilities[CommonAbilityId.CancelCommand].gameObject, "m_orderType", GiveOrderEffect.OrderType.Cancel, "m_sourceEffect", true);
     // The summoner summons onto the cell aimed at, which holds no one to affect.
     Build.Set(m_commonAbilities[CommonAbilityId.Summon].GetComponent<SummonEffect>(), "m_sourceEffect", true);
   }

@@ -24,6 +24,17 @@ public class PartyTests
     Assert.Contains("* denotes summoner is included in the count.", game.Type("shift+V"));
     game.Type("Escape");
     Assert.Contains("Give which command?", game.Type("C"));
-    Assert.Contains("Cancel Command", game.Screen);
+    game.Choose("Cancel Command");
+    Assert.Contains("Your imp accepts your order!", game.Type("Return"));
+  }
+
+  [Fact]
+  public void TheCodexDaemoniumListsTheDemonsMet()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    game.Type("T");
+    Assert.Contains("Your shared Codex Daemonium has recorded 1 demon(s)", game.Choose("Codex Daemonium"));
+    Assert.Matches(@"a\)\s+1 Imp", game.Screen);
   }
 }
