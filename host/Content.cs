@@ -36,7 +36,7 @@ public static class Content
     CommonAbilities();
 
     // Brands, the modifiers they roll, and the Crown's starting relic upgrades that open the brand
-    // menu's scan, refine and create.
+    // menu's scan, refine and create and the transmutations that need an upgrade.
     BrandModifiers = new[] { BrandModifier<StatIncreaseBoon>("Boon", "Might", "m_statToIncrease", PrimaryStat.Strength), BrandModifier<SpeedDecreaseBane>("Bane", "Sloth"),
       BrandModifier<VisibleAlliesCondition>("Condition", "Company"), BrandModifier<NoActiveAbilitiesRequirement>("Requirement", "Stillness") };
     Brand brand = Thing<Brand>("Brand", '=');
@@ -44,26 +44,33 @@ public static class Content
     {
       Build.Template("Prefabs/Brand/SimpleBrand" + number, brand);
     }
-    Upgrades = Build.List(Upgrade("Scan Brand", UpgradeFlag.ScanBrand), Upgrade("Refine Brand", UpgradeFlag.RefineBrand), Upgrade("Create Brand", UpgradeFlag.CreateBrand));
-    CharacterModifier fiery = Build.Add<CharacterModifier>(Build.Sprite<TintedSprite>(Build.Object("Fiery"), '~').gameObject, "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0])));
-    Build.Template("Prefabs/Modifier/Fiery", fiery);
-
-    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player, "m_passedModifier", fiery);
-    ally.gameObject.AddComponent<AiController>();
-    ally.gameObject.AddComponent<BuddyPersonality>();
-    ally.gameObject.AddComponent<DefeatCaptureable>();
-    StartingAllies = Build.List(ally);
-
+    List<Upgrade> starting = new List<Upgrade>();
+    foreach (UpgradeFlag flag in new[] { UpgradeFlag.ScanBrand, UpgradeFlag.RefineBrand, UpgradeFlag.CreateBrand, UpgradeFlag.AlterSelf, UpgradeFlag.Revelation,
+      UpgradeFlag.ConsumeDemon, UpgradeFlag.SoulArmor, UpgradeFlag.TransposeSoul, UpgradeFlag.ReviveDemon, UpgradeFlag.CallDemon })
+    {
+      starting.Add(Upgrade(Spaced(flag.ToString()), flag));
+    }
+    // The one relic upgrade left to buy costs the point that the first level brings.
+    Upgrades = new List<Upgrade>(starting) { Build.Add(Upgrade("Enemy Sense", UpgradeFlag.EnemySense), "m_upgradeCost", 1) };
     ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6);
     Build.Add<DamageEffect>(firebolt.gameObject, "m_resistanceType", ResistanceType.Fire);
     ActiveAbility ignite = Ability<AimedAbility>("Ignite", "m_aimingType", AimingType.Status, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 4,
       "m_areaType", AreaType.Circle, "m_areaMaximum", 1);
     Build.Add<DamageEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_power", 20);
     Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 400, "m_duration", 3);
+    // The imp passes on Fiery, which rolls Might brands.
+    CharacterModifier fiery = Build.Add<CharacterModifier>(Build.Sprite<TintedSprite>(Build.Object("Fiery"), '~').gameObject,
+      "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0])));
+    Build.Template("Prefabs/Modifier/Fiery", fiery);
+    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player, "m_passedModifier", fiery);
+    ally.gameObject.AddComponent<AiController>();
+    ally.gameObject.AddComponent<BuddyPersonality>();
+    ally.gameObject.AddComponent<DefeatCaptureable>();
+    StartingAllies = Build.List(ally);
     CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", ignite,
       "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
 
-    Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", new List<Upgrade>(Upgrades));
+    Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", starting);
     player.gameObject.AddComponent<PlayerController>();
     Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
       "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
