@@ -6,13 +6,14 @@ public class FloorTests
 {
   private const string k_portalHere = "here. Press 'p', '<', or '>' to change";
 
-  /// <summary>Starts a game and goes down the first floor's stairs to the second floor.</summary>
+  /// <summary>Starts a game, goes down the first floor's stairs and explores the second floor.</summary>
   private static void GoDown(HostSession game)
   {
     game.NewGame();
     game.SeekOut('>');
     game.Travel("Tower");
     Assert.Contains("Tower", game.Type("shift+Period"));
+    Assert.Contains("fully explored", game.Type("O"));
   }
 
   [Fact]
@@ -53,7 +54,6 @@ public class FloorTests
   {
     using HostSession game = new HostSession();
     GoDown(game);
-    Assert.Contains("fully explored", game.Type("O"));
     game.Travel("Crypt");
     string crypt = game.Type("P");
     Assert.Contains("There is a crypt exit to Tower here.", crypt);
@@ -66,7 +66,6 @@ public class FloorTests
   {
     using HostSession game = new HostSession();
     GoDown(game);
-    Assert.Contains("fully explored", game.Type("O"));
     game.Travel("Anomaly");
     Assert.Contains("Anomaly", game.Type("shift+Period"));
     game.Type("O");
