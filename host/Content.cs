@@ -75,11 +75,11 @@ public static class Content
     Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
       "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
 
-    Character hound = Monster<SnakePersonality>("Hellhound", 'h', attack, "m_fire", ResistanceLevel.Weak);
+    Character hound = Monster<SnakePersonality, DefeatCaptureable>("Hellhound", 'h', attack, "m_fire", ResistanceLevel.Weak);
     // The wisp is old but frail and feeble: one kill is worth a level to a new summoner.
     ActiveAbility touch = Ability<DirectAbility>("Touch", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Impact);
     Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 0);
-    Character wisp = Monster<WeirdPersonality>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
+    Character wisp = Monster<WeirdPersonality, DefeatCaptureable>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
     Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
 
     // A relic wraith: the ghost of an earlier run, shaped by its ghost data when it is fetched.
@@ -100,8 +100,10 @@ public static class Content
     // the victory portal on the third.
     List<SpawnTable> monsters = Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp));
     Portal exit = Thing<Portal>("Crypt Exit", 'E', "m_portalType", Portal.PortalType.OutOfBranch);
+    // The crypt's shades join a summoner who waits with them.
+    Character shade = Monster<WeirdPersonality, PatienceCaptureable>("Shade", 's', touch);
     Branch crypt = Branch("Crypt", deeper, shallower, Thing<Portal>("Crypt Gate", 'O', "m_portalType", Portal.PortalType.IntoBranch), exit,
-      Build.List(Level<AnomalyArchitect>("Crypt", wall, floor)), monsters, items);
+      Build.List(Level<AnomalyArchitect>("Crypt", wall, floor, 2)), Build.List(SpawnTable("Dwellers", shade)), items);
     Branch sanctum = Branch("Sanctum", deeper, shallower, Thing<Portal>("Victory Gate", 'V', "m_portalType", Portal.PortalType.IntoBranch, "m_victoryPortal", true), exit,
       Build.List(Level<AnomalyArchitect>("Sanctum", wall, floor)), monsters, items);
     MainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
@@ -286,8 +288,8 @@ public static class Content
     return Build.Add<SpawnGroup>(Build.Object(name), "m_contents", entries);
   }
 
-  /// <summary>A monster of the spawn tables: a character that its AI drives, with its resistances.</summary>
-  private static Character Monster<T>(string name, char letter, ActiveAbility basicAttack, params object[] resistances) where T : Personality
+  /// <summary>A monster of the spawn tables: a character that its AI drives, with its resistances, captured on its captureable's terms.</summary>
+  private static Character Monster<T, TCaptureable>(string name, char letter, ActiveAbility basicAttack, params object[] resistances) where T : Personality where TCaptureable : Captureable
   {
     Character monster = Character<Character>(name, letter, basicAttack);
     Build.Set(monster.GetComponent<Resistances>(), resistances);
@@ -295,7 +297,7 @@ public static class Content
     monster.gameObject.AddComponent<SimpleSightTracker>();
     monster.gameObject.AddComponent<AiController>();
     monster.gameObject.AddComponent<T>();
-    monster.gameObject.AddComponent<DefeatCaptureable>();
+    monster.gameObject.AddComponent<TCaptureable>();
     return monster;
   }
 }
