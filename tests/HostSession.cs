@@ -291,6 +291,18 @@ internal sealed class HostSession : IDisposable
     Assert.NotNull(Find(shown));
   }
 
+  /// <summary>Walks up to a shown character until it stands next to the player.</summary>
+  public void Approach(char shown)
+  {
+    for (int step = 0; step < 30 && Find(shown) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) > 1; step++)
+    {
+      if (!Acknowledge())
+      {
+        Type(Toward('@', shown));
+      }
+    }
+  }
+
   /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter (shown as "a)" or not).</summary>
   public string Choose(string name)
   {
@@ -307,7 +319,7 @@ internal sealed class HostSession : IDisposable
         rows.Add(line);
       }
     }
-    int index = rows.FindIndex(1, row => row.Contains(name)) - 1;
+    int index = rows.Count > 1 ? rows.FindIndex(1, row => row.Contains(name)) - 1 : -1;
     Assert.True(index >= 0, name + " is not listed: " + Screen);
     return Type(((char)('A' + index)).ToString());
   }
@@ -330,9 +342,11 @@ internal sealed class HostSession : IDisposable
       }
       else
       {
-        Type("shift+P");
-        Choose(destination);
-        travelled = true;
+        if (Type("shift+P").Contains("Travel where?"))
+        {
+          Choose(destination);
+          travelled = true;
+        }
       }
     }
     Assert.Contains(arrived, Screen);

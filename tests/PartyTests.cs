@@ -37,4 +37,29 @@ public class PartyTests
     Assert.Contains("Your shared Codex Daemonium has recorded 1 demon(s)", game.Choose("Codex Daemonium"));
     Assert.Matches(@"a\)\s+1 Imp", game.Screen);
   }
+
+  [Fact]
+  public void ALinkedHoundNotDefeatedInTimeTurnsSurlyAndALinkedShadeJoinsAfterWaiting()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    game.SeekOut('h');
+    game.Approach('h');
+    game.Type("A");
+    Assert.Contains("You attempt to link with the hellhound...", game.Type("Return"));
+    game.Hunt("h", "You fail to link with the hellhound!");
+    Assert.Contains("The hellhound looks surly!", game.Screen);
+
+    game.SeekOut('>');
+    game.Travel("Tower");
+    game.Type("shift+Period");
+    game.Type("O");
+    game.Travel("Crypt");
+    game.Type("P");
+    game.ExploreUntilSeen("s");
+    game.Approach('s');
+    game.Type("A");
+    Assert.Contains("You attempt to link with the shade...", game.Type("Return"));
+    Assert.Contains("The shade joins your party!!", game.PassUntil("joins your party"));
+  }
 }
