@@ -82,10 +82,14 @@ public static class Content
     Character wisp = Monster<WeirdPersonality, DefeatCaptureable>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
     Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
 
-    // A relic wraith: the ghost of an earlier run, shaped by its ghost data when it is fetched.
-    RelicWraith wraith = Character<RelicWraith>("Crown Wraith", 'W', attack, "m_upgrades", new List<Upgrade>());
-    wraith.gameObject.AddComponent<AiController>();
-    wraith.gameObject.AddComponent<SnakePersonality>();
+    // The relic wraiths, one for each relic that a ghost's data may name: the ghost of an earlier
+    // run, shaped by its ghost data when it is fetched.
+    foreach (string relic in new[] { "Crown", "Eye", "Fist", "Hand", "Heart", "Horns", "Mask", "Orb" })
+    {
+      RelicWraith wraith = Character<RelicWraith>(relic + " Wraith", 'W', attack, "m_upgrades", new List<Upgrade>());
+      wraith.gameObject.AddComponent<AiController>();
+      wraith.gameObject.AddComponent<SnakePersonality>();
+    }
 
     ActiveAbility salve = Ability<DirectAbility>("Salve", "m_aimingType", AimingType.Neutral, "m_resistanceType", ResistanceType.Body, "m_maxRange", 1);
     salve.gameObject.AddComponent<HealEffect>();

@@ -107,9 +107,10 @@ public class OnlineTests
         await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
         {
           ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Forest", ["version"] = "3/1/2020", ["ghostId"] = "-1",
-          ["hauntedFloor"] = "Forest", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Crown Wraith\" floor=\"Forest\" level=\"10\" />",
+          ["hauntedFloor"] = "Forest", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Eye Wraith\" floor=\"Forest\" level=\"10\" />",
         }));
       }
+      // Another player's ghost, of another relic.
       Assert.Contains("A foreign relic wraith appears!", UseGraveDust(game));
       Assert.NotNull(game.Find('W'));
     }
