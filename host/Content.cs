@@ -100,8 +100,8 @@ public static class Content
 
     Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
     Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
-    // Monsters, items and corpses lie on the first floor only; a side branch opens on the second floor and
-    // the victory portal on the third.
+    // Monsters, items and corpses lie on the first floor, shades in the crypt; the crypt opens on
+    // the second floor and the victory portal on the third.
     List<SpawnTable> monsters = Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp));
     Portal exit = Thing<Portal>("Crypt Exit", 'E', "m_portalType", Portal.PortalType.OutOfBranch);
     // The crypt's shades join a summoner who waits with them.

@@ -40,10 +40,7 @@ public class CombatTests
     using HostSession game = new HostSession(seed: 3);
     game.NewGame();
     game.ExploreUntilSeen("h");
-    while (game.Find('h') is (int column, int row) && game.Find('@') is (int x, int y) && System.Math.Max(System.Math.Abs(column - x), System.Math.Abs(row - y)) > 3)
-    {
-      game.Type(game.Toward('@', 'h'));
-    }
+    game.Approach('h', 3);
     (int, int) hound = game.Find('h').Value;
     string aiming = game.Type("Alpha2");
     Assert.Contains("Aim within the possible target area", aiming);

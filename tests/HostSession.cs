@@ -205,14 +205,24 @@ internal sealed class HostSession : IDisposable
       Type("Return");
       return true;
     }
-    string[] log = Screen.Split('\n');
-    if (log.Take(5).Last(line => line.Trim().Length > 0).StartsWith(" Pick up"))
+    if (LastMessage().StartsWith(" Pick up"))
     {
       Type("Y");
       return true;
     }
     return false;
   }
+
+  /// <summary>Answers every waiting prompt that Acknowledge answers.</summary>
+  public void AcknowledgeAll()
+  {
+    while (Acknowledge())
+    {
+    }
+  }
+
+  /// <summary>The message log's last line on the screen (of its five).</summary>
+  public string LastMessage() => Screen.Split('\n').Take(5).Last(line => line.Trim().Length > 0);
 
   /// <summary>Auto-explores, or waits while an enemy is near, until one of the characters is shown on the map.</summary>
   public void ExploreUntilSeen(string shown)
@@ -245,26 +255,28 @@ internal sealed class HostSession : IDisposable
     }
   }
 
+  /// <summary>Steps toward (bump-attacking) the first of the monsters that is shown; false when none is.</summary>
+  private bool Fight(string monsters)
+  {
+    foreach (char monster in monsters)
+    {
+      if (Toward('@', monster) is string key)
+      {
+        Type(key);
+        return true;
+      }
+    }
+    return false;
+  }
+
   /// <summary>Walks into a shown monster (bump-attacking it), exploring while none is shown, until the screen says the text.</summary>
   public void Hunt(string monsters, string until)
   {
     for (int step = 0; step < 300 && !Screen.Contains(until); step++)
     {
-      if (!Acknowledge())
+      if (!Acknowledge() && !Fight(monsters))
       {
-        string key = null;
-        foreach (char monster in monsters)
-        {
-          key ??= Toward('@', monster);
-        }
-        if (key == null)
-        {
-          Explore();
-        }
-        else
-        {
-          Type(key);
-        }
+        Explore();
       }
     }
     Assert.Contains(until, Screen);
@@ -275,26 +287,18 @@ internal sealed class HostSession : IDisposable
   {
     for (int step = 0; step < 300 && Find(shown) == null; step++)
     {
-      if (!Acknowledge())
+      if (!Acknowledge() && !Fight("hw"))
       {
-        string key = Toward('@', 'h') ?? Toward('@', 'w');
-        if (key == null)
-        {
-          Explore();
-        }
-        else
-        {
-          Type(key);
-        }
+        Explore();
       }
     }
     Assert.NotNull(Find(shown));
   }
 
-  /// <summary>Walks up to a shown character until it stands next to the player.</summary>
-  public void Approach(char shown)
+  /// <summary>Walks up to a shown character until it stands within the distance (next to the player by default).</summary>
+  public void Approach(char shown, int within = 1)
   {
-    for (int step = 0; step < 30 && Find(shown) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) > 1; step++)
+    for (int step = 0; step < 30 && Find(shown) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) > within; step++)
     {
       if (!Acknowledge())
       {
@@ -331,22 +335,10 @@ internal sealed class HostSession : IDisposable
     bool travelled = false;
     for (int step = 0; step < 100 && !(travelled && Screen.Contains(arrived)); step++)
     {
-      string key = Toward('@', 'h') ?? Toward('@', 'w');
-      if (Acknowledge())
+      if (!Acknowledge() && !Fight("hw") && Type("shift+P").Contains("Travel where?"))
       {
-        continue;
-      }
-      if (key != null)
-      {
-        Type(key);
-      }
-      else
-      {
-        if (Type("shift+P").Contains("Travel where?"))
-        {
-          Choose(destination);
-          travelled = true;
-        }
+        Choose(destination);
+        travelled = true;
       }
     }
     Assert.Contains(arrived, Screen);

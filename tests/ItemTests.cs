@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 /// <summary>Items and interactables in the generated level, from the start command.</summary>
@@ -14,9 +13,7 @@ public class ItemTests
     string amount = System.Text.RegularExpressions.Regex.Match(game.Screen, @"absorbs (\d+) C\.").Groups[1].Value;
     // The currency display shows what was absorbed.
     Assert.Contains("   " + amount + " C", game.Screen);
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     if (!game.Type("I").Contains("Healing salve"))
     {
       game.Type("Escape");
@@ -41,7 +38,7 @@ public class ItemTests
     game.NewGame();
     game.Hunt("hw", "This level is now fully explored.");
     // Auto-explore on an explored level goes to its points of interest: the corpses first.
-    for (int key = 0; key < 4 && !game.Screen.Split('\n').Take(5).Last(line => line.Trim().Length > 0).Contains("There is a corpse here."); key++)
+    for (int key = 0; key < 4 && !game.LastMessage().Contains("There is a corpse here."); key++)
     {
       game.Type("O");
     }
@@ -65,9 +62,7 @@ public class ItemTests
       }
     }
     string screen = game.Screen;
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     return screen;
   }
 
@@ -86,9 +81,7 @@ public class ItemTests
     game.Type(toImp);
     game.Type("Return");
     Assert.Matches("You gain a copy of .+!", game.Type("Y"));
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     Assert.Matches("You refine .+ is now level 2!", Brands(game, "Refine Brand", "A", "Y"));
     Assert.Matches("You remove .+ from your imp.", Brands(game, "Remove Brand", "Imp", "Return"));
     Assert.Matches("You delete .+\\.", Brands(game, "Delete Brand", "A", "Y"));

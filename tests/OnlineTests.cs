@@ -15,21 +15,25 @@ public class OnlineTests
     return port;
   }
 
+  /// <summary>Posts Zed's score and ghost to the server as the game posts one at game over.</summary>
+  private static async System.Threading.Tasks.Task PostScore(GameServer server, string location, string hauntedFloor, string ghostData)
+  {
+    using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+    await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+    {
+      ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = location, ["version"] = "3/1/2020", ["ghostId"] = "-1",
+      ["hauntedFloor"] = hauntedFloor, ["ghostLevel"] = "10", ["ghostData"] = ghostData,
+    }));
+  }
+
   [Fact]
   public async System.Threading.Tasks.Task HighScoresAndGhostStatsComeFromTheServerAndAFailedRequestCanBeRetriedOrDropped()
   {
     using (GameServer server = new GameServer(FreePort()))
     using (HostSession game = new HostSession(serverUrl: server.Url))
     {
-      using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-      {
-        // An earlier run's score, posted as the game posts one.
-        await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
-        {
-          ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Tower", ["version"] = "3/1/2020", ["ghostId"] = "-1",
-          ["hauntedFloor"] = "Dungeon_2", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Crown\" />",
-        }));
-      }
+      // An earlier run's score.
+      await PostScore(server, "Tower", "Dungeon_2", "<ghostData name=\"Zed\" relicWraithType=\"Crown\" />");
       game.NewGame();
       Assert.Matches(@"1\s+Player\s+12\s+1\s+Tower", game.Type("Backslash"));
       game.Type("Escape");
@@ -60,9 +64,7 @@ public class OnlineTests
     game.NewGame();
     game.Hunt("w", "You reach Level 2!");
     game.Hunt("h", "You kill the hellhound");
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     game.Type("ctrl+Q");
     game.Type("shift+B O B");
     game.Type("Return");
@@ -83,11 +85,9 @@ public class OnlineTests
   {
     game.NewGame();
     game.Hunt("hw", "You pick up the grave dust.");
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     game.Type("I");
-    game.Type(game.Screen.Contains("Healing salve") ? "B" : "A");
+    game.Choose("Grave dust");
     game.Type("Return");
     for (int key = 0; key < 6 && !game.Screen.Contains("relic wraith appears") && !game.Screen.Contains("passes after a moment"); key++)
     {
@@ -102,14 +102,7 @@ public class OnlineTests
     using (GameServer server = new GameServer(FreePort()))
     using (HostSession game = new HostSession(serverUrl: server.Url, seed: k_graveDustSeed))
     {
-      using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-      {
-        await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
-        {
-          ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = "Forest", ["version"] = "3/1/2020", ["ghostId"] = "-1",
-          ["hauntedFloor"] = "Forest", ["ghostLevel"] = "10", ["ghostData"] = "<ghostData name=\"Zed\" relicWraithType=\"Eye Wraith\" floor=\"Forest\" level=\"10\" />",
-        }));
-      }
+      await PostScore(server, "Forest", "Forest", "<ghostData name=\"Zed\" relicWraithType=\"Eye Wraith\" floor=\"Forest\" level=\"10\" />");
       // Another player's ghost, of another relic.
       Assert.Contains("A foreign relic wraith appears!", UseGraveDust(game));
       Assert.NotNull(game.Find('W'));

@@ -14,9 +14,7 @@ public class PartyTests
     Assert.Contains("Summon who?", game.Type("S"));
     game.Choose("Imp");
     Assert.Matches("You summon (the|your) imp!", game.Type("Return"));
-    while (game.Acknowledge())
-    {
-    }
+    game.AcknowledgeAll();
     game.Type("V");
     Assert.Contains("Imp (Shift-n: Rename)", game.Choose("Imp"));
     game.Type("Escape");
