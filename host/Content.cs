@@ -210,10 +210,9 @@ public static class Content
   /// <summary>A character template with the components that its code reads, registered by its runtime type.</summary>
   private static T Character<T>(string name, char letter, ActiveAbility basicAttack, params object[] fields) where T : Character
   {
-    GameObject gameObject = Build.Object(name);
-    Build.Sprite<TintedSprite>(gameObject, letter);
+    T character = Thing<T>(name, letter, fields);
+    GameObject gameObject = character.gameObject;
     gameObject.GetComponent<Renderer>().sharedMaterial = CharacterMaterial;
-    T character = Build.Add<T>(gameObject, fields);
     gameObject.AddComponent<Actor>();
     gameObject.AddComponent<Attributes>();
     Build.Add<AbilitySet>(gameObject, "m_basicAttack", basicAttack);
@@ -223,7 +222,7 @@ public static class Content
     gameObject.AddComponent<Inventory>();
     gameObject.AddComponent<Brandable>();
     gameObject.AddComponent<FullSightTracker>();
-    return Build.Template("Prefabs/" + typeof(T).Name + "/" + name, character);
+    return character;
   }
 
   /// <summary>A template of an entity that shows one tile, registered by its runtime type.</summary>
