@@ -50,8 +50,8 @@ public static class Content
     {
       starting.Add(Upgrade(Spaced(flag.ToString()), flag));
     }
-    // The one relic upgrade left to buy costs the point that the first level brings.
-    Upgrades = new List<Upgrade>(starting) { Build.Add(Upgrade("Enemy Sense", UpgradeFlag.EnemySense), "m_upgradeCost", 1) };
+    // The one relic upgrade left to buy, Enemy Lure, costs the point that the first level brings.
+    Upgrades = new List<Upgrade>(starting) { Build.Add(Upgrade("Enemy Lure", UpgradeFlag.EnemyLure), "m_upgradeCost", 1) };
     ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6);
     Build.Add<DamageEffect>(firebolt.gameObject, "m_resistanceType", ResistanceType.Fire);
     ActiveAbility ignite = Ability<AimedAbility>("Ignite", "m_aimingType", AimingType.Status, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 4,
@@ -106,8 +106,29 @@ public static class Content
     Portal exit = Thing<Portal>("Crypt Exit", 'E', "m_portalType", Portal.PortalType.OutOfBranch);
     // The crypt's shades join a summoner who waits with them.
     Character shade = Monster<WeirdPersonality, PatienceCaptureable>("Shade", 's', touch);
+    // Below them the catacombs' court holds a demon of each other captureable kind, wisps to kill
+    // and hoards of gold. The djinn knows Firebolt and passes on Spectral, which reveals Salve.
+    CharacterModifier spectral = Build.Add<CharacterModifier>(Build.Sprite<TintedSprite>(Build.Object("Spectral"), '~').gameObject, "m_abilityList", Build.List<Ability>(salve));
+    Build.Template("Prefabs/Modifier/Spectral", spectral);
+    Character djinn = Monster<WeirdPersonality, TalkCaptureable>("Djinn", 'j', touch);
+    Build.Set(djinn, "m_passedModifier", spectral);
+    Build.Set(djinn.GetComponent<AbilitySet>(), "m_abilities", Build.List<Ability>(firebolt));
+    Build.Set(djinn.GetComponent<TalkCaptureable>(), "m_demandEntryTable", Build.List(new DemandEntry { demand = Build.Add<UnsummonDemand>(Build.Object("Unsummon Demand")) },
+      new DemandEntry { demand = Build.Add<MoneyDemand>(Build.Object("Money Demand")) }));
+    Character ghoul = Monster<WeirdPersonality, FeedCaptureable>("Ghoul", 'g', touch);
+    Character vampire = Monster<WeirdPersonality, FeedSpecificCaptureable>("Vampire", 'v', touch);
+    Build.Set(vampire.GetComponent<FeedSpecificCaptureable>(), "m_targetType", wisp);
+    Character phantom = Monster<WeirdPersonality, PursueCaptureable>("Phantom", 'p', touch);
+    Character keeper = Monster<WeirdPersonality, ProtectCaptureable>("Keeper", 'k', touch);
+    Build.Set(keeper.GetComponent<ProtectCaptureable>(), "m_spawnSchedule", Build.List(new ProtectCaptureableSpawnData { m_atTime = 30, m_spawnTable = SpawnTable("Attackers", wisp), m_appearanceType = SpawnAppearanceType.WarpIn }));
+    Character acolyte = Monster<WeirdPersonality, AssistCaptureable>("Acolyte", 'a', attack);
+    Build.Set(acolyte.GetComponent<AssistCaptureable>(), "m_targetType", wisp);
     Branch crypt = Branch("Crypt", deeper, shallower, Thing<Portal>("Crypt Gate", 'O', "m_portalType", Portal.PortalType.IntoBranch), exit,
-      Build.List(Level<AnomalyArchitect>("Crypt", wall, floor, 2)), Build.List(SpawnTable("Dwellers", shade)), items);
+      Build.List(Level<AnomalyArchitect>("Crypt", wall, floor, 2), Level<AnomalyArchitect>("Catacombs", wall, floor, 1, 3)),
+      Build.List(SpawnTable("Dwellers", shade), SpawnTable("Court", SpawnGroup("Court", djinn, ghoul, vampire, phantom, keeper, acolyte, wisp, wisp, wisp))), items,
+      SpawnTable("Hoards", Thing<Currency>("Hoard", '$', "m_baseAmount", 300)));
+    // The court stays below the shades: no deeper table is drawn on the crypt's first level.
+    Build.Set(crypt, "m_firstOODLevelByIndex", 1);
     Branch sanctum = Branch("Sanctum", deeper, shallower, Thing<Portal>("Victory Gate", 'V', "m_portalType", Portal.PortalType.IntoBranch, "m_victoryPortal", true), exit,
       Build.List(Level<AnomalyArchitect>("Sanctum", wall, floor)), monsters, items);
     MainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
@@ -187,6 +208,8 @@ public static class Content
     Build.Add<GiveOrderEffect>(m_commonAbilities[CommonAbilityId.AllOutAttack].gameObject, "m_orderType", GiveOrderEffect.OrderType.KillOrder);
     Build.Set(m_commonAbilities[CommonAbilityId.CancelCommand], "m_maxRange", 0);
     Build.Add<GiveOrderEffect>(m_commonAbilities[CommonAbilityId.CancelCommand].gameObject, "m_orderType", GiveOrderEffect.OrderType.Cancel, "m_sourceEffect", true);
+    // Fusing gives the sacrifice's modifier to the other demon: the project's modifier matrix effect.
+    m_commonAbilities[CommonAbilityId.FuseDemons].gameObject.AddComponent<ModifierMatrixEffect>();
     // The summoner summons onto the cell aimed at, which holds no one to affect.
     Build.Set(m_commonAbilities[CommonAbilityId.Summon].GetComponent<SummonEffect>(), "m_sourceEffect", true);
   }
@@ -241,7 +264,7 @@ public static class Content
       "m_characterSpawnCount", monsters, "m_itemSpawnCount", items, "m_interactableSpawnCount", interactables == null ? 0 : 2, "m_interactableSpawnTable", interactables));
   }
 
-  private static Branch Branch(string name, Portal deeper, Portal shallower, Portal entrance, Portal exit, List<Level> levels, List<SpawnTable> monsters, SpawnTable items)
+  private static Branch Branch(string name, Portal deeper, Portal shallower, Portal entrance, Portal exit, List<Level> levels, List<SpawnTable> monsters, params SpawnTable[] items)
   {
     return Build.Add<Branch>(Build.Object(name), "m_portalDeeper", deeper, "m_portalShallower", shallower, "m_branchEntrance", entrance, "m_branchExit", exit,
       "m_levelList", levels, "m_characterSpawnTable", monsters, "m_itemSpawnTable", Build.List(items));
@@ -273,7 +296,8 @@ public static class Content
 
   private static Upgrade Upgrade(string name, UpgradeFlag flag)
   {
-    return Build.Template("Prefabs/Upgrade/" + name, Build.Add<Upgrade>(Build.Object(name), "m_flagsGranted", Build.List(flag)));
+    // The upgrade list shows each upgrade's icon.
+    return Build.Template("Prefabs/Upgrade/" + name, Build.Add<Upgrade>(Build.Sprite<TintedSprite>(Build.Object(name), '+').gameObject, "m_flagsGranted", Build.List(flag)));
   }
 
   /// <summary>A spawn table drawing one of its entries (entities or groups), each of the same weight.</summary>

@@ -51,7 +51,8 @@ public static class GameScene
     brandModifiers.m_banes = Content.WeightedList("Banes", Content.BrandModifiers[1]);
     brandModifiers.m_conditions = Content.WeightedList("Conditions", Content.BrandModifiers[2]);
     brandModifiers.m_requirements = Content.WeightedList("Requirements", Content.BrandModifiers[3]);
-    Build.Add<CharacterMaterialSet>(Build.Object("CharacterMaterialSet", parent), "m_characterMaterials", Build.List(Content.CharacterMaterial));
+    // The first material is the characters' own; soul armor gives its wearer an alternate one.
+    Build.Add<CharacterMaterialSet>(Build.Object("CharacterMaterialSet", parent), "m_characterMaterials", Build.List(Content.CharacterMaterial, new Material { name = "Alternate" }));
     Build.Add<BrandMaterialSet>(Build.Object("BrandMaterialSet", parent), "m_brandMaterials", Build.List(new Material { name = "Brand" }));
     return root;
   }
@@ -83,7 +84,9 @@ public static class GameScene
       typeof(PortalSelectRequest), typeof(ResponseRequest) })
     {
       GameObject gameObject = Build.Object(request.Name, parent, 0, -8, -1);
-      Build.Set(gameObject.AddComponent(request), "m_header", Build.Text("Header", gameObject.transform, Prefabs.k_listingWidth, 1), "m_footer", Build.Text("Footer", gameObject.transform, Prefabs.k_listingWidth, 2));
+      // A response row is one line high, so the response list's empty footer takes one.
+      Build.Set(gameObject.AddComponent(request), "m_header", Build.Text("Header", gameObject.transform, Prefabs.k_listingWidth, 1), "m_footer",
+        Build.Text("Footer", gameObject.transform, Prefabs.k_listingWidth, request == typeof(ResponseRequest) ? 1 : 2));
     }
 
     Panel<StringRequestDisplay>(parent, "StringRequestDisplay", -12, ("m_requestTextArea", 3), ("m_inputTextArea", 1), ("m_instructionsTextArea", 1));
@@ -126,8 +129,9 @@ public static class GameScene
     cell.AddComponent<LegoRenderer>();
     Build.Add<LegoRendererGrid>(grid, "m_gridCell", cell, "m_mouseReceiver", Build.Receiver("Receiver", grid.transform));
 
+    // The demand viewer writes its rows from the top of a 14-row area down to the continue prompt.
     GameObject demands = Build.Object("DemandViewer", parent, 0, -26, -1);
-    Build.Add<DemandViewer>(demands, "m_enemyCharacterIcon", Build.Icon("Enemy", demands.transform), "m_playerCharacterIcon", Build.Icon("Player", demands.transform), "m_textArea", Build.Text("Text", demands.transform, 60, 6));
+    Build.Add<DemandViewer>(demands, "m_enemyCharacterIcon", Build.Icon("Enemy", demands.transform), "m_playerCharacterIcon", Build.Icon("Player", demands.transform), "m_textArea", Build.Text("Text", demands.transform, 60, 14));
     return root;
   }
 
@@ -149,7 +153,7 @@ public static class GameScene
       "m_portalListing", Prefabs.Listing<PortalListing>("PortalListing"),
       "m_destinationListing", Prefabs.Listing<DestinationListing>("DestinationListing"),
       "m_relicListing", Prefabs.Listing<RelicListing>("RelicListing", "m_relicIcon"),
-      "m_responseListing", Prefabs.Listing<ResponseListing>("ResponseListing"),
+      "m_responseListing", Build.Add(Prefabs.Listing<ResponseListing>("ResponseListing"), "m_prefixSize", 2),
       "m_saveGameListing", Build.Add(Shown(Prefabs.Listing<SaveGameListing>("SaveGameListing", "m_characterIcon")), "m_prefixSize", 3, "m_prefixHeading", "Key"),
       "m_textListing", Prefabs.Listing<TextListing>("TextListing"),
       "m_upgradeListing", Prefabs.Listing<UpgradeListing>("UpgradeListing"));
