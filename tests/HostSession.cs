@@ -20,6 +20,9 @@ internal sealed class HostSession : IDisposable
 
   public string DataFolder { get; }
 
+  /// <summary>The monsters that seeking and travelling fight on the way.</summary>
+  public string Hostile { get; set; } = "hw";
+
   /// <summary>The screen printed after the last line typed.</summary>
   public string Screen { get; private set; }
 
@@ -242,7 +245,7 @@ internal sealed class HostSession : IDisposable
       }
       Explore();
     }
-    throw new InvalidOperationException("none of " + shown + " came in sight");
+    throw new InvalidOperationException("none of " + shown + " came in sight: " + Screen);
   }
 
   /// <summary>One step of auto-exploring, or a turn passed when it is refused or done.</summary>
@@ -279,7 +282,7 @@ internal sealed class HostSession : IDisposable
         Explore();
       }
     }
-    Assert.Contains(until, Screen);
+    Assert.True(Screen.Contains(until), until + " did not come: " + Screen);
   }
 
   /// <summary>Fights the monsters that come in sight and explores until the character is shown on the map.</summary>
@@ -287,12 +290,12 @@ internal sealed class HostSession : IDisposable
   {
     for (int step = 0; step < 300 && Find(shown) == null; step++)
     {
-      if (!Acknowledge() && !Fight("hw"))
+      if (!Acknowledge() && !Fight(Hostile))
       {
         Explore();
       }
     }
-    Assert.NotNull(Find(shown));
+    Assert.True(Find(shown) != null, shown + " is not in sight: " + Screen);
   }
 
   /// <summary>Walks up to a shown character until it stands within the distance (next to the player by default).</summary>
@@ -305,6 +308,32 @@ internal sealed class HostSession : IDisposable
         Type(Toward('@', shown));
       }
     }
+  }
+
+  /// <summary>Starts a link (a) with a monster once it stands next to the player, following it while it moves; returns the screen with the aim on it.</summary>
+  public string Link(char monster)
+  {
+    for (int tries = 0; tries < 10 && !(Find(monster) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) <= 1); tries++)
+    {
+      ExploreUntilSeen(monster.ToString());
+      Approach(monster);
+    }
+    Type("A");
+    return Aim(monster);
+  }
+
+  /// <summary>Moves the aiming cursor (+, hidden over a character) onto a shown character: off the one it starts on, then step by step.</summary>
+  public string Aim(char target)
+  {
+    foreach (string key in k_directions.Values)
+    {
+      if (Find('+') != null)
+      {
+        break;
+      }
+      Type(key);
+    }
+    return Type(Steps(Find('+').Value, Find(target).Value));
   }
 
   /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter (shown as "a)" or not).</summary>
@@ -335,7 +364,7 @@ internal sealed class HostSession : IDisposable
     bool travelled = false;
     for (int step = 0; step < 100 && !(travelled && Screen.Contains(arrived)); step++)
     {
-      if (!Acknowledge() && !Fight("hw") && Type("shift+P").Contains("Travel where?"))
+      if (!Acknowledge() && !Fight(Hostile) && Type("shift+P").Contains("Travel where?"))
       {
         Choose(destination);
         travelled = true;

@@ -36,8 +36,36 @@ public class PartyTests
     Assert.Matches(@"a\)\s+1 Imp", game.Screen);
   }
 
+  /// <summary>Goes down the stairs to the second floor and through its gate into the crypt.</summary>
+  private static void EnterTheCrypt(HostSession game)
+  {
+    game.SeekOut('>');
+    game.Travel("Tower");
+    game.Type("shift+Period");
+    game.Type("O");
+    game.Travel("Crypt");
+    game.Type("P");
+  }
+
+  /// <summary>Goes down from the crypt, fighting its shades, into the catacombs, where the djinn talks: its demand is answered from the list of responses.</summary>
+  private static void TheDjinnJoinsWhenItsDemandIsMet(HostSession game)
+  {
+    game.Hunt("s", "There is a stairs down to Catacombs here.");
+    game.Hostile = "hws";
+    game.Travel("Catacombs");
+    game.Type("shift+Period");
+    Assert.Contains("Succeed at negotiation.", game.Link('j'));
+    game.Type("Return");
+    // It demands that the allies go, or gold, which the summoner then has: the first response grants either.
+    Assert.Matches(@"a\) (Agree and unsummon your allies\.|Pay \d+ C\.)", game.Type("Return"));
+    game.Type("A");
+    Assert.Contains("The demon seems to approve...", game.Type("Return"));
+    game.Type("Return");
+    Assert.Contains("The djinn joins your party!!", game.Type("Return"));
+  }
+
   [Fact]
-  public void ALinkedHoundNotDefeatedInTimeTurnsSurlyAndALinkedShadeJoinsAfterWaiting()
+  public void ALinkedHoundNotDefeatedInTimeTurnsSurlyALinkedShadeJoinsAfterWaitingAndADjinnWhenItsDemandIsMet()
   {
     using HostSession game = new HostSession();
     game.NewGame();
@@ -48,16 +76,59 @@ public class PartyTests
     game.Hunt("h", "You fail to link with the hellhound!");
     Assert.Contains("The hellhound looks surly!", game.Screen);
 
-    game.SeekOut('>');
-    game.Travel("Tower");
-    game.Type("shift+Period");
-    game.Type("O");
-    game.Travel("Crypt");
-    game.Type("P");
+    EnterTheCrypt(game);
     game.ExploreUntilSeen("s");
     game.Approach('s');
     game.Type("A");
     Assert.Contains("You attempt to link with the shade...", game.Type("Return"));
     Assert.Contains("The shade joins your party!!", game.PassUntil("joins your party"));
+    TheDjinnJoinsWhenItsDemandIsMet(game);
+  }
+
+  /// <summary>Opens the transmutation menu (t), chooses the entry and then each row or key in turn; returns the screen after the last.</summary>
+  private static string Transmute(HostSession game, string entry, params string[] keys)
+  {
+    game.AcknowledgeAll();
+    if (!game.Type("T").Contains(entry))
+    {
+      game.Type("PageDown");
+    }
+    string screen = game.Choose(entry);
+    foreach (string key in keys)
+    {
+      screen = key.Length > 1 && key != "Return" ? game.Choose(key) : game.Type(key);
+    }
+    return screen;
+  }
+
+  [Fact]
+  public void EachTransmutationOfTheMenuRuns()
+  {
+    using HostSession game = new HostSession();
+    game.NewGame();
+    // The catacombs' djinn knows Firebolt and passes on Spectral; the hoards pay for the rest, once
+    // the acolyte that fights is killed first.
+    EnterTheCrypt(game);
+    TheDjinnJoinsWhenItsDemandIsMet(game);
+    game.Hunt("awgvpk", "This level is now fully explored.");
+
+    Assert.Contains("You consume your imp's vigor!", Transmute(game, "Consume Demon", "Imp", "Y"));
+    Assert.Contains("Your imp receives Firebolt from your djinn!", Transmute(game, "Copy Ability", "Djinn", "Imp", "Firebolt", "Y"));
+    game.Type("Escape");
+    game.Type("Escape");
+    Assert.Contains("Your djinn receives Salve!", Transmute(game, "Revelation", "Djinn", "Y"));
+    Assert.Contains("You delete Salve from your djinn!", Transmute(game, "Delete Ability", "Djinn", "Salve", "Y"));
+    Assert.Contains("The djinn appears out of nowhere!", Transmute(game, "Call Demon", "Djinn", "Y"));
+    Assert.Contains("You sacrifice your djinn!", Transmute(game, "Fuse Demons", "Djinn", "Imp", "Return", "Return"));
+    Assert.Contains("Your djinn rejoins your party!!", Transmute(game, "Revive Demon", "Djinn", "Return"));
+    Assert.Contains("You receive Salve from your imp!", Transmute(game, "Transpose Soul", "Imp", "Salve", "Y"));
+    Assert.Contains("You sacrifice your djinn!", Transmute(game, "Soul Armor", "Djinn", "Return"));
+    Transmute(game, "Revive Demon", "Imp", "Return");
+    Assert.Contains("You delete your imp!", Transmute(game, "Delete Demon", "Imp", "Y"));
+    Transmute(game, "Upgrade Relic", "Enemy Lure", "Y");
+    Assert.Contains("Your relic acquires the Enemy Lure upgrade!", game.Type("Return"));
+    Assert.Contains("You gain 45 bonus point(s)!", Transmute(game, "Alter Self", "Y"));
+    Assert.Contains("Your Strength increases by 1!", Transmute(game, "Level Up", "A", "Return"));
+    Assert.Contains("Enemy Lure attempts to draw out hidden enemies...", Transmute(game, "Enemy Lure", "Y"));
   }
 }
