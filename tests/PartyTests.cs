@@ -119,7 +119,10 @@ public class PartyTests
     Assert.Contains("Your djinn receives Salve!", Transmute(game, "Revelation", "Djinn", "Y"));
     Assert.Contains("You delete Salve from your djinn!", Transmute(game, "Delete Ability", "Djinn", "Salve", "Y"));
     Assert.Contains("The djinn appears out of nowhere!", Transmute(game, "Call Demon", "Djinn", "Y"));
-    Assert.Contains("You sacrifice your djinn!", Transmute(game, "Fuse Demons", "Djinn", "Imp", "Return", "Return"));
+    // Fusing first shows the fused demon's sheet.
+    Assert.Contains("Enter: Confirm", Transmute(game, "Fuse Demons", "Djinn", "Imp"));
+    game.Type("Return");
+    Assert.Contains("You sacrifice your djinn!", game.Type("Return"));
     Assert.Contains("Your djinn rejoins your party!!", Transmute(game, "Revive Demon", "Djinn", "Return"));
     Assert.Contains("You receive Salve from your imp!", Transmute(game, "Transpose Soul", "Imp", "Salve", "Y"));
     Assert.Contains("You sacrifice your djinn!", Transmute(game, "Soul Armor", "Djinn", "Return"));
@@ -127,6 +130,7 @@ public class PartyTests
     Assert.Contains("You delete your imp!", Transmute(game, "Delete Demon", "Imp", "Y"));
     Transmute(game, "Upgrade Relic", "Enemy Lure", "Y");
     Assert.Contains("Your relic acquires the Enemy Lure upgrade!", game.Type("Return"));
+    // Altering oneself turns the summoner's stats into points, so it waits till the fighting is done.
     Assert.Contains("You gain 45 bonus point(s)!", Transmute(game, "Alter Self", "Y"));
     Assert.Contains("Your Strength increases by 1!", Transmute(game, "Level Up", "A", "Return"));
     Assert.Contains("Enemy Lure attempts to draw out hidden enemies...", Transmute(game, "Enemy Lure", "Y"));
