@@ -84,9 +84,10 @@ public static class GameScene
       typeof(PortalSelectRequest), typeof(ResponseRequest) })
     {
       GameObject gameObject = Build.Object(request.Name, parent, 0, -8, -1);
-      // A response row is one line high, so the response list's empty footer takes one.
-      Build.Set(gameObject.AddComponent(request), "m_header", Build.Text("Header", gameObject.transform, Prefabs.k_listingWidth, 1), "m_footer",
-        Build.Text("Footer", gameObject.transform, Prefabs.k_listingWidth, request == typeof(ResponseRequest) ? 1 : 2));
+      // The footer, placed below the last row, is one row high (two lines; a response row one), so it covers none.
+      SelectRequest selectRequest = (SelectRequest)gameObject.AddComponent(request);
+      Build.Set(selectRequest, "m_header", Build.Text("Header", gameObject.transform, Prefabs.k_listingWidth, 1), "m_footer",
+        Build.Text("Footer", gameObject.transform, Prefabs.k_listingWidth, (int)(selectRequest.listingHeight / TextArea.k_characterSpacing.y)));
     }
 
     Panel<StringRequestDisplay>(parent, "StringRequestDisplay", -12, ("m_requestTextArea", 3), ("m_inputTextArea", 1), ("m_instructionsTextArea", 1));

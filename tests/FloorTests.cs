@@ -10,10 +10,7 @@ public class FloorTests
   private static void GoDown(HostSession game)
   {
     game.NewGame();
-    game.SeekOut('>');
-    game.Travel("Tower");
-    Assert.Contains("Tower", game.Type("shift+Period"));
-    Assert.Contains("fully explored", game.Type("O"));
+    game.GoDownToTheTower();
   }
 
   [Fact]

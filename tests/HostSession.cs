@@ -298,10 +298,16 @@ internal sealed class HostSession : IDisposable
     Assert.True(Find(shown) != null, shown + " is not in sight: " + Screen);
   }
 
+  /// <summary>How many steps a shown character stands from the player; null when either is not shown.</summary>
+  private int? Distance(char shown)
+  {
+    return Find(shown) is (int column, int row) && Find('@') is (int x, int y) ? Math.Max(Math.Abs(column - x), Math.Abs(row - y)) : null;
+  }
+
   /// <summary>Walks up to a shown character until it stands within the distance (next to the player by default).</summary>
   public void Approach(char shown, int within = 1)
   {
-    for (int step = 0; step < 30 && Find(shown) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) > within; step++)
+    for (int step = 0; step < 30 && Distance(shown) > within; step++)
     {
       if (!Acknowledge())
       {
@@ -313,7 +319,7 @@ internal sealed class HostSession : IDisposable
   /// <summary>Starts a link (a) with a monster once it stands next to the player, following it while it moves; returns the screen with the aim on it.</summary>
   public string Link(char monster)
   {
-    for (int tries = 0; tries < 10 && !(Find(monster) is (int column, int row) && Find('@') is (int x, int y) && Math.Max(Math.Abs(column - x), Math.Abs(row - y)) <= 1); tries++)
+    for (int tries = 0; tries < 10 && !(Distance(monster) <= 1); tries++)
     {
       ExploreUntilSeen(monster.ToString());
       Approach(monster);
@@ -334,6 +340,38 @@ internal sealed class HostSession : IDisposable
       Type(key);
     }
     return Type(Steps(Find('+').Value, Find(target).Value));
+  }
+
+  /// <summary>Opens a menu by its key, chooses the entry (on the next page when the first lacks it) and then each row by name, or key, in turn; returns the screen after the last.</summary>
+  public string Menu(string key, string entry, params string[] keys)
+  {
+    AcknowledgeAll();
+    if (!Type(key).Contains(entry))
+    {
+      Type("PageDown");
+    }
+    Choose(entry);
+    foreach (string next in keys)
+    {
+      if (next.Length > 1 && next != "Return")
+      {
+        Choose(next);
+      }
+      else
+      {
+        Type(next);
+      }
+    }
+    return Screen;
+  }
+
+  /// <summary>Goes down the first floor's stairs to the second, the Tower, and explores it.</summary>
+  public void GoDownToTheTower()
+  {
+    SeekOut('>');
+    Travel("Tower");
+    Assert.Contains("Tower", Type("shift+Period"));
+    Assert.Contains("fully explored", Type("O"));
   }
 
   /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter (shown as "a)" or not).</summary>

@@ -45,23 +45,10 @@ public class ItemTests
     Assert.Contains("You search the corpse...", game.Type("G"));
   }
 
-  /// <summary>Opens the brand menu (e), chooses the entry and answers what follows; returns the screen after all is acknowledged.</summary>
+  /// <summary>Opens the brand menu (e), chooses the entry and answers what follows; returns the screen after the last answer, then acknowledges what it left.</summary>
   private static string Brands(HostSession game, string entry, params string[] keys)
   {
-    game.Type("E");
-    game.Choose(entry);
-    foreach (string key in keys)
-    {
-      if (key.Length > 1 && key != "Return")
-      {
-        game.Choose(key);
-      }
-      else
-      {
-        game.Type(key);
-      }
-    }
-    string screen = game.Screen;
+    string screen = game.Menu("E", entry, keys);
     game.AcknowledgeAll();
     return screen;
   }

@@ -36,13 +36,10 @@ public class PartyTests
     Assert.Matches(@"a\)\s+1 Imp", game.Screen);
   }
 
-  /// <summary>Goes down the stairs to the second floor and through its gate into the crypt.</summary>
+  /// <summary>Goes down to the second floor and through its gate into the crypt.</summary>
   private static void EnterTheCrypt(HostSession game)
   {
-    game.SeekOut('>');
-    game.Travel("Tower");
-    game.Type("shift+Period");
-    game.Type("O");
+    game.GoDownToTheTower();
     game.Travel("Crypt");
     game.Type("P");
   }
@@ -85,22 +82,6 @@ public class PartyTests
     TheDjinnJoinsWhenItsDemandIsMet(game);
   }
 
-  /// <summary>Opens the transmutation menu (t), chooses the entry and then each row or key in turn; returns the screen after the last.</summary>
-  private static string Transmute(HostSession game, string entry, params string[] keys)
-  {
-    game.AcknowledgeAll();
-    if (!game.Type("T").Contains(entry))
-    {
-      game.Type("PageDown");
-    }
-    string screen = game.Choose(entry);
-    foreach (string key in keys)
-    {
-      screen = key.Length > 1 && key != "Return" ? game.Choose(key) : game.Type(key);
-    }
-    return screen;
-  }
-
   [Fact]
   public void EachTransmutationOfTheMenuRuns()
   {
@@ -112,27 +93,27 @@ public class PartyTests
     TheDjinnJoinsWhenItsDemandIsMet(game);
     game.Hunt("awgvpk", "This level is now fully explored.");
 
-    Assert.Contains("You consume your imp's vigor!", Transmute(game, "Consume Demon", "Imp", "Y"));
-    Assert.Contains("Your imp receives Firebolt from your djinn!", Transmute(game, "Copy Ability", "Djinn", "Imp", "Firebolt", "Y"));
+    Assert.Contains("You consume your imp's vigor!", game.Menu("T", "Consume Demon", "Imp", "Y"));
+    Assert.Contains("Your imp receives Firebolt from your djinn!", game.Menu("T", "Copy Ability", "Djinn", "Imp", "Firebolt", "Y"));
     game.Type("Escape");
     game.Type("Escape");
-    Assert.Contains("Your djinn receives Salve!", Transmute(game, "Revelation", "Djinn", "Y"));
-    Assert.Contains("You delete Salve from your djinn!", Transmute(game, "Delete Ability", "Djinn", "Salve", "Y"));
-    Assert.Contains("The djinn appears out of nowhere!", Transmute(game, "Call Demon", "Djinn", "Y"));
+    Assert.Contains("Your djinn receives Salve!", game.Menu("T", "Revelation", "Djinn", "Y"));
+    Assert.Contains("You delete Salve from your djinn!", game.Menu("T", "Delete Ability", "Djinn", "Salve", "Y"));
+    Assert.Contains("The djinn appears out of nowhere!", game.Menu("T", "Call Demon", "Djinn", "Y"));
     // Fusing first shows the fused demon's sheet.
-    Assert.Contains("Enter: Confirm", Transmute(game, "Fuse Demons", "Djinn", "Imp"));
+    Assert.Contains("Enter: Confirm", game.Menu("T", "Fuse Demons", "Djinn", "Imp"));
     game.Type("Return");
     Assert.Contains("You sacrifice your djinn!", game.Type("Return"));
-    Assert.Contains("Your djinn rejoins your party!!", Transmute(game, "Revive Demon", "Djinn", "Return"));
-    Assert.Contains("You receive Salve from your imp!", Transmute(game, "Transpose Soul", "Imp", "Salve", "Y"));
-    Assert.Contains("You sacrifice your djinn!", Transmute(game, "Soul Armor", "Djinn", "Return"));
-    Transmute(game, "Revive Demon", "Imp", "Return");
-    Assert.Contains("You delete your imp!", Transmute(game, "Delete Demon", "Imp", "Y"));
-    Transmute(game, "Upgrade Relic", "Enemy Lure", "Y");
+    Assert.Contains("Your djinn rejoins your party!!", game.Menu("T", "Revive Demon", "Djinn", "Return"));
+    Assert.Contains("You receive Salve from your imp!", game.Menu("T", "Transpose Soul", "Imp", "Salve", "Y"));
+    Assert.Contains("You sacrifice your djinn!", game.Menu("T", "Soul Armor", "Djinn", "Return"));
+    game.Menu("T", "Revive Demon", "Imp", "Return");
+    Assert.Contains("You delete your imp!", game.Menu("T", "Delete Demon", "Imp", "Y"));
+    game.Menu("T", "Upgrade Relic", "Enemy Lure", "Y");
     Assert.Contains("Your relic acquires the Enemy Lure upgrade!", game.Type("Return"));
     // Altering oneself turns the summoner's stats into points, so it waits till the fighting is done.
-    Assert.Contains("You gain 45 bonus point(s)!", Transmute(game, "Alter Self", "Y"));
-    Assert.Contains("Your Strength increases by 1!", Transmute(game, "Level Up", "A", "Return"));
-    Assert.Contains("Enemy Lure attempts to draw out hidden enemies...", Transmute(game, "Enemy Lure", "Y"));
+    Assert.Contains("You gain 45 bonus point(s)!", game.Menu("T", "Alter Self", "Y"));
+    Assert.Contains("Your Strength increases by 1!", game.Menu("T", "Level Up", "A", "Return"));
+    Assert.Contains("Enemy Lure attempts to draw out hidden enemies...", game.Menu("T", "Enemy Lure", "Y"));
   }
 }
