@@ -24,7 +24,7 @@ public static class Program
     Settle();
     Print();
     string line;
-    while (!Application.isQuitting && (line = Console.ReadLine()) != null)
+    while (!Engine.isQuitting && (line = Console.ReadLine()) != null)
     {
       List<Event> keys;
       try
@@ -93,7 +93,7 @@ public static class Program
     int still = 0;
     int requests = Engine.RequestsMade;
     int sinceRequest = k_afterRequest;
-    for (int frame = 0; frame < k_mostFrames && still < 12 && !Application.isQuitting; frame++)
+    for (int frame = 0; frame < k_mostFrames && still < 12 && !Engine.isQuitting; frame++)
     {
       Engine.RunFrame(k_frameStep);
       string screen = ScreenText.Render();

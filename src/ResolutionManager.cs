@@ -113,8 +113,8 @@ public class ResolutionManager : MonoBehaviour
 	/// </summary>
 	public static void ToggleFullScreen()
 	{
-		// The flag is flipped first and then tested, so a true value here means the game was
-		// windowed and is being switched to fullscreen.
+		// The switch takes effect when the frame is finished, so the flag still reads the state
+		// before the toggle: a true value here means the game is fullscreen and leaves it.
 		Screen.fullScreen = !Screen.fullScreen;
 
 		if (Screen.fullScreen)

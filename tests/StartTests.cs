@@ -164,6 +164,14 @@ public class StartTests
     string records = Path.Combine(game.DataFolder, "Records" + SaveManager.convertedVersionNumber);
     Assert.Contains("Imp", File.ReadAllText(Directory.GetFiles(records, "Bob_*.txt").Single()));
     Assert.Contains("This is the 3/2/2020 version", game.Type("shift+BackQuote"));
+    // F5 reports the camera's area; F11 switches to full screen, where the camera's area is another, and back.
+    string Camera() => System.Text.RegularExpressions.Regex.Matches(game.Type("F5 Return"), @"defined by (\(x:[\d.]+, y:[\d.]+, width:[\d.]+)").Last().Groups[1].Value;
+    string windowed = Camera();
+    Assert.StartsWith("(x:0.00, y:0.00, width:", windowed);
+    game.Type("F11");
+    Assert.NotEqual(windowed, Camera());
+    game.Type("F11");
+    Assert.Equal(windowed, Camera());
     Assert.Contains("-end of file-", game.Type("F1"));
     Assert.DoesNotContain("-end of file-", game.Type("Escape"));
   }

@@ -19,6 +19,9 @@ namespace UnityEngine
     /// <summary>How many web requests (WWW) were made since the start.</summary>
     public static int RequestsMade => Volatile.Read(ref WWW.m_made);
 
+    /// <summary>Whether the game asked to quit (Application.Quit).</summary>
+    public static bool isQuitting { get; internal set; }
+
     /// <summary>Queues an input event for the next frame's OnGUI.</summary>
     public static void QueueEvent(Event inputEvent) => m_events.Enqueue(inputEvent);
 
@@ -42,6 +45,7 @@ namespace UnityEngine
         Object.DestroyImmediate(destroyed);
       }
       Scene.m_destroyAtEndOfFrame.Clear();
+      Screen.EndFrame();
     }
 
     /// <summary>Sets a serialized field of a component or object, by its name, as the editor does.</summary>
@@ -61,17 +65,5 @@ namespace UnityEngine
 
     /// <summary>Sends OnApplicationQuit, as the engine does when the player closes.</summary>
     public static void Quit() => Scene.Broadcast("OnApplicationQuit");
-
-    /// <summary>Empties the scene: every object in it is destroyed, and the clock and quit flag start again.</summary>
-    public static void Reset()
-    {
-      foreach (GameObject root in Scene.m_roots.ToArray())
-      {
-        Object.DestroyImmediate(root);
-      }
-      m_events.Clear();
-      Time.time = 0;
-      Application.Restart();
-    }
   }
 }

@@ -32,9 +32,6 @@ namespace UnityEngine
     }
 
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
     public override string ToString() => $"({x:F1}, {y:F1})";
   }
 
@@ -71,10 +68,6 @@ namespace UnityEngine
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-    public override bool Equals(object other) => other is Vector3 v && v.x == x && v.y == y && v.z == z;
-    public override int GetHashCode() => HashCode.Combine(x, y, z);
     public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
   }
 
@@ -115,8 +108,6 @@ namespace UnityEngine
       this.b = b;
       this.a = a;
     }
-
-    public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
   }
 
   public struct Rect
@@ -133,6 +124,8 @@ namespace UnityEngine
       this.width = width;
       this.height = height;
     }
+
+    public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
   }
 
   public static class Mathf

@@ -101,7 +101,6 @@ namespace UnityEngine
     internal readonly List<Component> m_components = new List<Component>();
     internal bool m_inScene;
     internal bool m_awake;
-    private bool m_activeSelf = true;
 
     /// <summary>A new object outside the scene (a template) until the host loads it.</summary>
     public GameObject(string name)
@@ -112,14 +111,9 @@ namespace UnityEngine
 
     public Transform transform => (Transform)m_components[0];
     public GameObject gameObject => this;
-    public bool activeSelf => m_activeSelf;
-    public bool activeInHierarchy => m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public void SetActive(bool value)
-    {
-      m_activeSelf = value;
-      Scene.Changed();
-    }
+    /// <summary>Nothing deactivates an object: every object is active.</summary>
+    public bool activeInHierarchy => true;
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -139,7 +133,6 @@ namespace UnityEngine
     public T GetComponent<T>() => m_components.OfType<T>().FirstOrDefault();
     public T[] GetComponents<T>() => m_components.OfType<T>().ToArray();
     public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
-    public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
   }
 
   public class Component : Object
@@ -217,8 +210,6 @@ namespace UnityEngine
         }
       }
     }
-
-    public int childCount => m_children.Count;
 
     public Transform Find(string path)
     {

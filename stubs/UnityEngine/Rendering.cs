@@ -32,14 +32,29 @@ namespace UnityEngine
   {
     public static int width { get; private set; } = 1152;
     public static int height { get; private set; } = 864;
-    public static bool fullScreen { get; set; }
     public static Resolution currentResolution => new Resolution { width = width, height = height };
 
-    public static void SetResolution(int newWidth, int newHeight, bool fullscreen)
+    /// <summary>A switch to or from full screen takes effect when the current frame is finished.</summary>
+    public static bool fullScreen
     {
-      width = newWidth;
-      height = newHeight;
-      fullScreen = fullscreen;
+      get => m_fullScreen;
+      set => m_pending = (m_pending?.width ?? width, m_pending?.height ?? height, value);
+    }
+
+    private static bool m_fullScreen;
+
+    private static (int width, int height, bool fullScreen)? m_pending;
+
+    /// <summary>A new resolution takes effect when the current frame is finished.</summary>
+    public static void SetResolution(int newWidth, int newHeight, bool fullscreen) => m_pending = (newWidth, newHeight, fullscreen);
+
+    /// <summary>Applies the resolution and full-screen switch asked for during the frame; the engine calls it at the frame's end.</summary>
+    internal static void EndFrame()
+    {
+      if (m_pending is (int newWidth, int newHeight, bool fullscreen))
+      {
+        (width, height, m_fullScreen, m_pending) = (newWidth, newHeight, fullscreen, null);
+      }
     }
   }
 

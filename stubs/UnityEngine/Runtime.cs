@@ -19,7 +19,6 @@ namespace UnityEngine
     public const string DataPathVariable = "GAME_DATA_PATH";
 
     public static int targetFrameRate { get; set; } = -1;
-    public static bool isQuitting { get; private set; }
 
     public static string persistentDataPath
     {
@@ -35,9 +34,7 @@ namespace UnityEngine
       }
     }
 
-    public static void Quit() => isQuitting = true;
-
-    internal static void Restart() => isQuitting = false;
+    public static void Quit() => Engine.isQuitting = true;
   }
 
   public static class PlayerPrefs

@@ -218,7 +218,6 @@ namespace UnityEngine
     private static GameObject CopyHierarchy(GameObject original, Transform parent, Dictionary<Object, Object> map)
     {
       GameObject copy = new GameObject(original.name);
-      copy.SetActive(original.activeSelf);
       map[original] = copy;
       map[original.transform] = copy.transform;
       copy.transform.localPosition = original.transform.localPosition;
