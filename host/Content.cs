@@ -4,21 +4,24 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The least game content that the jobs need, one of each kind, as templates registered where the
-/// code loads them: lego tiles, levels with the project's own architects, a branch with its
-/// portals and spawn tables, abilities, a relic with its player and element, a starting ally, and
-/// the common ability, effect and vfx sets. Art is blank: each sprite shows one ASCII tile.
+/// The least game content that the jobs need, as templates registered where the code loads them:
+/// wall and floor tiles; the main branch's three floors, built by the project's own architects,
+/// with the Crypt and Catacombs and the victory Sanctum as side branches, their stairs and gates;
+/// the monsters of their spawn tables, a captureable demon of each kind among them; items, brands
+/// with their modifiers and corpses; the element and common abilities; the Crown relic with its
+/// player, element and upgrades; the starting imp; relic wraiths; and the common ability, effect and
+/// vfx sets. Art is blank: each sprite shows one ASCII tile.
 /// </summary>
 public static class Content
 {
-  public static Material CharacterMaterial { get; private set; }
-  public static Branch MainBranch { get; private set; }
-  public static List<Relic> Relics { get; private set; }
-  public static List<Character> StartingAllies { get; private set; }
-  public static List<Upgrade> Upgrades { get; private set; }
+  public static Material characterMaterial { get; private set; }
+  public static Branch mainBranch { get; private set; }
+  public static List<Relic> relics { get; private set; }
+  public static List<Character> startingAllies { get; private set; }
+  public static List<Upgrade> upgrades { get; private set; }
 
   /// <summary>The brand modifiers that brands roll: a boon, a bane, a condition and a requirement.</summary>
-  public static GameObject[] BrandModifiers { get; private set; }
+  public static GameObject[] brandModifiers { get; private set; }
 
   private static readonly Dictionary<CommonAbilityId, ActiveAbility> m_commonAbilities = new Dictionary<CommonAbilityId, ActiveAbility>();
 
@@ -27,7 +30,7 @@ public static class Content
 
   public static void Register()
   {
-    CharacterMaterial = new Material { name = "Characters" };
+    characterMaterial = new Material { name = "Characters" };
     LegoDefinition wall = Lego("Wall", '#', true);
     LegoDefinition floor = Lego("Floor", '.', false);
 
@@ -37,7 +40,7 @@ public static class Content
 
     // Brands, the modifiers they roll, and the Crown's starting relic upgrades that open the brand
     // menu's scan, refine and create and the transmutations that need an upgrade.
-    BrandModifiers = new[] { BrandModifier<StatIncreaseBoon>("Boon", "Might", "m_statToIncrease", PrimaryStat.Strength), BrandModifier<SpeedDecreaseBane>("Bane", "Sloth"),
+    brandModifiers = new[] { BrandModifier<StatIncreaseBoon>("Boon", "Might", "m_statToIncrease", PrimaryStat.Strength), BrandModifier<SpeedDecreaseBane>("Bane", "Sloth"),
       BrandModifier<VisibleAlliesCondition>("Condition", "Company"), BrandModifier<NoActiveAbilitiesRequirement>("Requirement", "Stillness") };
     Brand brand = Thing<Brand>("Brand", '=');
     for (int number = 1; number <= 7; number++)
@@ -51,28 +54,31 @@ public static class Content
       starting.Add(Upgrade(Spaced(flag.ToString()), flag));
     }
     // The one relic upgrade left to buy, Enemy Lure, costs the point that the first level brings.
-    Upgrades = new List<Upgrade>(starting) { Build.Add(Upgrade("Enemy Lure", UpgradeFlag.EnemyLure), "m_upgradeCost", 1) };
-    ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6);
+    upgrades = new List<Upgrade>(starting) { Build.Add(Upgrade("Enemy Lure", UpgradeFlag.EnemyLure), "m_upgradeCost", 1) };
+    // The element's abilities cost SP.
+    ActiveAbility firebolt = Ability<ProjectileAbility>("Firebolt", "m_aimingType", AimingType.Magical, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 6, "m_staminaCost", 10);
     Build.Add<DamageEffect>(firebolt.gameObject, "m_resistanceType", ResistanceType.Fire);
     ActiveAbility ignite = Ability<AimedAbility>("Ignite", "m_aimingType", AimingType.Status, "m_resistanceType", ResistanceType.Fire, "m_maxRange", 4,
-      "m_areaType", AreaType.Circle, "m_areaMaximum", 1);
+      "m_areaType", AreaType.Circle, "m_areaMaximum", 1, "m_staminaCost", 15);
     Build.Add<DamageEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_power", 20);
-    Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 400, "m_duration", 3);
+    Build.Add<IgniteEffect>(ignite.gameObject, "m_resistanceType", ResistanceType.Fire, "m_accuracy", 400);
     // The imp passes on Fiery, which rolls Might brands.
     CharacterModifier fiery = Build.Add<CharacterModifier>(Build.Sprite<TintedSprite>(Build.Object("Fiery"), '~').gameObject,
-      "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", BrandModifiers[0])));
+      "m_brandModifierLists", Build.List(WeightedList("Fiery Boons", brandModifiers[0])));
     Build.Template("Prefabs/Modifier/Fiery", fiery);
-    Character ally = Character<Character>("Imp", 'i', attack, "m_faction", Faction.Player, "m_passedModifier", fiery);
+    Character ally = Character<Character>("Imp", 'i', attack, "m_passedModifier", fiery);
     ally.gameObject.AddComponent<AiController>();
     ally.gameObject.AddComponent<BuddyPersonality>();
     ally.gameObject.AddComponent<DefeatCaptureable>();
-    StartingAllies = Build.List(ally);
+    startingAllies = Build.List(ally);
     CharacterElement fire = Build.Add<CharacterElement>(Build.Object("Fire"), "m_displayName", "Fire", "m_firstAbility", firebolt, "m_secondAbility", ignite,
       "m_resistancesGranted", Build.List(ResistanceType.Fire), "m_weaknessesAdded", Build.List(ResistanceType.Ice));
 
     Player player = Character<Player>("Summoner", '@', attack, "m_faction", Faction.Player, "m_upgrades", starting);
     player.gameObject.AddComponent<PlayerController>();
-    Relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
+    // Resting, and a charmed player's turns, run through the AI.
+    player.gameObject.AddComponent<AiController>();
+    relics = Build.List(Build.Add<Relic>(Build.Object("Crown"), "m_playerObject", player, "m_shortName", "Crown", "m_listingDescription", "A crown of command",
       "m_tooltipDescription", "The crown's bearer commands demons.", "m_primaryElementChoices", Build.List(fire)));
 
     Character hound = Monster<SnakePersonality, DefeatCaptureable>("Hellhound", 'h', attack, "m_fire", ResistanceLevel.Weak);
@@ -81,6 +87,10 @@ public static class Content
     Build.Add<DamageEffect>(touch.gameObject, "m_resistanceType", ResistanceType.Impact, "m_power", 0);
     Character wisp = Monster<WeirdPersonality, DefeatCaptureable>("Wisp", 'w', touch, "m_fire", ResistanceLevel.Resistant, "m_ice", ResistanceLevel.Weak);
     Build.Set(wisp.GetComponent<Attributes>(), "m_currentLevel", 13, "m_startingLevel", 13, "m_healthModifier", -90);
+    // The hound knows Bite, which a corpse of its floor may give.
+    ActiveAbility bite = Ability<DirectAbility>("Bite", "m_aimingType", AimingType.Physical, "m_resistanceType", ResistanceType.Pierce);
+    Build.Add<DamageEffect>(bite.gameObject, "m_resistanceType", ResistanceType.Pierce);
+    Build.Set(hound.GetComponent<AbilitySet>(), "m_abilities", Build.List<Ability>(bite));
 
     // The relic wraiths, one for each relic that a ghost's data may name: the ghost of an earlier
     // run, shaped by its ghost data when it is fetched.
@@ -98,8 +108,9 @@ public static class Content
     SpawnTable items = SpawnTable("Items", Thing<Consumable>("Healing Salve", '!', "m_onUseAbility", salve, "m_description", "Heals a wound."),
       Thing<Consumable>("Grave Dust", '?', "m_onUseAbility", haunt, "m_description", "Calls up a relic wraith."), Thing<Currency>("Gold", '$', "m_baseAmount", 40), brand);
 
-    Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.DownLevel);
-    Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.UpLevel);
+    // The stairs down lead out to the next level (UpLevel); the stairs up lead back (DownLevel).
+    Portal deeper = Thing<Portal>("Stairs Down", '>', "m_portalType", Portal.PortalType.UpLevel);
+    Portal shallower = Thing<Portal>("Stairs Up", '<', "m_portalType", Portal.PortalType.DownLevel);
     // Monsters, items and corpses lie on the first floor, shades in the crypt; the crypt opens on
     // the second floor and the victory portal on the third.
     List<SpawnTable> monsters = Build.List(SpawnTable("Packs", SpawnGroup("Pack", wisp, hound)), SpawnTable("Monsters", hound, wisp));
@@ -131,9 +142,11 @@ public static class Content
     Build.Set(crypt, "m_firstOODLevelByIndex", 1);
     Branch sanctum = Branch("Sanctum", deeper, shallower, Thing<Portal>("Victory Gate", 'V', "m_portalType", Portal.PortalType.IntoBranch, "m_victoryPortal", true), exit,
       Build.List(Level<AnomalyArchitect>("Sanctum", wall, floor)), monsters, items);
-    MainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
-      Build.List(Level<ForestArchitect>("Forest", wall, floor, 3, 4, SpawnTable("Remains", Thing<Corpse>("Corpse", '%'))), Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)), monsters, items);
-    Build.Set(MainBranch, "m_branchSets", Build.List(BranchSet(crypt, 2), BranchSet(sanctum, 3)));
+    // The forest's character modifier is Spectral, whose Salve a corpse there may give as a rare find.
+    Level forest = Build.Add(Level<ForestArchitect>("Forest", wall, floor, 3, 4, SpawnTable("Remains", Thing<Corpse>("Corpse", '%'))), "m_characterModifiers", Build.List(spectral));
+    mainBranch = Branch("Dungeon", deeper, shallower, deeper, shallower,
+      Build.List(forest, Level<TowerArchitect>("Tower", wall, floor), Level<AnomalyArchitect>("Anomaly", wall, floor)), monsters, items);
+    Build.Set(mainBranch, "m_branchSets", Build.List(BranchSet(crypt, 2), BranchSet(sanctum, 3)));
   }
 
   /// <summary>Fills every slot of the common ability, effect and vfx sets, as the scene's set objects hold them.</summary>
@@ -197,6 +210,8 @@ public static class Content
     }
     Build.Set(m_commonAbilities[CommonAbilityId.BasicPass], "m_maxRange", 0, "m_ignoreNothingResult", true);
     Build.Set(m_commonAbilities[CommonAbilityId.BasicHalfPass], "m_maxRange", 0, "m_energyCost", 500, "m_ignoreNothingResult", true);
+    // Normal movement costs half a turn.
+    Build.Set(m_commonAbilities[CommonAbilityId.BasicMove], "m_energyCost", 500);
     Build.Add<MoveEffect>(m_commonAbilities[CommonAbilityId.BasicMove].gameObject, "m_allowSwap", true, "m_sourceEffect", true);
     m_commonAbilities[CommonAbilityId.UsePortal].gameObject.AddComponent<PortalEffect>();
     Build.Set(m_commonAbilities[CommonAbilityId.Examine], "m_maxRange", SightUtility.k_sightRange, "m_alwaysSafe", true, "m_ignoreNothingResult", true);
@@ -235,7 +250,7 @@ public static class Content
   {
     T character = Thing<T>(name, letter, fields);
     GameObject gameObject = character.gameObject;
-    gameObject.GetComponent<Renderer>().sharedMaterial = CharacterMaterial;
+    gameObject.GetComponent<Renderer>().sharedMaterial = characterMaterial;
     gameObject.AddComponent<Actor>();
     gameObject.AddComponent<Attributes>();
     Build.Add<AbilitySet>(gameObject, "m_basicAttack", basicAttack);

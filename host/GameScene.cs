@@ -30,29 +30,29 @@ public static class GameScene
     GameObject tileSets = Build.Object("TileSetManager", parent);
     TileSetManager tileSetManager = tileSets.AddComponent<TileSetManager>();
     tileSetManager.m_interactableMaterial = new Material { name = "Interactables" };
-    tileSetManager.m_characterMaterials = Build.List(Content.CharacterMaterial);
+    tileSetManager.m_characterMaterials = Build.List(Content.characterMaterial);
     foreach (string tileSet in System.Enum.GetNames(typeof(TileSetManager.TileSet)))
     {
       tileSetManager.m_tileSetDefinitions.Add(new TileSetDefinition { m_characterTexture = Content.Atlas(tileSet + " characters"), m_interactableTexture = Content.Atlas(tileSet + " interactables") });
     }
 
     Build.Object("OptionManager", parent).AddComponent<OptionManager>();
-    Build.Add<DungeonManager>(Build.Object("DungeonManager", parent), "m_mainBranch", Content.MainBranch);
+    Build.Add<DungeonManager>(Build.Object("DungeonManager", parent), "m_mainBranch", Content.mainBranch);
     Build.Object("LegoLibrary", parent).AddComponent<LegoLibrary>();
     Content.CommonSets(Build.Object("CommonSets", parent));
 
     GameObject resolution = Build.Object("ResolutionManager", parent);
     Build.Add<ResolutionManager>(resolution, "m_984x720Camera", Camera("Camera984x720"), "m_1080x720Camera", Camera("Camera1080x720"), "m_1152x864Camera", Camera("Camera1152x864"));
 
-    Build.Add<CharacterCreation>(Build.Object("CharacterCreation", parent), "m_relics", Content.Relics, "m_startingAllies", Content.StartingAllies);
-    Build.Add<UpgradeSets>(Build.Object("UpgradeSets", parent), "m_commonUpgrades", Content.Upgrades);
+    Build.Add<CharacterCreation>(Build.Object("CharacterCreation", parent), "m_relics", Content.relics, "m_startingAllies", Content.startingAllies);
+    Build.Add<UpgradeSets>(Build.Object("UpgradeSets", parent), "m_commonUpgrades", Content.upgrades);
     BrandModifierSet brandModifiers = Build.Object("BrandModifierSet", parent).AddComponent<BrandModifierSet>();
-    brandModifiers.m_boons = Content.WeightedList("Boons", Content.BrandModifiers[0]);
-    brandModifiers.m_banes = Content.WeightedList("Banes", Content.BrandModifiers[1]);
-    brandModifiers.m_conditions = Content.WeightedList("Conditions", Content.BrandModifiers[2]);
-    brandModifiers.m_requirements = Content.WeightedList("Requirements", Content.BrandModifiers[3]);
+    brandModifiers.m_boons = Content.WeightedList("Boons", Content.brandModifiers[0]);
+    brandModifiers.m_banes = Content.WeightedList("Banes", Content.brandModifiers[1]);
+    brandModifiers.m_conditions = Content.WeightedList("Conditions", Content.brandModifiers[2]);
+    brandModifiers.m_requirements = Content.WeightedList("Requirements", Content.brandModifiers[3]);
     // The first material is the characters' own; soul armor gives its wearer an alternate one.
-    Build.Add<CharacterMaterialSet>(Build.Object("CharacterMaterialSet", parent), "m_characterMaterials", Build.List(Content.CharacterMaterial, new Material { name = "Alternate" }));
+    Build.Add<CharacterMaterialSet>(Build.Object("CharacterMaterialSet", parent), "m_characterMaterials", Build.List(Content.characterMaterial, new Material { name = "Alternate" }));
     Build.Add<BrandMaterialSet>(Build.Object("BrandMaterialSet", parent), "m_brandMaterials", Build.List(new Material { name = "Brand" }));
     return root;
   }
@@ -90,19 +90,22 @@ public static class GameScene
         Build.Text("Footer", gameObject.transform, Prefabs.k_listingWidth, (int)(selectRequest.listingHeight / TextArea.k_characterSpacing.y)));
     }
 
-    Panel<StringRequestDisplay>(parent, "StringRequestDisplay", -12, ("m_requestTextArea", 3), ("m_inputTextArea", 1), ("m_instructionsTextArea", 1));
-    Panel<ScoreDisplay>(parent, "ScoreDisplay", -12, ("m_topTextArea", 2), ("m_scoreTextArea", 1), ("m_instructionsTextArea", 1));
+    // A string request also asks over a character sheet (a nickname), which stands 2 before the camera (at -30): it stands nearer.
+    Panel<StringRequestDisplay>(parent, "StringRequestDisplay", -12, ("m_requestTextArea", 3), ("m_inputTextArea", 1), ("m_instructionsTextArea", 2)).transform.localPosition += new Vector3(0, 0, -26);
+    Panel<ScoreDisplay>(parent, "ScoreDisplay", -12, ("m_topTextArea", 3), ("m_scoreTextArea", 1), ("m_instructionsTextArea", 1));
     Panel<NetworkRequestDisplay>(parent, "NetworkRequestDisplay", -12, ("m_titleTextArea", 1), ("m_requestTextArea", 1), ("m_statusTextArea", 1), ("m_instructionsTextArea", 1));
-    MapPanel<MapViewer>(parent, "MapViewer", ("m_levelNameTextArea", 1), ("m_instructionsTextArea", 1), ("m_mapKeyTextArea", 6));
+    MapPanel<MapViewer>(parent, "MapViewer", ("m_levelNameTextArea", 1), ("m_instructionsTextArea", 1), ("m_mapKeyTextArea", 16));
     MapPanel<MiniMapDisplay>(parent, "MiniMapDisplay");
 
     foreach (System.Type tooltipType in new[] { typeof(Tooltip), typeof(BrandTooltip) })
     {
-      GameObject tooltip = Build.Object(tooltipType.Name, parent, 28, -31, -2);
+      // A tooltip stands over the map and the panels beside it, and behind the lists.
+      GameObject tooltip = Build.Object(tooltipType.Name, parent, 28, -31, -0.3f);
       Build.Set(tooltip.AddComponent(tooltipType), "m_textArea", Build.Text("Text", tooltip.transform, 40, 24), "m_tooltipIcon", Build.Icon("Icon", tooltip.transform));
     }
 
-    Build.Add<CaptureStatusViewer>(Build.Object("CaptureStatusViewer", parent, 28, -21), "m_textArea", Build.Text("Text", parent, 50, 3, 28, -19));
+    // The link status: its title, then three rows below it the successes and failures.
+    Build.Add<CaptureStatusViewer>(Build.Object("CaptureStatusViewer", parent, 28, -21), "m_textArea", Build.Text("Text", parent, 50, 10, 28, -18));
     Build.Add<LevelDisplay>(Build.Object("LevelDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -6));
     Build.Add<CurrencyDisplay>(Build.Object("CurrencyDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -7));
 
@@ -111,7 +114,7 @@ public static class GameScene
       "m_banners", Build.List(Build.Text("Banner0", party.transform, 50, 1), Build.Text("Banner1", party.transform, 50, 1, 0, -2), Build.Text("Banner2", party.transform, 50, 1, 0, -4), Build.Text("Banner3", party.transform, 50, 1, 0, -6)));
 
     Build.Object("StaticHotkeyBar", parent).AddComponent<StaticHotkeyBar>();
-    GameObject hotkeys = Build.Object("AbilitySetHotkeyBar", parent, 28, -24);
+    GameObject hotkeys = Build.Object("AbilitySetHotkeyBar", parent, 28, -29);
     hotkeys.AddComponent<AbilitySetHotkeyBar>();
     for (int i = 0; i < 8; i++)
     {
@@ -153,7 +156,7 @@ public static class GameScene
       "m_optionListing", Prefabs.Listing<OptionListing>("OptionListing"),
       "m_portalListing", Prefabs.Listing<PortalListing>("PortalListing"),
       "m_destinationListing", Prefabs.Listing<DestinationListing>("DestinationListing"),
-      "m_relicListing", Prefabs.Listing<RelicListing>("RelicListing", "m_relicIcon"),
+      "m_relicListing", Build.Add(Prefabs.Listing<RelicListing>("RelicListing", "m_relicIcon"), "m_prefixSize", 2, "m_prefixHeading", "Key"),
       "m_responseListing", Build.Add(Prefabs.Listing<ResponseListing>("ResponseListing"), "m_prefixSize", 2),
       "m_saveGameListing", Build.Add(Shown(Prefabs.Listing<SaveGameListing>("SaveGameListing", "m_characterIcon")), "m_prefixSize", 3, "m_prefixHeading", "Key"),
       "m_textListing", Prefabs.Listing<TextListing>("TextListing"),

@@ -28,8 +28,12 @@ public static class Prefabs
     Build.Template("Prefabs/UI/Components/LevelUpCharacterSheet", Sheet<LevelUpCharacterSheet>("LevelUpCharacterSheet"));
     Build.Template("Prefabs/UI/Components/ModifyPreviewCharacterSheet", Sheet<ModifyPreviewCharacterSheet>("ModifyPreviewCharacterSheet"));
     Build.Template("Prefabs/UI/Components/SoulArmorPreviewCharacterSheet", Sheet<SoulArmorPreviewCharacterSheet>("SoulArmorPreviewCharacterSheet"));
-    // The manual's text is not in the repository: the viewer opens a blank placeholder document.
-    Resources.Register("Documentation/TableOfContents", new TextAsset(string.Empty) { name = "TableOfContents" });
+    // The manual: its table of contents and the documents that it links, beside the host's code.
+    foreach (string document in System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Documentation"), "*.txt"))
+    {
+      string name = System.IO.Path.GetFileNameWithoutExtension(document);
+      Resources.Register("Documentation/" + name, new TextAsset(System.IO.File.ReadAllText(document)) { name = name });
+    }
 
     Build.Template("Prefabs/UI/Widgets/TargetCursor", Build.Sprite<TintedSprite>(Build.Object("TargetCursor"), '+').gameObject.AddComponent<TargetCursor>());
     Widget<InvalidTargetIndicator>("InvalidTargetIndicator", 'x');

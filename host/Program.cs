@@ -47,12 +47,12 @@ public static class Program
   }
 
   /// <summary>The environment variable that seeds the game's random numbers, so that a run can be repeated.</summary>
-  public const string SeedVariable = "GAME_SEED";
+  public const string k_seedVariable = "GAME_SEED";
 
   /// <summary>Builds the scene and runs it until the title shows.</summary>
   public static void Start()
   {
-    if (int.TryParse(Environment.GetEnvironmentVariable(SeedVariable), out int seed))
+    if (int.TryParse(Environment.GetEnvironmentVariable(k_seedVariable), out int seed))
     {
       UnityEngine.Random.InitState(seed);
     }
@@ -83,25 +83,39 @@ public static class Program
   }
 
   /// <summary>
+  /// The frames for which the screen shows nothing new before it is printed: a little over a
+  /// second, the longest that a panel ignores keys after it shows (the score's).
+  /// </summary>
+  public const int k_stillFrames = 66;
+
+  /// <summary>
   /// Runs frames until the game is idle: something waits for keys, no key is waiting, no level is
-  /// being built, no request to the server went on within the last second, and the screen has not
-  /// changed for a few frames (fewer than a text cursor's blink).
+  /// being built, no request to the server went on within the last second, and the screen has
+  /// shown nothing new (only what blinks) for a second; while the message log waits on its
+  /// blinking -more- or -next-, until the prompt shows.
   /// </summary>
   public static void Settle()
   {
-    string last = null;
+    HashSet<string> seen = new HashSet<string>();
     int still = 0;
-    int requests = Engine.RequestsMade;
+    int requests = Engine.requestsMade;
     int sinceRequest = k_afterRequest;
-    for (int frame = 0; frame < k_mostFrames && still < 12 && !Engine.isQuitting; frame++)
+    for (int frame = 0; frame < k_mostFrames && still < k_stillFrames && !Engine.isQuitting; frame++)
     {
       Engine.RunFrame(k_frameStep);
       string screen = ScreenText.Render();
-      sinceRequest = Engine.RequestsInFlight || Engine.RequestsMade != requests ? 0 : sinceRequest + 1;
-      requests = Engine.RequestsMade;
+      sinceRequest = Engine.requestsInFlight || Engine.requestsMade != requests ? 0 : sinceRequest + 1;
+      requests = Engine.requestsMade;
       bool busy = InputManager.TopInputRequester() == null || !InputManager.NoInputEvents() || (Demon.activeLevel != null && !Demon.activeLevel.IsReady()) || sinceRequest < k_afterRequest;
-      still = screen == last && !busy ? still + 1 : 0;
-      last = screen;
+      if (busy)
+      {
+        seen.Clear();
+      }
+      still = busy | seen.Add(screen) ? 0 : still + 1;
+      if (!busy && InputManager.TopInputRequester() is WaitRequest && (screen.Contains("-more-") || screen.Contains("-next-")))
+      {
+        break;
+      }
     }
   }
 }

@@ -358,8 +358,9 @@ public class EnchantResult : Result
                 }
             }
 
-            // ApplyEnchantment decides the outcome. Not applied (an immune target) ends processing
-            // with no effects and no message; Stone clears Harden only if it actually reached the target.
+            // ApplyEnchantment decides the outcome. Not applied (no enchantment type, or no stacking
+            // rule for it) ends processing with no effects and no message; Stone clears Harden only
+            // if it actually reached the target.
             EnchantmentResult result = m_target.enchantable.ApplyEnchantment(m_enchantmentType, m_source, m_duration);
 
             if (result == EnchantmentResult.NotApplied)

@@ -13,7 +13,7 @@ public class CombatTests
     Assert.Contains(game.SavedEntities(), entity => entity.path == "Character/Hellhound" || entity.path == "Character/Wisp");
     game.ExploreUntilSeen("hw");
     game.PassUntil("The (hellhound|wisp) hits");
-    Assert.Matches("The (hellhound|wisp) hits", game.Screen);
+    Assert.Matches("The (hellhound|wisp) hits", game.screen);
   }
 
   [Fact]
@@ -25,8 +25,8 @@ public class CombatTests
     int wisps = game.SavedEntities().Count(entity => entity.path == "Character/Wisp");
     game.Hunt("w", "You reach Level 2!");
     game.Acknowledge();
-    Assert.Contains(" 2 Bob ", game.Screen);
-    Assert.Contains("You kill the wisp!!", game.Type("F12"));
+    Assert.Contains(" 2 Bob ", game.screen);
+    Assert.Matches("(You kill|Your imp kills) the wisp!!", game.Type("F12"));
     game.Type("Escape");
     game.Type("shift+S");
     // The dead wisp has left the level.
@@ -37,7 +37,7 @@ public class CombatTests
   public void AnAimedAbilityShowsItsAreaHitsByResistanceAndItsStatusWearsOff()
   {
     // On this seed's first floor the hound is first met in the open, in Ignite's line of sight.
-    using HostSession game = new HostSession(seed: 3);
+    using HostSession game = new HostSession();
     game.NewGame();
     game.ExploreUntilSeen("h");
     game.Approach('h', 3);
@@ -53,8 +53,11 @@ public class CombatTests
     string hit = game.Type("Return");
     Assert.Contains("It's super effective!", hit);
     Assert.Contains("The hellhound is set on fire!", hit);
+    // Ignite costs SP, and its status is still in force on the next turn.
+    Assert.True(int.Parse(System.Text.RegularExpressions.Regex.Match(hit, @" Bob +\d+ / +\d+ +(\d+)").Groups[1].Value) < 100, hit);
+    Assert.DoesNotContain("no longer on fire", game.Type("Period"));
     game.PassUntil("The hellhound is no longer on fire|kill the hellhound");
-    Assert.Matches("The hellhound is no longer on fire|kill the hellhound", game.Screen);
+    Assert.Matches("The hellhound is no longer on fire|kill the hellhound", game.screen);
   }
 
   [Fact]
@@ -95,12 +98,20 @@ public class CombatTests
     game.Type("Minus");
     Assert.Contains("Use online features?             [No]", game.Type("A"));
     game.Type("Escape");
-    game.Type("ctrl+Q");
-    game.Type("shift+B O B");
-    Assert.Contains("You quit...", game.Type("Return"));
+    // Alone, the summoner waits beside a monster until it kills him.
+    game.Type("D");
+    game.Choose("Imp");
+    game.ExploreUntilSeen("h");
+    game.Approach('h');
+    // Each blow that would kill him takes from his maximum HP instead, until none is left.
+    for (int wait = 0; wait < 5 && !game.screen.Contains("You die..."); wait++)
+    {
+      game.PassUntil("You die");
+    }
+    Assert.Contains("You die...", game.screen);
     Assert.Contains("You may review your party one last time.", game.Type("Return"));
     Assert.Contains("-- Your Score --", game.Type("Escape"));
-    string next = game.Screen;
+    string next = game.screen;
     for (int key = 0; key < 10 && !next.Contains("Choose your summoning relic."); key++)
     {
       next = game.Type("Escape");

@@ -14,11 +14,15 @@ public class FloorTests
   }
 
   [Fact]
-  public void StairsDownGenerateTheNextFloorAndTheFirstComesBackFromItsSave()
+  public void QuickTravelListsTheStairsDownWhichGenerateTheNextFloorAndTheFirstComesBackFromItsSave()
   {
     using HostSession game = new HostSession();
     game.NewGame();
     game.SeekOut('>');
+    string destinations = game.Type("shift+P");
+    Assert.Contains("Travel where?", destinations);
+    Assert.Matches(@"\n    Tower\s+\d+", destinations);
+    game.Type("Escape");
     game.Travel("Tower");
     game.Type("shift+S");
     var others = game.SavedEntities().Where(entity => !entity.path.StartsWith("Player/") && entity.path != "Character/Imp").ToList();
@@ -31,19 +35,6 @@ public class FloorTests
     Assert.Contains("There is a stairs down to Tower here.", forest);
     // The saved first floor holds its entities where they were.
     Assert.Equal(others, game.SavedEntities().Where(entity => !entity.path.StartsWith("Player/") && entity.path != "Character/Imp").ToList());
-  }
-
-  [Fact]
-  public void QuickTravelListsTheKnownPortalsAndGoesToOne()
-  {
-    using HostSession game = new HostSession();
-    game.NewGame();
-    game.SeekOut('>');
-    string destinations = game.Type("shift+P");
-    Assert.Contains("Travel where?", destinations);
-    Assert.Matches(@"\n    Tower\s+\d+", destinations);
-    game.Type("Escape");
-    Assert.Contains("There is a stairs down to Tower here.", game.Travel("Tower"));
   }
 
   [Fact]
@@ -69,12 +60,12 @@ public class FloorTests
     game.Travel("Sanctum");
     Assert.Contains("Really win the game and start a new cycle?", game.Type("P"));
     Assert.Contains("You win!", game.Type("Y"));
-    for (int key = 0; key < 12 && !game.Screen.Contains("Choose a save slot"); key++)
+    for (int key = 0; key < 12 && !game.screen.Contains("Choose a save slot"); key++)
     {
       game.Type("Return");
     }
-    Assert.Matches(@"a\)\s+\d+ Bob\s+Womb\s+Cycle:2", game.Screen);
+    Assert.Matches(@"a\)\s+\d+ Bob\s+Womb\s+Cycle:2", game.screen);
     game.Type("A");
-    Assert.Contains("Starting cycle 2.", game.Screen);
+    Assert.Contains("Starting cycle 2.", game.screen);
   }
 }

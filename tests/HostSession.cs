@@ -18,43 +18,43 @@ internal sealed class HostSession : IDisposable
   private readonly Process m_process;
   private readonly StringBuilder m_errors = new StringBuilder();
 
-  public string DataFolder { get; }
+  public string dataFolder { get; }
 
   /// <summary>The monsters that seeking and travelling fight on the way.</summary>
-  public string Hostile { get; set; } = "hw";
+  public string hostile { get; set; } = "hw";
 
   /// <summary>The screen printed after the last line typed.</summary>
-  public string Screen { get; private set; }
+  public string screen { get; private set; }
 
   public HostSession(string dataFolder = null, string serverUrl = null, int seed = k_seed)
   {
-    DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+    this.dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
     ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
     {
       RedirectStandardInput = true,
       RedirectStandardOutput = true,
       RedirectStandardError = true,
     };
-    start.Environment[UnityEngine.Application.DataPathVariable] = DataFolder;
-    start.Environment[Program.SeedVariable] = seed.ToString();
-    start.Environment[UnityEngine.WWW.ServerVariable] = serverUrl ?? "http://127.0.0.1:9";
+    start.Environment[UnityEngine.Application.k_dataPathVariable] = this.dataFolder;
+    start.Environment[Program.k_seedVariable] = seed.ToString();
+    start.Environment[UnityEngine.WWW.k_serverVariable] = serverUrl ?? "http://127.0.0.1:9";
     m_process = Process.Start(start);
     m_process.ErrorDataReceived += (sender, line) => { lock (m_errors) { m_errors.AppendLine(line.Data); } };
     m_process.BeginErrorReadLine();
-    Title = ReadScreen();
-    Screen = ReadScreen();
+    title = ReadScreen();
+    screen = ReadScreen();
   }
 
   /// <summary>The screen printed first, while the title shows.</summary>
-  public string Title { get; }
+  public string title { get; }
 
   /// <summary>Types a line of keys and returns the screen that follows.</summary>
   public string Type(string keys)
   {
     m_process.StandardInput.WriteLine(keys);
     m_process.StandardInput.Flush();
-    Screen = ReadScreen();
-    return Screen;
+    screen = ReadScreen();
+    return screen;
   }
 
   /// <summary>Types a line that ends the program and waits for it to exit.</summary>
@@ -79,18 +79,18 @@ internal sealed class HostSession : IDisposable
 
   private string ReadScreen()
   {
-    StringBuilder screen = new StringBuilder();
+    StringBuilder printed = new StringBuilder();
     Stopwatch waited = Stopwatch.StartNew();
     string line;
     while ((line = m_process.StandardOutput.ReadLine()) != Program.k_screenEnd)
     {
-      Assert.True(line != null, "the host ended: " + screen + Errors());
+      Assert.True(line != null, "the host ended: " + printed + Errors());
       Assert.True(waited.Elapsed < TimeSpan.FromMinutes(2), "no screen came");
-      screen.AppendLine(line);
+      printed.AppendLine(line);
     }
     string errors = Errors();
     Assert.False(errors.Contains("Exception"), errors);
-    return screen.ToString();
+    return printed.ToString();
   }
 
   private string Errors()
@@ -104,7 +104,7 @@ internal sealed class HostSession : IDisposable
   /// <summary>The map's lines on the screen: below the five lines of the message log, 26 rows of 26 cells.</summary>
   public string[] Map()
   {
-    string[] lines = Screen.Split('\n');
+    string[] lines = screen.Split('\n');
     string[] map = new string[26];
     for (int row = 0; row < map.Length; row++)
     {
@@ -190,20 +190,20 @@ internal sealed class HostSession : IDisposable
   /// <summary>Passes turns, answering -next- prompts, until the screen matches the pattern (or 30 turns went by).</summary>
   public string PassUntil(string pattern)
   {
-    for (int turn = 0; turn < 30 && !System.Text.RegularExpressions.Regex.IsMatch(Screen, pattern); turn++)
+    for (int turn = 0; turn < 30 && !System.Text.RegularExpressions.Regex.IsMatch(screen, pattern); turn++)
     {
       if (!Acknowledge())
       {
         Type("Period");
       }
     }
-    return Screen;
+    return screen;
   }
 
   /// <summary>Answers a waiting -next- prompt, or a brand's pickup question with yes; true when there was one.</summary>
   public bool Acknowledge()
   {
-    if (Screen.Contains("-next-") || Screen.Contains("-more-"))
+    if (screen.Contains("-next-") || screen.Contains("-more-"))
     {
       Type("Return");
       return true;
@@ -225,7 +225,7 @@ internal sealed class HostSession : IDisposable
   }
 
   /// <summary>The message log's last line on the screen (of its five).</summary>
-  public string LastMessage() => Screen.Split('\n').Take(5).Last(line => line.Trim().Length > 0);
+  public string LastMessage() => screen.Split('\n').Take(5).Last(line => line.Trim().Length > 0);
 
   /// <summary>Auto-explores, or waits while an enemy is near, until one of the characters is shown on the map.</summary>
   public void ExploreUntilSeen(string shown)
@@ -245,14 +245,14 @@ internal sealed class HostSession : IDisposable
       }
       Explore();
     }
-    throw new InvalidOperationException("none of " + shown + " came in sight: " + Screen);
+    throw new InvalidOperationException("none of " + shown + " came in sight: " + screen);
   }
 
   /// <summary>One step of auto-exploring, or a turn passed when it is refused or done.</summary>
   private void Explore()
   {
-    string screen = Type("O");
-    if (screen.Contains("cannot auto-explore") || screen.Contains("fully explored"))
+    string explored = Type("O");
+    if (explored.Contains("cannot auto-explore") || explored.Contains("fully explored"))
     {
       Type("Period");
     }
@@ -275,14 +275,22 @@ internal sealed class HostSession : IDisposable
   /// <summary>Walks into a shown monster (bump-attacking it), exploring while none is shown, until the screen says the text.</summary>
   public void Hunt(string monsters, string until)
   {
-    for (int step = 0; step < 300 && !Screen.Contains(until); step++)
+    for (int step = 0; step < 300 && !screen.Contains(until); step++)
     {
       if (!Acknowledge() && !Fight(monsters))
       {
         Explore();
       }
     }
-    Assert.True(Screen.Contains(until), until + " did not come: " + Screen);
+    Assert.True(screen.Contains(until), until + " did not come: " + screen);
+  }
+
+  /// <summary>Fights the monsters in sight until none is shown.</summary>
+  public void FightAllInSight(string monsters)
+  {
+    for (int step = 0; step < 300 && (Acknowledge() || Fight(monsters)); step++)
+    {
+    }
   }
 
   /// <summary>Fights the monsters that come in sight and explores until the character is shown on the map.</summary>
@@ -290,12 +298,12 @@ internal sealed class HostSession : IDisposable
   {
     for (int step = 0; step < 300 && Find(shown) == null; step++)
     {
-      if (!Acknowledge() && !Fight(Hostile))
+      if (!Acknowledge() && !Fight(hostile))
       {
         Explore();
       }
     }
-    Assert.True(Find(shown) != null, shown + " is not in sight: " + Screen);
+    Assert.True(Find(shown) != null, shown + " is not in sight: " + screen);
   }
 
   /// <summary>How many steps a shown character stands from the player; null when either is not shown.</summary>
@@ -362,7 +370,7 @@ internal sealed class HostSession : IDisposable
         Type(next);
       }
     }
-    return Screen;
+    return screen;
   }
 
   /// <summary>Goes down the first floor's stairs to the second, the Tower, and explores it.</summary>
@@ -377,13 +385,13 @@ internal sealed class HostSession : IDisposable
   /// <summary>Chooses the first row of the shown list (below its header) that names the text, by its letter (shown as "a)" or not).</summary>
   public string Choose(string name)
   {
-    System.Text.RegularExpressions.Match keyed = System.Text.RegularExpressions.Regex.Match(Screen, @"^([a-z])\) .*" + System.Text.RegularExpressions.Regex.Escape(name), System.Text.RegularExpressions.RegexOptions.Multiline);
+    System.Text.RegularExpressions.Match keyed = System.Text.RegularExpressions.Regex.Match(screen, @"^([a-z])\) .*" + System.Text.RegularExpressions.Regex.Escape(name), System.Text.RegularExpressions.RegexOptions.Multiline);
     if (keyed.Success)
     {
       return Type(keyed.Groups[1].Value.ToUpperInvariant());
     }
     List<string> rows = new List<string>();
-    foreach (string line in Screen.Split('\n'))
+    foreach (string line in screen.Split('\n'))
     {
       if (line.StartsWith("    ") && line.Length > 4 && line[4] != ' ')
       {
@@ -391,7 +399,7 @@ internal sealed class HostSession : IDisposable
       }
     }
     int index = rows.Count > 1 ? rows.FindIndex(1, row => row.Contains(name)) - 1 : -1;
-    Assert.True(index >= 0, name + " is not listed: " + Screen);
+    Assert.True(index >= 0, name + " is not listed: " + screen);
     return Type(((char)('A' + index)).ToString());
   }
 
@@ -400,22 +408,22 @@ internal sealed class HostSession : IDisposable
   {
     string arrived = " to " + destination + " here.";
     bool travelled = false;
-    for (int step = 0; step < 100 && !(travelled && Screen.Contains(arrived)); step++)
+    for (int step = 0; step < 100 && !(travelled && screen.Contains(arrived)); step++)
     {
-      if (!Acknowledge() && !Fight(Hostile) && Type("shift+P").Contains("Travel where?"))
+      if (!Acknowledge() && !Fight(hostile) && Type("shift+P").Contains("Travel where?"))
       {
         Choose(destination);
         travelled = true;
       }
     }
-    Assert.Contains(arrived, Screen);
-    return Screen;
+    Assert.Contains(arrived, screen);
+    return screen;
   }
 
   /// <summary>The entities placed in the slot's saved level: each one's asset path (Player/Summoner, Character/Imp) and position.</summary>
   public List<(string path, int x, int y)> SavedEntities(int slot = 1)
   {
-    string saves = Path.Combine(DataFolder, "Save" + SaveManager.convertedVersionNumber, slot.ToString());
+    string saves = Path.Combine(dataFolder, "Save" + SaveManager.convertedVersionNumber, slot.ToString());
     XmlDocument dungeon = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, "Dungeon.xml"));
     string level = dungeon.GetElementsByTagName("activeLevel")[0].InnerText;
     XmlDocument data = XmlUtility.LoadXmlDocumentFromBinary(Path.Combine(saves, level + "_Data.xml"));

@@ -10,9 +10,9 @@ public class ItemTests
     using HostSession game = new HostSession(seed: 24);
     game.NewGame();
     game.Hunt("hw", "You pick up the gold. Your relic absorbs");
-    string amount = System.Text.RegularExpressions.Regex.Match(game.Screen, @"absorbs (\d+) C\.").Groups[1].Value;
+    string amount = System.Text.RegularExpressions.Regex.Match(game.screen, @"absorbs (\d+) C\.").Groups[1].Value;
     // The currency display shows what was absorbed.
-    Assert.Contains("   " + amount + " C", game.Screen);
+    Assert.Contains("   " + amount + " C", game.screen);
     game.AcknowledgeAll();
     if (!game.Type("I").Contains("Healing salve"))
     {
@@ -33,16 +33,18 @@ public class ItemTests
   [Fact]
   public void ACorpseIsSearchedWithG()
   {
-    // On this seed the party clears the first floor.
-    using HostSession game = new HostSession(seed: 21);
+    // This seed's first corpse holds an ability of the floor (the hound's Bite, or Salve from the
+    // floor's modifier, Spectral).
+    using HostSession game = new HostSession(seed: 11);
     game.NewGame();
-    game.Hunt("hw", "This level is now fully explored.");
-    // Auto-explore on an explored level goes to its points of interest: the corpses first.
-    for (int key = 0; key < 4 && !game.LastMessage().Contains("There is a corpse here."); key++)
-    {
-      game.Type("O");
-    }
+    game.SeekOut('%');
+    game.Approach('%', 0);
+    Assert.Contains("There is a corpse here.", game.LastMessage());
     Assert.Contains("You search the corpse...", game.Type("G"));
+    game.AcknowledgeAll();
+    Assert.Contains("You manage to extract an ability from the damaged relic!", game.screen);
+    Assert.Contains("You can learn Bite. Accept? (Y or N)", game.screen);
+    Assert.Contains("You receive Bite!", game.Type("Y"));
   }
 
   /// <summary>Opens the brand menu (e), chooses the entry and answers what follows; returns the screen after the last answer, then acknowledges what it left.</summary>
@@ -57,7 +59,7 @@ public class ItemTests
   public void TheBrandMenuAppliesScansRefinesRemovesDeletesAndCreatesBrands()
   {
     // On this seed the first floor gives up brands and gold, and the party clears it.
-    using HostSession game = new HostSession(seed: 31);
+    using HostSession game = new HostSession(seed: 10);
     game.NewGame();
     game.Hunt("hw", "This level is now fully explored.");
     Assert.Matches("You apply .+ to your imp.", Brands(game, "Apply Brand", "A", "Imp", "Return"));

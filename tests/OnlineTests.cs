@@ -15,13 +15,13 @@ public class OnlineTests
     return port;
   }
 
-  /// <summary>Posts Zed's score and ghost to the server as the game posts one at game over.</summary>
-  private static async System.Threading.Tasks.Task PostScore(GameServer server, string location, string hauntedFloor, string ghostData)
+  /// <summary>Posts Zed's score and ghost to the server as the game posts one at game over, with the id of the ghost that killed him.</summary>
+  private static async System.Threading.Tasks.Task PostScore(GameServer server, string location, string hauntedFloor, string ghostData, int killerGhostId = -1)
   {
     using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
-    await client.PostAsync(server.Url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+    await client.PostAsync(server.url + "/server/api/scores.xml", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
     {
-      ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = location, ["version"] = "3/1/2020", ["ghostId"] = "-1",
+      ["name"] = "Zed", ["score"] = "120", ["cycle"] = "1", ["location"] = location, ["version"] = "3/1/2020", ["ghostId"] = killerGhostId.ToString(),
       ["hauntedFloor"] = hauntedFloor, ["ghostLevel"] = "10", ["ghostData"] = ghostData,
     }));
   }
@@ -30,14 +30,12 @@ public class OnlineTests
   public async System.Threading.Tasks.Task HighScoresAndGhostStatsComeFromTheServerAndAFailedRequestCanBeRetriedOrDropped()
   {
     using (GameServer server = new GameServer(FreePort()))
-    using (HostSession game = new HostSession(serverUrl: server.Url))
+    using (HostSession game = new HostSession(serverUrl: server.url))
     {
       // An earlier run's score.
       await PostScore(server, "Tower", "Dungeon_2", "<ghostData name=\"Zed\" relicWraithType=\"Crown\" />");
       game.NewGame();
       Assert.Matches(@"1\s+Player\s+12\s+1\s+Tower", game.Type("Backslash"));
-      game.Type("Escape");
-      Assert.Contains("Press Enter or Escape to exit.", game.Type("shift+Backslash"));
       game.Type("Escape");
     }
 
@@ -57,10 +55,10 @@ public class OnlineTests
   }
 
   [Fact]
-  public void AtGameOverTheScoreIsPostedAndItsRankShownInTheHighScores()
+  public async System.Threading.Tasks.Task AtGameOverTheScoreIsPostedAndItsRankShownInTheHighScoresAndItsGhostsStatsCountItsSpawnsAndKills()
   {
     using GameServer server = new GameServer(FreePort());
-    using HostSession game = new HostSession(serverUrl: server.Url);
+    using HostSession game = new HostSession(serverUrl: server.url);
     game.NewGame();
     game.Hunt("w", "You reach Level 2!");
     game.Hunt("h", "You kill the hellhound");
@@ -68,13 +66,28 @@ public class OnlineTests
     game.Type("ctrl+Q");
     game.Type("shift+B O B");
     game.Type("Return");
-    for (int key = 0; key < 12 && !game.Screen.Contains("Rank    Name"); key++)
+    for (int key = 0; key < 12 && !game.screen.Contains("Rank    Name"); key++)
     {
       game.Type("Escape");
     }
-    Assert.Contains("Rank    Name         Score", game.Screen);
+    Assert.Contains("Rank    Name         Score", game.screen);
     // The new score is marked in the list.
-    Assert.Matches(@"\*1\s+Bob\s+[1-9]", game.Screen);
+    Assert.Matches(@"\*1\s+Bob\s+[1-9]", game.screen);
+
+    // Bob's ghost (the server's first) is spawned in another game, and kills Zed there.
+    using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+    {
+      Assert.Contains("<Name>Bob</Name>", await client.GetStringAsync(server.url + "/server/api/spawn_ghost_by_id.xml?ghostId=1"));
+    }
+    await PostScore(server, "Forest", "Forest", "<ghostData name=\"Zed\" />", killerGhostId: 1);
+    for (int key = 0; key < 12 && !game.screen.Contains("Choose your summoning relic."); key++)
+    {
+      game.Type("Escape");
+    }
+    game.NewGame();
+    string stats = game.Type("shift+Backslash");
+    Assert.Contains("Press Enter or Escape to exit.", stats);
+    Assert.Matches(@"Bob\s+1\s+1", stats);
   }
 
   /// <summary>A seed whose first floor gives up grave dust before the hounds win.</summary>
@@ -89,18 +102,18 @@ public class OnlineTests
     game.Type("I");
     game.Choose("Grave dust");
     game.Type("Return");
-    for (int key = 0; key < 6 && !game.Screen.Contains("relic wraith appears") && !game.Screen.Contains("passes after a moment"); key++)
+    for (int key = 0; key < 6 && !game.screen.Contains("relic wraith appears") && !game.screen.Contains("passes after a moment"); key++)
     {
-      game.Type(game.Screen.Contains("Could not connect") ? "Escape" : "Return");
+      game.Type(game.screen.Contains("Could not connect") ? "Escape" : "Return");
     }
-    return game.Screen;
+    return game.screen;
   }
 
   [Fact]
   public async System.Threading.Tasks.Task ARelicWraithComesFromAGhostOnTheServerOrInTheOfflineGhostFile()
   {
     using (GameServer server = new GameServer(FreePort()))
-    using (HostSession game = new HostSession(serverUrl: server.Url, seed: k_graveDustSeed))
+    using (HostSession game = new HostSession(serverUrl: server.url, seed: k_graveDustSeed))
     {
       await PostScore(server, "Forest", "Forest", "<ghostData name=\"Zed\" relicWraithType=\"Eye Wraith\" floor=\"Forest\" level=\"10\" />");
       // Another player's ghost, of another relic.
@@ -118,7 +131,7 @@ public class OnlineTests
     using (HostSession offline = new HostSession(dataFolder, seed: k_graveDustSeed))
     {
       Assert.Contains("A relic wraith appears!", UseGraveDust(offline));
-      Assert.Contains("Ann appears out of nowhere!", offline.Screen);
+      Assert.Contains("Ann appears out of nowhere!", offline.screen);
     }
   }
 }

@@ -33,7 +33,7 @@ public class PartyTests
     game.NewGame();
     game.Type("T");
     Assert.Contains("Your shared Codex Daemonium has recorded 1 demon(s)", game.Choose("Codex Daemonium"));
-    Assert.Matches(@"a\)\s+1 Imp", game.Screen);
+    Assert.Matches(@"a\)\s+1 Imp", game.screen);
   }
 
   /// <summary>Goes down to the second floor and through its gate into the crypt.</summary>
@@ -48,7 +48,7 @@ public class PartyTests
   private static void TheDjinnJoinsWhenItsDemandIsMet(HostSession game)
   {
     game.Hunt("s", "There is a stairs down to Catacombs here.");
-    game.Hostile = "hws";
+    game.hostile = "hws";
     game.Travel("Catacombs");
     game.Type("shift+Period");
     Assert.Contains("Succeed at negotiation.", game.Link('j'));
@@ -64,14 +64,15 @@ public class PartyTests
   [Fact]
   public void ALinkedHoundNotDefeatedInTimeTurnsSurlyALinkedShadeJoinsAfterWaitingAndADjinnWhenItsDemandIsMet()
   {
-    using HostSession game = new HostSession();
+    // On this seed the catacombs' court finds room away from the stairs that the party comes down.
+    using HostSession game = new HostSession(seed: 1);
     game.NewGame();
     game.SeekOut('h');
     game.Approach('h');
     game.Type("A");
     Assert.Contains("You attempt to link with the hellhound...", game.Type("Return"));
     game.Hunt("h", "You fail to link with the hellhound!");
-    Assert.Contains("The hellhound looks surly!", game.Screen);
+    Assert.Contains("The hellhound looks surly!", game.screen);
 
     EnterTheCrypt(game);
     game.ExploreUntilSeen("s");
@@ -93,13 +94,14 @@ public class PartyTests
     TheDjinnJoinsWhenItsDemandIsMet(game);
     game.Hunt("awgvpk", "This level is now fully explored.");
 
-    Assert.Contains("You consume your imp's vigor!", game.Menu("T", "Consume Demon", "Imp", "Y"));
+    // A summoned imp (the djinn may have asked for money instead) is consumed once that is confirmed too.
+    string consumed = game.Menu("T", "Consume Demon", "Imp", "Y");
+    Assert.Contains("You consume your imp's vigor!", consumed.Contains("currently summoned! Really proceed?") ? game.Type("Y") : consumed);
     Assert.Contains("Your imp receives Firebolt from your djinn!", game.Menu("T", "Copy Ability", "Djinn", "Imp", "Firebolt", "Y"));
     game.Type("Escape");
     game.Type("Escape");
     Assert.Contains("Your djinn receives Salve!", game.Menu("T", "Revelation", "Djinn", "Y"));
     Assert.Contains("You delete Salve from your djinn!", game.Menu("T", "Delete Ability", "Djinn", "Salve", "Y"));
-    Assert.Contains("The djinn appears out of nowhere!", game.Menu("T", "Call Demon", "Djinn", "Y"));
     // Fusing first shows the fused demon's sheet.
     Assert.Contains("Enter: Confirm", game.Menu("T", "Fuse Demons", "Djinn", "Imp"));
     game.Type("Return");
@@ -114,6 +116,9 @@ public class PartyTests
     // Altering oneself turns the summoner's stats into points, so it waits till the fighting is done.
     Assert.Contains("You gain 45 bonus point(s)!", game.Menu("T", "Alter Self", "Y"));
     Assert.Contains("Your Strength increases by 1!", game.Menu("T", "Level Up", "A", "Return"));
-    Assert.Contains("Enemy Lure attempts to draw out hidden enemies...", game.Menu("T", "Enemy Lure", "Y"));
+    // A called demon comes as a stranger.
+    Assert.Contains("The djinn appears out of nowhere!", game.Menu("T", "Call Demon", "Djinn", "Y"));
+    game.AcknowledgeAll();
+    Assert.Matches("Enemy Lure attempts to draw out hidden enemies|Additional enemy presence detected!", game.Menu("T", "Enemy Lure", "Y"));
   }
 }

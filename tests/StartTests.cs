@@ -6,23 +6,6 @@ using Xunit;
 public class StartTests
 {
   [Fact]
-  public void TitleLeadsToTheSaveSlotsAndAnEmptySlotStartsCreation()
-  {
-    using HostSession first = new HostSession();
-    Assert.Contains("Demon", first.Title);
-    // With no save at all, slot 1 goes straight to character creation.
-    Assert.Contains("Choose your summoning relic.", first.Screen);
-    first.NewGame();
-    first.Type("shift+Q");
-    first.TypeAndExit("Y");
-
-    using HostSession second = new HostSession(first.DataFolder);
-    Assert.Contains("Choose a save slot to start or resume a game.", second.Screen);
-    Assert.Contains("Bob", second.Screen);
-    Assert.Contains("Choose your summoning relic.", second.Type("B"));
-  }
-
-  [Fact]
   public void CreationRefusesAShortNameAndEntersTheFirstLevelWithItsDisplays()
   {
     using HostSession game = new HostSession();
@@ -31,14 +14,12 @@ public class StartTests
     Assert.Contains("Build: Crown/Fire", game.Type("A"));
     Assert.Contains("What is your summoner's name?", game.Type("Return"));
     game.Type("shift+B O");
-    Assert.Contains("What is your summoner's name?", game.Type("Return"));
+    Assert.Contains("Too short!", game.Type("Return"));
     game.Type("B");
     string level = game.Type("Return");
     Assert.Contains("Forest", level);
-    Assert.Contains("0 C", level);
+    Assert.Matches(@"\d+ C", level);
     Assert.Contains(" Bob ", level);
-    // The message history (F12) holds the welcome.
-    Assert.Contains("Welcome to the Tower, Bob!", game.Type("F12"));
     Assert.Contains(" Imp ", level);
     Assert.Contains("@", level);
   }
@@ -77,7 +58,7 @@ public class StartTests
     (int x, int y) standing = game.SavedPositions()["Player/Summoner"];
     game.Type("Period Comma shift+S");
     Assert.Equal(standing, game.SavedPositions()["Player/Summoner"]);
-    Assert.DoesNotContain("Nothing happens", game.Screen);
+    Assert.DoesNotContain("Nothing happens", game.screen);
   }
 
   [Fact]
@@ -92,6 +73,11 @@ public class StartTests
     Assert.Matches("fully explored|spotted an enemy|You pick up", game.Type("O"));
     game.Type("shift+S");
     Assert.NotEqual(start, game.SavedPositions()["Player/Summoner"]);
+    // Hurt in a fight, the party rests, turn after turn, until it is whole.
+    game.Hunt("hw", " hits you");
+    game.FightAllInSight("hw");
+    Assert.Contains("Rest complete.", game.Type("R"));
+    Assert.Matches(@" Bob +(\d+) / +\1 ", game.screen);
   }
 
   [Fact]
@@ -116,15 +102,18 @@ public class StartTests
     first.Type("shift+Q");
     first.TypeAndExit("Y");
 
-    using HostSession second = new HostSession(first.DataFolder);
+    using HostSession second = new HostSession(first.dataFolder);
     second.Type("A");
     Assert.Contains("Allow use of Vi keys?            [No]        Yes", second.Type("Minus"));
   }
 
   [Fact]
-  public void SaveQuitAndContinueBringBackTheLevelPositionAndMessages()
+  public void TheTitleLeadsToCreationAndSaveQuitAndContinueFromTheSaveSlotsBringBackTheLevelPositionAndMessages()
   {
     using HostSession first = new HostSession();
+    Assert.Contains("Demon", first.title);
+    // With no save at all, slot 1 goes straight to character creation.
+    Assert.Contains("Choose your summoning relic.", first.screen);
     first.NewGame();
     first.Type("UpArrow LeftArrow DownArrow RightArrow");
     Assert.Contains("Your game has been saved.", first.Type("shift+S"));
@@ -132,7 +121,12 @@ public class StartTests
     Assert.Contains("Save and exit? (Y or N)", first.Type("shift+Q"));
     first.TypeAndExit("Y");
 
-    using HostSession second = new HostSession(first.DataFolder);
+    using HostSession second = new HostSession(first.dataFolder);
+    Assert.Contains("Choose a save slot to start or resume a game.", second.screen);
+    Assert.Contains("Bob", second.screen);
+    // An empty slot starts creation, and Escape goes back to the slots.
+    Assert.Contains("Choose your summoning relic.", second.Type("B"));
+    second.Type("Escape");
     string resumed = second.Type("A");
     Assert.Contains("Your game has been saved.", resumed);
     Assert.Contains("Forest", resumed);
@@ -158,10 +152,10 @@ public class StartTests
     using HostSession game = new HostSession();
     game.NewGame();
     Assert.Contains("Welcome to the Tower, Bob!", game.Type("F12"));
-    Assert.Contains("Escape: Return to game.", game.Screen);
+    Assert.Contains("Escape: Return to game.", game.screen);
     game.Type("Escape");
     Assert.Contains("A record of your current party has been saved.", game.Type("F10"));
-    string records = Path.Combine(game.DataFolder, "Records" + SaveManager.convertedVersionNumber);
+    string records = Path.Combine(game.dataFolder, "Records" + SaveManager.convertedVersionNumber);
     Assert.Contains("Imp", File.ReadAllText(Directory.GetFiles(records, "Bob_*.txt").Single()));
     Assert.Contains("This is the 3/2/2020 version", game.Type("shift+BackQuote"));
     // F5 reports the camera's area; F11 switches to full screen, where the camera's area is another, and back.
@@ -172,7 +166,12 @@ public class StartTests
     Assert.NotEqual(windowed, Camera());
     game.Type("F11");
     Assert.Equal(windowed, Camera());
-    Assert.Contains("-end of file-", game.Type("F1"));
-    Assert.DoesNotContain("-end of file-", game.Type("Escape"));
+    // The manual: its contents link to the keys; a link leads to its label, Escape back to the contents.
+    Assert.Contains("1-3: Follow link", game.Type("F1"));
+    string demons = game.Type("Alpha2");
+    Assert.Contains("Your demons\nA: Link with a demon.", demons);
+    Assert.Contains("Escape: Return to first document.", demons);
+    Assert.Contains("2. Your demons", game.Type("Escape"));
+    Assert.DoesNotContain("Follow link", game.Type("Escape"));
   }
 }

@@ -14,6 +14,6 @@ internal static class TestSetup
   {
     string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     Directory.CreateDirectory(folder);
-    Environment.SetEnvironmentVariable(UnityEngine.Application.DataPathVariable, folder);
+    Environment.SetEnvironmentVariable(UnityEngine.Application.k_dataPathVariable, folder);
   }
 }

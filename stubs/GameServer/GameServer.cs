@@ -45,12 +45,12 @@ public sealed class GameServer : IDisposable
   private readonly Task m_serving;
 
   /// <summary>The address to point the game at (its GAME_SERVER_URL).</summary>
-  public string Url { get; }
+  public string url { get; }
 
   public GameServer(int port)
   {
-    Url = "http://127.0.0.1:" + port;
-    m_listener.Prefixes.Add(Url + "/");
+    url = "http://127.0.0.1:" + port;
+    m_listener.Prefixes.Add(url + "/");
     m_listener.Start();
     m_serving = Task.Run(Serve);
   }
@@ -59,7 +59,7 @@ public sealed class GameServer : IDisposable
   {
     int port = args.Length > 0 ? int.Parse(args[0]) : 8123;
     using GameServer server = new GameServer(port);
-    Console.WriteLine("Game server stand-in listening at " + server.Url + " (Ctrl+C to stop)");
+    Console.WriteLine("Game server stand-in listening at " + server.url + " (Ctrl+C to stop)");
     Thread.Sleep(Timeout.Infinite);
   }
 

@@ -14,10 +14,10 @@ namespace UnityEngine
     public static void Load(GameObject root) => Scene.Load(root);
 
     /// <summary>Whether some web request (WWW) has not finished yet.</summary>
-    public static bool RequestsInFlight => Volatile.Read(ref WWW.m_inFlight) > 0;
+    public static bool requestsInFlight => Volatile.Read(ref WWW.m_inFlight) > 0;
 
     /// <summary>How many web requests (WWW) were made since the start.</summary>
-    public static int RequestsMade => Volatile.Read(ref WWW.m_made);
+    public static int requestsMade => Volatile.Read(ref WWW.m_made);
 
     /// <summary>Whether the game asked to quit (Application.Quit).</summary>
     public static bool isQuitting { get; internal set; }

@@ -20,7 +20,7 @@ namespace UnityEngine
   public class WWW : IDisposable
   {
     /// <summary>The environment variable that names the server (scheme, host and port) that requests go to.</summary>
-    public const string ServerVariable = "GAME_SERVER_URL";
+    public const string k_serverVariable = "GAME_SERVER_URL";
 
     private static readonly HttpClient m_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
     private readonly Task<(string text, string error)> m_request;
@@ -47,7 +47,7 @@ namespace UnityEngine
 
     private static string Redirect(string url)
     {
-      string server = Environment.GetEnvironmentVariable(ServerVariable);
+      string server = Environment.GetEnvironmentVariable(k_serverVariable);
       if (string.IsNullOrEmpty(server))
       {
         return url;

@@ -16,7 +16,7 @@ namespace UnityEngine
   public static class Application
   {
     /// <summary>The environment variable that names the folder for save files and preferences.</summary>
-    public const string DataPathVariable = "GAME_DATA_PATH";
+    public const string k_dataPathVariable = "GAME_DATA_PATH";
 
     public static int targetFrameRate { get; set; } = -1;
 
@@ -24,7 +24,7 @@ namespace UnityEngine
     {
       get
       {
-        string path = Environment.GetEnvironmentVariable(DataPathVariable);
+        string path = Environment.GetEnvironmentVariable(k_dataPathVariable);
         if (string.IsNullOrEmpty(path))
         {
           path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DungeonGame");
@@ -42,15 +42,15 @@ namespace UnityEngine
     private static Dictionary<string, string> m_values;
     private static string m_loadedFrom;
 
-    private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+    private static string filePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-    private static Dictionary<string, string> Values
+    private static Dictionary<string, string> values
     {
       get
       {
-        if (m_values == null || m_loadedFrom != FilePath)
+        if (m_values == null || m_loadedFrom != filePath)
         {
-          m_loadedFrom = FilePath;
+          m_loadedFrom = filePath;
           m_values = File.Exists(m_loadedFrom)
             ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(m_loadedFrom))
             : new Dictionary<string, string>();
@@ -59,18 +59,18 @@ namespace UnityEngine
       }
     }
 
-    public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out string value) && int.TryParse(value, out int result) ? result : defaultValue;
-    public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string value) ? value : defaultValue;
+    public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out string value) && int.TryParse(value, out int result) ? result : defaultValue;
+    public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out string value) ? value : defaultValue;
 
     public static void SetInt(string key, int value) => SetString(key, value.ToString());
 
     public static void SetString(string key, string value)
     {
-      Values[key] = value;
+      values[key] = value;
       Save();
     }
 
-    public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+    public static void Save() => File.WriteAllText(filePath, JsonSerializer.Serialize(values));
   }
 
   public static class Debug

@@ -122,11 +122,21 @@ namespace UnityEngine
 
     internal static bool IsRunning(Component component) => !component.m_destroyed && (!(component is Behaviour behaviour) || behaviour.enabled);
 
+    private static Component[] m_updated;
+    private static int m_updatedVersion = -1;
+
     /// <summary>Sends Start to the components that have not had it yet, then Update.</summary>
     internal static void Update()
     {
-      Component[] components = ActiveObjectsOfType(typeof(Component)).Cast<Component>()
-        .Where(component => FindMessage(component.GetType(), "Start", 0) != null || FindMessage(component.GetType(), "Update", 0) != null).ToArray();
+      // The components with Start or Update are kept until the scene changes.
+      ActiveGameObjects();
+      if (m_updatedVersion != m_version)
+      {
+        m_updated = ActiveObjectsOfType(typeof(Component)).Cast<Component>()
+          .Where(component => FindMessage(component.GetType(), "Start", 0) != null || FindMessage(component.GetType(), "Update", 0) != null).ToArray();
+        m_updatedVersion = m_version;
+      }
+      Component[] components = m_updated;
       foreach (Component component in components)
       {
         if (IsRunning(component) && m_started.Add(component))

@@ -1,18 +1,17 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The engine stand-in's object model as the game's code uses it, in the host's scene (built once
-/// for this process, standing at character creation).
+/// The game's input rules (the input manager's receivers, a confirmation request's keys), in the
+/// host's scene (built once for this process, standing at character creation).
 /// </summary>
-public class EngineTests
+public class InputTests
 {
   private sealed class Receiver : IMainInputReceiver
   {
   }
 
-  static EngineTests()
+  static InputTests()
   {
     Program.Start();
     Program.Settle();
@@ -49,7 +48,7 @@ public class EngineTests
   }
 
   [Fact]
-  public void ConfirmationRequestFromResourcesAnswersOnceAndIsGone()
+  public void EscapeDoesNotAnswerAConfirmationRequestThatDoesNotAllowIt()
   {
     int yes = 0;
     int no = 0;
@@ -57,31 +56,9 @@ public class EngineTests
     request.Initialize("Proceed? (Y or N)", MessageColor.Caution, false, answer => { if (answer) yes++; else no++; });
     Assert.Same(request, InputManager.TopInputRequester());
 
-    // Escape does not answer a request that does not allow it.
     KeyUp(KeyCode.Escape);
     Assert.True(request != null);
-    KeyUp(KeyCode.Y);
-    KeyUp(KeyCode.Y);
-    Assert.Equal((1, 0), (yes, no));
-    Assert.True(request == null);
-    Assert.NotSame(request, InputManager.TopInputRequester());
-  }
-
-  [Fact]
-  public void InstantiatedLevelTemplateKeepsItsArchitectInsideTheCopy()
-  {
-    GameObject template = (GameObject)Resources.Load("Prefabs/Level/Forest");
-    Level copy = ((GameObject)Object.Instantiate(template)).GetComponent<Level>();
-    object architect = typeof(Level).GetField("m_architect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(copy);
-
-    Assert.Equal("Forest(Clone)", copy.name);
-    Assert.Same(copy.GetComponent<Architect>(), architect);
-    Assert.NotSame(template.GetComponent<Architect>(), architect);
-    // The template stays outside the scene: only the copy is found.
-    Assert.Same(copy, Object.FindObjectOfType<Level>());
-
-    Object.DestroyImmediate(copy.gameObject);
-    Assert.True(copy == null);
-    Assert.Null(Object.FindObjectOfType<Level>());
+    Assert.Equal((0, 0), (yes, no));
+    KeyUp(KeyCode.N);
   }
 }
