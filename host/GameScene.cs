@@ -105,7 +105,7 @@ public static class GameScene
     }
 
     // The link status: its title, then three rows below it the successes and failures.
-    Build.Add<CaptureStatusViewer>(Build.Object("CaptureStatusViewer", parent, 28, -21), "m_textArea", Build.Text("Text", parent, 50, 10, 28, -18));
+    Build.Add<CaptureStatusViewer>(Build.Object("CaptureStatusViewer", parent, 28, -21), "m_textArea", Build.Text("Text", parent, 50, 10, 28, -27));
     Build.Add<LevelDisplay>(Build.Object("LevelDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -6));
     Build.Add<CurrencyDisplay>(Build.Object("CurrencyDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -7));
 
@@ -198,7 +198,9 @@ public static class GameScene
   private static T MapPanel<T>(Transform parent, string name, params (string field, int height)[] texts) where T : Component
   {
     T panel = Panel<T>(parent, name, -6, texts);
+    // The map view's picture stands right of its key, below its title and hint, before them.
     GameObject map = Build.Blank("Map", panel.transform);
+    map.transform.localPosition = ScreenText.At(32, -6, -0.2f);
     map.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "Map" };
     Build.Set(panel, "m_mapRenderer", map.GetComponent<MeshRenderer>());
     if (texts.Length == 0)

@@ -78,13 +78,13 @@ public static class Prefabs
 
   /// <summary>
   /// A character sheet, which the game places at the camera, in the middle of the screen: its
-  /// text fills the screen below the message log.
+  /// text fills the screen, 33 rows from its title down to its instructions.
   /// </summary>
   public static T Sheet<T>(string name) where T : CharacterSheet
   {
     GameObject gameObject = Build.Object(name, null, 0, 0, -2);
     T sheet = gameObject.AddComponent<T>();
-    Build.Set(sheet, "m_textArea", Build.Text("Text", gameObject.transform, 78, 32), "m_characterIcon", Build.Icon("CharacterIcon", gameObject.transform),
+    Build.Set(sheet, "m_textArea", Build.Text("Text", gameObject.transform, 78, 33), "m_characterIcon", Build.Icon("CharacterIcon", gameObject.transform),
       "m_statusDisplay", StatusDisplay(gameObject.transform), "m_backgroundMouseReceiver", Build.Receiver("Background", gameObject.transform));
     foreach (string stat in new[] { "strength", "magic", "vitality", "agility", "cunning" })
     {

@@ -31,20 +31,52 @@ public static class ScreenText
     Camera camera = Camera.main;
     Vector3 view = camera != null ? camera.transform.position : Vector3.zero;
     bool selecting = false;
+    // A window that the game places at the camera (a sheet, a viewer) covers the rows it stands on
+    // from the screen's left edge.
+    Dictionary<(Transform window, int row), (int column, float z)> windowRows = new Dictionary<(Transform, int), (int, float)>();
     foreach (TextSprite letter in Object.FindObjectsOfType(typeof(TextSprite)).Cast<TextSprite>())
     {
       if (letter.GetComponent<Renderer>().enabled && letter.transform.parent != null && letter.transform.parent.GetComponent<TextArea>() != null)
       {
         Vector3 position = letter.transform.position;
-        if (camera != null && Root(letter.transform) == Root(camera.transform))
+        bool atCamera = camera != null && Root(letter.transform) == Root(camera.transform);
+        if (atCamera)
         {
           position = position - new Vector3(view.x, view.y, 0) + At(k_centre.column, k_centre.row);
         }
-        char shown = Character(letter.lastIndexSet);
-        Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, shown);
+        // A map key's glyph shows as the map picture's character for its colour.
+        char shown = letter.lastIndexSet == 'þ' ? MapLetter(letter.tint) : Character(letter.lastIndexSet);
+        (int column, int row) at = ((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y));
+        Draw(at.column, at.row, position.z, shown);
+        Transform window = Window(letter.transform);
+        if (atCamera && position.z < k_windowLayer && (!windowRows.TryGetValue((window, at.row), out (int column, float z) edge) || at.column < edge.column))
+        {
+          windowRows[(window, at.row)] = (at.column, position.z);
+        }
         selecting |= shown != ' ' && InSelectRequest(letter.transform);
       }
     }
+    foreach (KeyValuePair<(Transform window, int row), (int column, float z)> edge in windowRows)
+    {
+      for (int column = 0; column < edge.Value.column; column++)
+      {
+        Draw(column, edge.Key.row, edge.Value.z, ' ');
+      }
+    }
+    // A character's statuses, shown as icons.
+    foreach (StatusDisplay display in Object.FindObjectsOfType(typeof(StatusDisplay)).Cast<StatusDisplay>())
+    {
+      foreach (Icon icon in display.GetComponentsInChildren<Icon>())
+      {
+        char tile = Tile(icon.GetComponent<SimpleSprite>());
+        if (icon.GetComponent<Renderer>().enabled && tile != ' ')
+        {
+          Vector3 position = icon.transform.position;
+          Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, tile);
+        }
+      }
+    }
+    MapPicture();
     // A window over the map (shown letters nearer the camera than the window layer), or a list to
     // choose from, covers the map.
     LegoRendererGrid grid = Object.FindObjectOfType<LegoRendererGrid>();
@@ -83,6 +115,16 @@ public static class ScreenText
       }
     }
     return false;
+  }
+
+  /// <summary>The window that a letter belongs to: its outermost object below a root of the scene.</summary>
+  private static Transform Window(Transform transform)
+  {
+    while (transform.parent != null && transform.parent.parent != null)
+    {
+      transform = transform.parent;
+    }
+    return transform;
   }
 
   private static Transform Root(Transform transform)
@@ -165,5 +207,45 @@ public static class ScreenText
 
   private static char Tile(SimpleSprite sprite) => sprite == null ? '?' : Character(sprite.x + (15 - sprite.y) * 16);
 
-  private static char Character(int index) => index >= 32 && index < 127 ? (char)index : ' ';
+  /// <summary>The atlas's printable characters: ASCII and the printable half of Latin-1.</summary>
+  private static char Character(int index) => (index >= 32 && index < 127) || (index > 160 && index < 256) ? (char)index : ' ';
+
+  /// <summary>The map picture's characters for the colours that the map key names, then for the level's walls and floors; out of sight is blank.</summary>
+  private static readonly (Color colour, char letter)[] k_mapLetters =
+  {
+    (LevelMap.k_playerColor, '@'), (LevelMap.k_enemyColor, 'E'), (LevelMap.k_upLevelMapColor, '>'), (LevelMap.k_downLevelMapColor, '<'),
+    (LevelMap.k_intoBranchMapColor, 'O'), (LevelMap.k_interactableColor, '%'), (LevelMap.k_dangerousInteractableColor, '^'), (LevelMap.k_itemColor, '!'),
+    (LevelMap.k_solidColor, '#'), (LevelMap.k_openColor, '.'), (LevelMap.k_outOfSightColor, ' '),
+  };
+
+  /// <summary>The map picture's character nearest a colour; a remembered cell, shown at a quarter of its brightness, as the cell.</summary>
+  private static char MapLetter(Color32 colour)
+  {
+    int Distance(Color32 other) => System.Math.Abs(colour.r - other.r) + System.Math.Abs(colour.g - other.g) + System.Math.Abs(colour.b - other.b);
+    return k_mapLetters.SelectMany(entry => new[] { (colour: (Color32)entry.colour, entry.letter), (colour: (Color32)new Color(entry.colour.r / 4, entry.colour.g / 4, entry.colour.b / 4, 1), entry.letter) })
+      .OrderBy(entry => Distance(entry.colour)).First().letter;
+  }
+
+  /// <summary>The map view's picture of the level (its texture, 3 pixels a cell), a character a cell, where the view places it.</summary>
+  private static void MapPicture()
+  {
+    foreach (MapViewer viewer in Object.FindObjectsOfType(typeof(MapViewer)).Cast<MapViewer>())
+    {
+      Transform map = viewer.transform.Find("Map");
+      if (map != null && map.GetComponent<Renderer>().enabled && map.GetComponent<Renderer>().sharedMaterial.mainTexture is Texture2D picture)
+      {
+        Vector3 corner = map.position;
+        int left = (int)System.Math.Round(corner.x / TextArea.k_characterSpacing.x);
+        int top = (int)System.Math.Round(corner.y / TextArea.k_characterSpacing.y);
+        int rows = picture.height / 3;
+        for (int y = 0; y < rows; y++)
+        {
+          for (int x = 0; x < picture.width / 3; x++)
+          {
+            Draw(left + x, top - (rows - 1 - y), corner.z, MapLetter(picture.GetPixel(x * 3 + 1, y * 3 + 1)));
+          }
+        }
+      }
+    }
+  }
 }

@@ -110,13 +110,11 @@ public class CombatTests
     }
     Assert.Contains("You die...", game.screen);
     Assert.Contains("You may review your party one last time.", game.Type("Return"));
-    Assert.Contains("-- Your Score --", game.Type("Escape"));
-    string next = game.screen;
-    for (int key = 0; key < 10 && !next.Contains("Choose your summoning relic."); key++)
-    {
-      next = game.Type("Escape");
-    }
+    // The score's banner, three rows, and the score screen takes the first key typed at it.
+    string score = game.Type("Escape");
+    Assert.Matches(@"---\s+---\s*\n\s*-- Your Score --\s*\n\s*-\s+-", score);
+    Assert.Contains("-= Press Enter or Escape =-", score);
     // The dead run's slot is not offered to continue: with no valid save, a new game begins.
-    Assert.Contains("Choose your summoning relic.", next);
+    Assert.Contains("Choose your summoning relic.", game.Type("Escape"));
   }
 }

@@ -85,7 +85,11 @@ public class StartTests
   {
     using HostSession game = new HostSession();
     game.NewGame();
-    Assert.Contains("Exit map view", game.Type("M"));
+    string view = game.Type("M");
+    Assert.Contains("Exit map view", view);
+    // The level's picture stands right of the key, the player in it as the key shows him.
+    Assert.Contains("@ - You", view);
+    Assert.Contains(view.Split('\n'), row => row.Length > 32 && row.Substring(32).Contains('@') && row.Substring(32).Contains('.'));
     string back = game.Type("Escape");
     Assert.DoesNotContain("Exit map view", back);
     Assert.Contains("@", back);

@@ -158,6 +158,9 @@ namespace UnityEngine
 
     public void SetPixels(Color[] colors) => m_pixels = (Color[])colors.Clone();
 
+    /// <summary>The pixel at a column and row, counted from the bottom left as SetPixels lays them.</summary>
+    public Color GetPixel(int x, int y) => m_pixels[x + y * width];
+
     public void Apply()
     {
     }
