@@ -114,7 +114,7 @@ public static class GameScene
       "m_banners", Build.List(Build.Text("Banner0", party.transform, 50, 1), Build.Text("Banner1", party.transform, 50, 1, 0, -2), Build.Text("Banner2", party.transform, 50, 1, 0, -4), Build.Text("Banner3", party.transform, 50, 1, 0, -6)));
 
     Build.Object("StaticHotkeyBar", parent).AddComponent<StaticHotkeyBar>();
-    GameObject hotkeys = Build.Object("AbilitySetHotkeyBar", parent, 28, -29);
+    GameObject hotkeys = Build.Object("AbilitySetHotkeyBar", parent, 28, -17);
     hotkeys.AddComponent<AbilitySetHotkeyBar>();
     for (int i = 0; i < 8; i++)
     {

@@ -26,10 +26,7 @@ public static class ScreenText
   public static string Render()
   {
     m_canvas.Clear();
-    // The interface stands on the screen as built; what the game places at the camera (sheets,
-    // viewers) stands where it is from the camera.
     Camera camera = Camera.main;
-    Vector3 view = camera != null ? camera.transform.position : Vector3.zero;
     bool selecting = false;
     // A window that the game places at the camera (a sheet, a viewer) covers the rows it stands on
     // from the screen's left edge.
@@ -38,12 +35,8 @@ public static class ScreenText
     {
       if (letter.GetComponent<Renderer>().enabled && letter.transform.parent != null && letter.transform.parent.GetComponent<TextArea>() != null)
       {
-        Vector3 position = letter.transform.position;
         bool atCamera = camera != null && Root(letter.transform) == Root(camera.transform);
-        if (atCamera)
-        {
-          position = position - new Vector3(view.x, view.y, 0) + At(k_centre.column, k_centre.row);
-        }
+        Vector3 position = Position(letter.transform, camera);
         // A map key's glyph shows as the map picture's character for its colour.
         char shown = letter.lastIndexSet == 'þ' ? MapLetter(letter.tint) : Character(letter.lastIndexSet);
         (int column, int row) at = ((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y));
@@ -71,7 +64,7 @@ public static class ScreenText
         char tile = Tile(icon.GetComponent<SimpleSprite>());
         if (icon.GetComponent<Renderer>().enabled && tile != ' ')
         {
-          Vector3 position = icon.transform.position;
+          Vector3 position = Position(icon.transform, camera);
           Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, tile);
         }
       }
@@ -115,6 +108,17 @@ public static class ScreenText
       }
     }
     return false;
+  }
+
+  /// <summary>Where an object stands on the screen: the interface as built; what the game places at the camera, where it is from the camera.</summary>
+  private static Vector3 Position(Transform transform, Camera camera)
+  {
+    Vector3 position = transform.position;
+    if (camera != null && Root(transform) == Root(camera.transform))
+    {
+      position = position - new Vector3(camera.transform.position.x, camera.transform.position.y, 0) + At(k_centre.column, k_centre.row);
+    }
+    return position;
   }
 
   /// <summary>The window that a letter belongs to: its outermost object below a root of the scene.</summary>
