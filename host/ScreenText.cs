@@ -35,16 +35,18 @@ public static class ScreenText
     {
       if (letter.GetComponent<Renderer>().enabled && letter.transform.parent != null && letter.transform.parent.GetComponent<TextArea>() != null)
       {
-        bool atCamera = camera != null && Root(letter.transform) == Root(camera.transform);
-        Vector3 position = Position(letter.transform, camera);
+        Vector3 position = Position(letter.transform, camera, out bool atCamera);
         // A map key's glyph shows as the map picture's character for its colour.
         char shown = letter.lastIndexSet == 'þ' ? MapLetter(letter.tint) : Character(letter.lastIndexSet);
-        (int column, int row) at = ((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y));
+        (int column, int row) at = Cell(position);
         Draw(at.column, at.row, position.z, shown);
-        Transform window = Window(letter.transform);
-        if (atCamera && position.z < k_windowLayer && (!windowRows.TryGetValue((window, at.row), out (int column, float z) edge) || at.column < edge.column))
+        if (atCamera && position.z < k_windowLayer)
         {
-          windowRows[(window, at.row)] = (at.column, position.z);
+          Transform window = Window(letter.transform);
+          if (!windowRows.TryGetValue((window, at.row), out (int column, float z) edge) || at.column < edge.column)
+          {
+            windowRows[(window, at.row)] = (at.column, position.z);
+          }
         }
         selecting |= shown != ' ' && InSelectRequest(letter.transform);
       }
@@ -64,8 +66,9 @@ public static class ScreenText
         char tile = Tile(icon.GetComponent<SimpleSprite>());
         if (icon.GetComponent<Renderer>().enabled && tile != ' ')
         {
-          Vector3 position = Position(icon.transform, camera);
-          Draw((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y), position.z, tile);
+          Vector3 position = Position(icon.transform, camera, out _);
+          (int column, int row) at = Cell(position);
+          Draw(at.column, at.row, position.z, tile);
         }
       }
     }
@@ -111,15 +114,19 @@ public static class ScreenText
   }
 
   /// <summary>Where an object stands on the screen: the interface as built; what the game places at the camera, where it is from the camera.</summary>
-  private static Vector3 Position(Transform transform, Camera camera)
+  private static Vector3 Position(Transform transform, Camera camera, out bool atCamera)
   {
     Vector3 position = transform.position;
-    if (camera != null && Root(transform) == Root(camera.transform))
+    atCamera = camera != null && Root(transform) == Root(camera.transform);
+    if (atCamera)
     {
       position = position - new Vector3(camera.transform.position.x, camera.transform.position.y, 0) + At(k_centre.column, k_centre.row);
     }
     return position;
   }
+
+  /// <summary>The screen column and row of a position.</summary>
+  private static (int column, int row) Cell(Vector3 position) => ((int)System.Math.Round(position.x / TextArea.k_characterSpacing.x), (int)System.Math.Round(position.y / TextArea.k_characterSpacing.y));
 
   /// <summary>The window that a letter belongs to: its outermost object below a root of the scene.</summary>
   private static Transform Window(Transform transform)
@@ -160,8 +167,7 @@ public static class ScreenText
   {
     IVector2 size = grid.size;
     Vector3 corner = grid.transform.position;
-    int left = (int)System.Math.Round(corner.x / TextArea.k_characterSpacing.x);
-    int bottom = (int)System.Math.Round(corner.y / TextArea.k_characterSpacing.y);
+    (int left, int bottom) = Cell(corner);
     int index = 0;
     foreach (Transform child in grid.transform)
     {
@@ -222,12 +228,15 @@ public static class ScreenText
     (LevelMap.k_solidColor, '#'), (LevelMap.k_openColor, '.'), (LevelMap.k_outOfSightColor, ' '),
   };
 
-  /// <summary>The map picture's character nearest a colour; a remembered cell, shown at a quarter of its brightness, as the cell.</summary>
+  /// <summary>Each of those colours, and a remembered cell's at a quarter of its brightness, with its character.</summary>
+  private static readonly (Color32 colour, char letter)[] k_mapPalette = k_mapLetters
+    .SelectMany(entry => new[] { ((Color32)entry.colour, entry.letter), ((Color32)new Color(entry.colour.r / 4, entry.colour.g / 4, entry.colour.b / 4, 1), entry.letter) }).ToArray();
+
+  /// <summary>The map picture's character nearest a colour.</summary>
   private static char MapLetter(Color32 colour)
   {
     int Distance(Color32 other) => System.Math.Abs(colour.r - other.r) + System.Math.Abs(colour.g - other.g) + System.Math.Abs(colour.b - other.b);
-    return k_mapLetters.SelectMany(entry => new[] { (colour: (Color32)entry.colour, entry.letter), (colour: (Color32)new Color(entry.colour.r / 4, entry.colour.g / 4, entry.colour.b / 4, 1), entry.letter) })
-      .OrderBy(entry => Distance(entry.colour)).First().letter;
+    return k_mapPalette.MinBy(entry => Distance(entry.colour)).letter;
   }
 
   /// <summary>The map view's picture of the level (its texture, 3 pixels a cell), a character a cell, where the view places it.</summary>
@@ -239,8 +248,7 @@ public static class ScreenText
       if (map != null && map.GetComponent<Renderer>().enabled && map.GetComponent<Renderer>().sharedMaterial.mainTexture is Texture2D picture)
       {
         Vector3 corner = map.position;
-        int left = (int)System.Math.Round(corner.x / TextArea.k_characterSpacing.x);
-        int top = (int)System.Math.Round(corner.y / TextArea.k_characterSpacing.y);
+        (int left, int top) = Cell(corner);
         int rows = picture.height / 3;
         for (int y = 0; y < rows; y++)
         {

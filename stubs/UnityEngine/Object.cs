@@ -156,7 +156,7 @@ namespace UnityEngine
     public T[] GetComponentsInChildren<T>()
     {
       List<T> found = new List<T>();
-      Scene.Walk(m_gameObject, go => go.activeInHierarchy, go => found.AddRange(go.m_components.OfType<T>()));
+      Scene.Walk(m_gameObject, _ => true, go => found.AddRange(go.m_components.OfType<T>()));
       return found.ToArray();
     }
   }

@@ -44,7 +44,7 @@ namespace UnityEngine
         List<GameObject> found = new List<GameObject>();
         foreach (GameObject root in m_roots.ToArray())
         {
-          Walk(root, go => go.activeInHierarchy, found.Add);
+          Walk(root, _ => true, found.Add);
         }
         m_activeGameObjects = found.ToArray();
         m_byType.Clear();
@@ -129,7 +129,6 @@ namespace UnityEngine
     internal static void Update()
     {
       // The components with Start or Update are kept until the scene changes.
-      ActiveGameObjects();
       if (m_updatedVersion != m_version)
       {
         m_updated = ActiveObjectsOfType(typeof(Component)).Cast<Component>()
@@ -146,7 +145,7 @@ namespace UnityEngine
       }
       foreach (Component component in components)
       {
-        if (IsRunning(component) && component.gameObject.activeInHierarchy)
+        if (IsRunning(component))
         {
           SendMessage(component, "Update");
         }
