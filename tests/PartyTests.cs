@@ -81,6 +81,8 @@ public class PartyTests
     Assert.Contains("You attempt to link with the shade...", game.Type("Return"));
     Assert.Contains("The shade joins your party!!", game.PassUntil("joins your party"));
     TheDjinnJoinsWhenItsDemandIsMet(game);
+    // A protect link's status has eleven rows: the panel shows its title and its last note.
+    Assert.Matches(@"Link Target \(New!\):(.*\n)+.*Notes:\n.*- Additional enemies will come to attack\.\n.*- Target turns friendly and assists you\.", game.Link('k'));
   }
 
   [Fact]
