@@ -104,7 +104,7 @@ public static class GameScene
       Build.Set(tooltip.AddComponent(tooltipType), "m_textArea", Build.Text("Text", tooltip.transform, 40, 24), "m_tooltipIcon", Build.Icon("Icon", tooltip.transform));
     }
 
-    // The link status: its title, then three rows below it the successes, failures and notes (12 rows for a pursue link), down to the map's last row.
+    // The link status: its title, then three rows below it the successes, failures and notes: 12 rows for a pursue link, beside the map under the hotkey bar.
     Build.Add<CaptureStatusViewer>(Build.Object("CaptureStatusViewer", parent, 28, -21), "m_textArea", Build.Text("Text", parent, 50, 12, 28, -29));
     Build.Add<LevelDisplay>(Build.Object("LevelDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -6));
     Build.Add<CurrencyDisplay>(Build.Object("CurrencyDisplay", parent), "m_display", Build.Text("Text", parent, 30, 1, 28, -7));
