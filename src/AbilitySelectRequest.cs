@@ -35,8 +35,8 @@ public class AbilitySelectRequest : SelectRequest {
                                             transform.localPosition.y,
                                             4f);
     }
-    // One listing is requested per ability, and the switch fills them in the same order.
-    List<AbilityListing> listings = ListingManager.RequestAbilityListings(abilities.Count);
+    // One listing is requested per ability (at least one), and the switch fills them in the same order.
+    List<AbilityListing> listings = ListingManager.RequestAbilityListings(Mathf.Max(abilities.Count, 1));
 
     int currentListing = -1;
     List<Listing> listingList = new List<Listing>(listings.Count);
@@ -89,7 +89,7 @@ public class AbilitySelectRequest : SelectRequest {
       }
     }
 
-    // The header comes from the first listing, so an empty ability list fails here.
+    // The header comes from the first listing, which is always requested.
     _Initialize(listingList, listings[0].GenerateHeader(), footerText);
   }
 
@@ -107,7 +107,7 @@ public class AbilitySelectRequest : SelectRequest {
                                             transform.localPosition.y,
                                             4f);
     }
-    List<AbilityListing> listings = ListingManager.RequestAbilityListings(copyableAbilities.Count);
+    List<AbilityListing> listings = ListingManager.RequestAbilityListings(Mathf.Max(copyableAbilities.Count, 1));
 
     int currentListing = -1;
     List<Listing> listingList = new List<Listing>(listings.Count);
@@ -151,7 +151,7 @@ public class AbilitySelectRequest : SelectRequest {
                                             transform.localPosition.y,
                                             4f);
     }
-    List<AbilityListing> listings = ListingManager.RequestAbilityListings(abilitiesToView.Count);
+    List<AbilityListing> listings = ListingManager.RequestAbilityListings(Mathf.Max(abilitiesToView.Count, 1));
 
     int currentListing = -1;
     List<Listing> listingList = new List<Listing>(listings.Count);
