@@ -1630,7 +1630,7 @@ public class AbilitySet : EntityComponent
         m_abilities.RemoveAt(targetSlot - 1);
 
         ActiveAbility activeAbility = replacing as ActiveAbility;
-        if (activeAbility != null && activeAbility.reactionTriggers.Count > 0)
+        if (Demon.activeLevel != null && activeAbility != null && activeAbility.reactionTriggers.Count > 0)
         {
             Demon.activeLevel.UpdateReactions(this);
         }
