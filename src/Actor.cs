@@ -58,8 +58,8 @@ public class Actor: EntityComponent
 	/// Recover energy based on this entity's speed derived stat.
 	public void ElapseGameTick()
 	{
-		// Sleep and Stone both stop energy at 999 here, but ReadyToAct checks only Sleep, so a
-		// Stone actor already holding 1000 or more can still act.
+		// Sleep and Stone both stop energy at 999 here, and ReadyToAct checks both, so a
+		// held actor already holding 1000 or more still cannot act.
 		if(entity.enchantable != null && (entity.enchantable.HasEnchantment(EnchantmentType.Sleep) || entity.enchantable.HasEnchantment(EnchantmentType.Stone)))
 		{
 			if(m_energy < k_energyPerAction - 1)
@@ -126,7 +126,7 @@ public class Actor: EntityComponent
 	/// Determine how much energy we have above the amount needed to execute an action. k_notReadyToAct means the entity cannot act.
 	public int ReadyToAct()
 	{
-		if(energy >= k_energyPerAction && (entity.enchantable == null || !entity.enchantable.HasEnchantment(EnchantmentType.Sleep)))
+		if(energy >= k_energyPerAction && (entity.enchantable == null || (!entity.enchantable.HasEnchantment(EnchantmentType.Sleep) && !entity.enchantable.HasEnchantment(EnchantmentType.Stone))))
 		{
 			return energy - k_energyPerAction;
 		}
