@@ -109,6 +109,9 @@ public class AddCooldownEffect : Effect
                 if (targetAbilitySet.GetCooldownAmount(cooldown) <= 10)
                     targetThreat *= 2;
 
+                if (sourceAbilitySet == null)
+                    continue;
+
                 // Drained time is the increase times the drain percentage, capped at what the
                 // source has left on that cooldown. For 4 turns at 50%, that is 2.
                 int sourceBonus = (m_durationIncrease * m_drainToSourceStrength / 100);
