@@ -15,7 +15,7 @@ public class AffectedAreaIndicator : MapWidget
       // Attenuation is a percent of the current alpha, so repeated calls multiply: 200 at 50 gives
       // 100.
       int alpha = tintedSprite.tint.a * attenuationValue / 100;
-      tintedSprite.tint = new Color32(tintedSprite.tint.r, tintedSprite.tint.g, tintedSprite.tint.b, (byte)alpha);
+      tintedSprite.tint = new Color32(tintedSprite.tint.r, tintedSprite.tint.g, tintedSprite.tint.b, (byte)Mathf.Min(alpha, 255));
     }
   }
 }
