@@ -1822,7 +1822,7 @@ public class AiController : EntityComponent
             {
                 foreach (Character character3 in summoner.inactives)
                 {
-                    if (!character3.unique && character3.damageable.percentMaximumHealth > 35 && character3.damageable.basePercentHealth < num)
+                    if (!character3.unique && character3.damageable != null && character3.damageable.percentMaximumHealth > 35 && character3.damageable.basePercentHealth < num)
                     {
                         character = character3;
                         num = character3.damageable.basePercentHealth;
