@@ -83,9 +83,10 @@ public abstract class ApplyEnchantmentEffect : Effect
         if (!target.IsAlive() || target.enchantable == null)
             return;
 
-        // The real roll uses m_accuracy scaled only by attenuation; aiming and resistance are
+        // The real roll uses m_accuracy shaped by _GetAccuracyValue, then scaled by attenuation; aiming and resistance are
         // handled inside ToHitRoll, not through GetAccuracyValue.
-        int accuracyValue = m_accuracy;
+        int accuracyValue = _GetAccuracyValue(m_accuracy, source, sourceAbility, target,
+            targetPosition, attenuation, parameter);
         accuracyValue = accuracyValue * attenuation / 100;
 
         if (CombatUtility.ToHitRoll(source, target,
