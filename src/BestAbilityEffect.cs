@@ -132,8 +132,8 @@ public class BestAbilityEffect : Effect
         int maxEval = int.MinValue;
         foreach (ActiveAbility ability in m_abilities)
         {
-            // Scoring uses targetPosition, while Process uses target.position, so the two can rank
-            // abilities differently.
+            // Scoring uses targetPosition, the same position that Process uses, so both rank
+            // abilities alike.
             int abilityEval = ability.EvaluateForAi(source, targetPosition, parameter);
             if (abilityEval > maxEval)
             {
@@ -160,7 +160,7 @@ public class BestAbilityEffect : Effect
         foreach (ActiveAbility ability in m_abilities)
         {
             // Ties keep the earliest ability, because only a strictly greater score replaces it.
-            int abilityEval = ability.EvaluateForAi(source, target.position, parameter);
+            int abilityEval = ability.EvaluateForAi(source, targetPosition, parameter);
             if (abilityEval > maxEval)
             {
                 maxEval = abilityEval;
@@ -171,7 +171,7 @@ public class BestAbilityEffect : Effect
         // bestAbility stays null only if every score equals int.MinValue.
         if (bestAbility != null)
         {
-            bestAbility.Use(source, target.position, parameter);
+            bestAbility.Use(source, targetPosition, parameter);
         }
     }
 }
