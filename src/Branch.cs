@@ -114,6 +114,12 @@ public class Branch : MonoBehaviour
 	{
 		LinkedList<PortalRequirement> portalRequirements = new LinkedList<PortalRequirement>();
 		
+		// skip the whole branch, entrance and exit included, when its unique tags are taken
+		if (!this.IsValidToGenerate())
+		{
+			return portalRequirements;
+		}
+		
 		// generate branch entrance and exit
 		string branchEntranceAsset = "Portal/" + m_branchEntrance.name.Replace("(Clone)", string.Empty);
 		string branchExitAsset = "Portal/" + m_branchExit.name.Replace("(Clone)", string.Empty);
