@@ -103,7 +103,12 @@ public class CallDemonEffect : Effect
                 }
             }
 
-            // Random.Range(0, 0) returns 0, so with no viable cell the indexing below throws.
+            // With no viable cell there is nowhere to place the demon, so the effect ends.
+            if (viablePositions.Count == 0)
+            {
+                return;
+            }
+
             int index = Random.Range(0, viablePositions.Count);
             IVector2 desiredPosition = viablePositions[index];
 
