@@ -71,8 +71,8 @@ public class CharacterElementListing : Listing
     // the first ability column (if there is one)
     protected int AddFirstAbility (int startX)
     {
-        // The child ability listing is fetched and wired only once; later calls just redraw it, so
-        // a reassigned element keeps showing the first ability it was built with.
+        // The child ability listing is fetched and wired only once; later calls reassign the
+        // current element's first ability and redraw it.
         if (m_firstAbilityListing == null) {
             m_firstAbilityListing = ListingManager.RequestAbilityListings (1)[0];
             m_firstAbilityListing.transform.parent = this.transform;
@@ -80,7 +80,6 @@ public class CharacterElementListing : Listing
             // Pulled slightly nearer the camera on z so it draws in front of this row's text.
             m_firstAbilityListing.transform.position = new Vector3( m_firstAbilityListing.transform.position.x, m_firstAbilityListing.transform.position.y, m_firstAbilityListing.transform.position.z - 0.1f );
             m_firstAbilityListing.ReconfigureDisplay(0, string.Empty, true, true, false, false);
-            m_firstAbilityListing.Assign (null, m_element.firstAbility, string.Empty );
             m_firstAbilityListing.SetMouseDelegates (OnAbilityMouseClick, OnFirstAbilityMouseOver);
             if ( m_enabled == true )
                 m_firstAbilityListing.Enable();
@@ -90,6 +89,8 @@ public class CharacterElementListing : Listing
             // Grouping makes a click on the ability count as a click on this row.
             MouseReceiver.GroupTogether( m_mouseReceiver, m_firstAbilityListing.mouseReceiver ); //Assure clicking on the ability is equivalent to clicking on this listing
         }
+        if (m_element != null)
+            m_firstAbilityListing.Assign (null, m_element.firstAbility, string.Empty );
         m_firstAbilityListing.UpdateDisplay();
         
         // Ability columns advance 22 cells, matching the 22-character header entry.
@@ -105,7 +106,6 @@ public class CharacterElementListing : Listing
             m_secondAbilityListing.transform.position = m_textArea.GetPositionOf (new IVector2 (startX, 0));
             m_secondAbilityListing.transform.position = new Vector3( m_secondAbilityListing.transform.position.x, m_secondAbilityListing.transform.position.y, m_secondAbilityListing.transform.position.z - 0.1f );
             m_secondAbilityListing.ReconfigureDisplay(0, string.Empty, true, true, false, false);
-            m_secondAbilityListing.Assign (null, m_element.secondAbility, string.Empty );
             m_secondAbilityListing.SetMouseDelegates (OnAbilityMouseClick, OnSecondAbilityMouseOver);
             if ( m_enabled == true )
                 m_secondAbilityListing.Enable();
@@ -114,6 +114,8 @@ public class CharacterElementListing : Listing
             m_secondAbilityListing.Show();
             MouseReceiver.GroupTogether( m_mouseReceiver, m_secondAbilityListing.mouseReceiver ); //Assure clicking on the ability is equivalent to clicking on this listing
         }
+        if (m_element != null)
+            m_secondAbilityListing.Assign (null, m_element.secondAbility, string.Empty );
         m_secondAbilityListing.UpdateDisplay();
         return startX + 17 + 5;
     }
