@@ -116,7 +116,8 @@ public class CharacterListing : Listing
 		{
 			m_characterIcon.Clear();
 			m_characterIcon.Hide();
-			m_statusDisplay.Hide();
+			if (m_statusDisplay != null)
+				m_statusDisplay.Hide();
 			this.Disable();
 		}
 		// The sub-listings exist only after a first UpdateDisplay with those columns shown. Until
@@ -433,7 +434,7 @@ public class CharacterListing : Listing
 		int amount = 0;
 		// The cost depends on the brand last passed to AssignBrand, so call AssignBrand before
 		// redrawing the row.
-		if (character.abilitySet != null)
+		if (character.brandable != null)
 			amount = character.brandable.GetApplyBrandCost(m_consideredBrand);
 		if (m_enabled)
 		{
@@ -515,7 +516,7 @@ public class CharacterListing : Listing
 			m_brandListing.gameObject.transform.position = new Vector3(m_brandListing.gameObject.transform.position.x, m_brandListing.gameObject.transform.position.y, m_brandListing.gameObject.transform.position.z - 0.1f);
 			m_brandListing.ReconfigureDisplay(0, string.Empty, true, true, false, false);
 
-			if (m_character != null)
+			if (m_character != null && m_character.brandable != null)
 			{
 				m_brandListing.Assign(m_character.brandable.brand);
 				m_brandListing.AssignCharacter(m_character);
@@ -760,7 +761,8 @@ public class CharacterListing : Listing
 		m_characterIcon.Hide();
 		m_textArea.Hide();
 		m_mouseReceiver.Disable();
-		m_statusDisplay.Hide();
+		if (m_statusDisplay != null)
+			m_statusDisplay.Hide();
 	}
 
 	public void OnAbilityMouseClick(MouseReceiver receiver, Event clickEvent)
