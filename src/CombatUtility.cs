@@ -30,7 +30,7 @@ public class CombatUtility
 		int offenseValue = GetDamageValue (source, target, damageType, resistanceType, CombatantRole.Offense);
 		// The defender's stats are read at the attacker's level, so defense is judged against the
 		// source's level.
-		int defenseValue = GetDamageValue (target, source, damageType, resistanceType, CombatantRole.Defense, source.attributes.currentLevel);
+		int defenseValue = GetDamageValue (target, source, damageType, resistanceType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
 
 		// A zero on either side yields no damage, and this also guards the divide by defenseValue
 		// below.
@@ -382,8 +382,8 @@ public class CombatUtility
 	public static bool ToHitRoll (Entity source, Entity target, AimingType aimingType, ResistanceType resistanceType, int accuracy)
 	{
 		// Both sides are read at the source's level, matching the defense lookup in DamageRoll.
-		int offenseValue = GetAimingValue (source, target, aimingType, CombatantRole.Offense, source.attributes.currentLevel);
-		int defenseValue = GetAimingValue (target, source, aimingType, CombatantRole.Defense, source.attributes.currentLevel);
+		int offenseValue = GetAimingValue (source, target, aimingType, CombatantRole.Offense, source.attributes != null ? source.attributes.currentLevel : -1);
+		int defenseValue = GetAimingValue (target, source, aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
 
 		// A zero aim on either side counts as a hit, not a miss.
 		if (aimingType == AimingType.Neutral || offenseValue == 0 || defenseValue == 0) {
