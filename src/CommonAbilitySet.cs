@@ -55,14 +55,15 @@ public class CommonAbilitySet : MonoBehaviour
 	[SerializeField] protected ActiveAbility m_thunderwave;
 
 	/// <summary>
-	/// Static, so every instance's Awake appends to the same list. A second instance, or a reload,
-	/// adds duplicates after the first 47 entries.
+	/// Static, so every instance's Awake fills the same list. A second instance, or a reload,
+	/// clears and refills it with its own entries.
 	/// </summary>
 	protected static List<ActiveAbility> m_commonAbilities = new List<ActiveAbility>(47);
 
 	// Awake is called when the script instance is being loaded
 	public void Awake ()
 	{	
+		m_commonAbilities.Clear ();
 		// Add all of the Ability Labels to the list
 		m_commonAbilities.Add (m_basicPass);
 		m_commonAbilities.Add (m_basicHalfPass);
