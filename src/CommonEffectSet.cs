@@ -102,8 +102,8 @@ public class CommonEffectSet : MonoBehaviour
     protected Effect m_corrosiveVapor;
 
     /// <summary>
-    /// The list is static, so every instance that wakes appends another 46 entries. Only the first
-    /// 46 are ever reached by Get, which means only the first instance to wake is used.
+    /// The list is static and every instance that wakes clears it and adds its 46 entries, which
+    /// means only the last instance to wake is used.
     /// </summary>
     protected static List<Effect> m_commonEffects = new List<Effect>((int)CommonEffectId.CorrosiveVapor + 1);
  
@@ -113,6 +113,7 @@ public class CommonEffectSet : MonoBehaviour
     /// </summary>
     public void Awake()
     {        
+        m_commonEffects.Clear();
         m_commonEffects.Add(m_infectious);
         m_commonEffects.Add(m_venomous);
         m_commonEffects.Add(m_crusader);
