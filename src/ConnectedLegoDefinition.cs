@@ -368,13 +368,13 @@ public class ConnectedLegoDefinition : LegoDefinition
 			{
 				if (adjacentExistance[1] == false)
 				{
-					// Unlike the other branches, this returns the raw definition without calling
-					// Initialize on it.
-					return m_SW_1;
+					// Like the other branches, the chosen definition is initialized below before
+					// being returned.
+					returnValue = m_SW_1;
 				}
 				else
 				{
-					return m_SW;
+					returnValue = m_SW;
 				}
 			}
 			else
