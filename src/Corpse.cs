@@ -259,7 +259,7 @@ public class Corpse : Interactable
 		List<Character>		DemonsToSpawn = this.GetRandomDemons(MaxGroupSize);
 		
 		// Find spawn points.
-		List<IVector2>		SpawnPoints = this.ChooseSpawnPoints(MaxGroupSize);
+		List<IVector2>		SpawnPoints = this.ChooseSpawnPoints(DemonsToSpawn.Count);
 		if (SpawnPoints.Count < DemonsToSpawn.Count)
 		{
 			this.ResolveNothingFound();
