@@ -78,10 +78,10 @@ public class DamageEffect : Effect
                 // m_staminaToPowerPercentage at 20, power rises by 20.
                 damageValue += 100 * m_staminaToPowerPercentage / 100;
             }
-            else
+            else if (source.abilitySet != null)
             {
-                // This branch reads abilitySet without a null check, so any stamina scaling
-                // requires the source to have an ability set.
+                // This branch reads abilitySet, so stamina scaling applies only when the source
+                // has an ability set.
                 damageValue += source.abilitySet.percentStaminaForAbilities * m_staminaToPowerPercentage / 100;    			
             }
         }
@@ -284,7 +284,7 @@ public class DamageEffect : Effect
             {
                 damageValue += 100 * m_staminaToPowerPercentage / 100;
             }
-            else
+            else if (source.abilitySet != null)
             {
                 damageValue += source.abilitySet.percentStaminaForAbilities * m_staminaToPowerPercentage / 100;
             }            
