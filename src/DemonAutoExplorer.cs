@@ -212,6 +212,12 @@ public class DemonAutoExplorer : MonoBehaviour
 					DemonAutoExplorer.m_currentPath.RemoveFirst();
 					return result2;
 				}
+				if (!DemonAutoExplorer.m_destinationIsExploration)
+				{
+					DemonAutoExplorer.m_ignoreItemPositions.Add(DemonAutoExplorer.m_currentDestination);
+				}
+				DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
+				DemonAutoExplorer.m_destinationIsExploration = false;
 			}
 		}
 		Debug.Log("playerPosition: " + Demon.player.position.x + "," + Demon.player.position.y + " m_currentDestination: " + DemonAutoExplorer.m_currentDestination.x + "," + DemonAutoExplorer.m_currentDestination.y);
