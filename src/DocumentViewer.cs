@@ -119,7 +119,8 @@ public class DocumentViewer : MonoBehaviour, IMainInputReceiver
   protected void GoTo(string fileName, string labelName = "")
   {
     // The file is reloaded only when it changes, so following a link to a label in the same
-    // document keeps the parsed data. A missing or empty label keeps the current line.
+    // document keeps the parsed data. An empty label goes to the top, and a missing label keeps the
+    // current line.
     if (m_currentFile != fileName)
     {
       LoadTextFile(fileName);
@@ -128,6 +129,10 @@ public class DocumentViewer : MonoBehaviour, IMainInputReceiver
     if (labelName != string.Empty && m_labels.ContainsKey(labelName))
     {
       m_currentTextLine = m_labels[labelName];
+    }
+    else if (labelName == string.Empty)
+    {
+      m_currentTextLine = 0;
     }
 
     UpdateTextDisplay();
