@@ -811,7 +811,7 @@ public class Enchantable : EntityComponent
             {
                 // Refresh the duration of the effect if the new duration is longer.
                 // The permanent duration is also treated like the max duration.
-                if (GetEnchantmentDuration(enchantmentType) < trueDuration || trueDuration == k_permanentDuration)
+                if ((GetEnchantmentDuration(enchantmentType) != k_permanentDuration && GetEnchantmentDuration(enchantmentType) < trueDuration) || trueDuration == k_permanentDuration)
                 {
                     foreach (EnchantmentData enchantmentData in m_activeEnchantments)
                     {
@@ -1235,7 +1235,7 @@ public class Enchantable : EntityComponent
                 {
                     enchantmentData.duration -= reduction;
                 }
-                if (enchantmentData.duration <= 0)
+                if (enchantmentData.duration != k_permanentDuration && enchantmentData.duration <= 0)
                 {
                     // Determine if the enchantment is one that specifically ends at the target's turn.
                     if (k_endOnTurnStartEnchantments.Contains(enchantmentData.type))
