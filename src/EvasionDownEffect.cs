@@ -53,7 +53,7 @@ public class EvasionDownEffect : ApplyEnchantmentEffect
 	{
 		get
 		{
-			return false;
+			return true;
 		}
 	}
 
