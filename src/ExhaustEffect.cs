@@ -178,7 +178,7 @@ public class ExhaustEffect : Effect
 		// Unlike the AI estimate, resistance is applied first, before the Desiccation, heroic,
 		// minion and guard multipliers. Integer rounding can therefore make the two results
 		// differ.
-		int num = (m_amount + m_percentageExhaustion * target.abilitySet.stamina / 100) * target.resistances.GetResistanceValue(m_resistanceType) / 100;
+		int num = (m_amount + m_percentageExhaustion * target.abilitySet.stamina / 100) * ((bool)target.resistances ? target.resistances.GetResistanceValue(m_resistanceType) : 100) / 100;
 		if ((bool)source.abilitySet && source.abilitySet.HasPassiveFlag(PassiveFlag.Desiccation))
 		{
 			num += num * 50 / 100;
