@@ -41,11 +41,10 @@ public class FeedSpecificCaptureable : Captureable
 	public override void _Begin()
 	{
 		m_ticks = 0;
-		// Picks the first character with a matching name, which may be one the _valid check would
-		// skip.
+		// Picks the first character with a matching name that the _valid check would also accept.
 		foreach (Character character in Demon.activeLevel.characters)
 		{
-			if (character.messageName == m_targetType.messageName)
+			if (character.messageName == m_targetType.messageName && !Demon.player.StableContains(character))
 			{
 				m_actualTarget = character;
 				break;
