@@ -90,7 +90,7 @@ public class GuiltEffect : ApplyEnchantmentEffect {
         {
             foreach (Character enemy in source.sightTracker.GetAllVisibleCharacters())
             {
-                if (enemy.GetReaction(source) == Reaction.Friendly || (isCharmed && enemy.GetReaction(source) == Reaction.Hostile))
+                if (enemy.GetReaction(source) == (isCharmed ? Reaction.Hostile : Reaction.Friendly))
                 {
                     if (enemy.damageable != null && enemy.damageable.percentHealth < 100)
                     {
@@ -104,7 +104,7 @@ public class GuiltEffect : ApplyEnchantmentEffect {
                         priority = 10;
                     }
                 }
-                if (enemy.GetReaction(source) == Reaction.Hostile || (isCharmed && enemy.GetReaction(source) == Reaction.Friendly))
+                if (enemy.GetReaction(source) == (isCharmed ? Reaction.Friendly : Reaction.Hostile))
                 {
                     if (enemy.enchantable != null && enemy.enchantable.HasEnchantment(EnchantmentType.Guilt))
                     {
