@@ -181,8 +181,8 @@ public class HealthDemand : Demand
             m_player.enchantable != null &&
             m_enemy.enchantable != null &&
             (
-            m_player.enchantable.HasEnchantment(EnchantmentType.Infection) ||
-            m_player.enchantable.poisonLevel > 0 &&
+            (m_player.enchantable.HasEnchantment(EnchantmentType.Infection) ||
+            m_player.enchantable.poisonLevel > 0) &&
             (m_enemy.resistances == null ||
             m_enemy.resistances.GetResistanceLevel(ResistanceType.Body) != ResistanceLevel.Immune)
             ))
