@@ -42,7 +42,7 @@ class ItemStackListing : Listing
     // The stored prefix is cut to m_prefixSize again when drawn in AddPrefix.
     if (prefix.Length > m_prefixSize)
     {
-      m_prefix = prefix.Substring(m_prefixSize);
+      m_prefix = prefix.Substring(0, m_prefixSize);
     }
     else
     {
