@@ -73,14 +73,17 @@ public class LevelMap {
 		}
 	}
 	/// <summary>
-	/// Padding grows the block by that many pixels on each side. A padded cell on the map edge
-	/// indexes outside the row or the list.
+	/// Padding grows the block by that many pixels on each side. Pixels of a padded cell on the map
+	/// edge that fall outside the texture are skipped.
 	/// </summary>
 	protected void AssignColorForCell(List<Color> colorMatrix, IVector2 position, Color color, Int32 padding) {
 		Int32 pixelX = (position.x - m_level.activeLevelMinimum.x) * k_cellSizeInPixels;
 		Int32 pixelY = (position.y - m_level.activeLevelMinimum.y) * k_cellSizeInPixels;
 		for (Int32 row = pixelY - padding; row < pixelY + k_cellSizeInPixels + padding; row++) {
 			for (Int32 column = pixelX - padding; column < pixelX + k_cellSizeInPixels + padding; column++) {
+				if (row < 0 || row >= m_miniMapTextureSize.y || column < 0 || column >= m_miniMapTextureSize.x) {
+					continue;
+				}
 				colorMatrix[column + row * m_miniMapTextureSize.x] = color;
 			}
 		}
