@@ -31,7 +31,7 @@ public class LinkResult : Result
     {
         MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "attempt to link with", "..."), MessageColor.Highlight, false);
         // A target without captureable only gets the attempt message, with no outcome shown.
-        if (m_target.captureable != null)
+        if (m_target != null && m_target.captureable != null)
         {
             if (m_target.captureable.valid == CaptureValidityResult.NoProblem)
             {
