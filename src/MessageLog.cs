@@ -143,12 +143,13 @@ public class MessageLog : MonoBehaviour
                 // prompt, becomes a counter instead of a new line. The first repeat adds " (x2) "
                 // and later repeats replace that suffix.
                 m_repeatCount++;
+                LinkedList<Message> repeatTarget = (m_pendingMessages.Count > 0) ? m_pendingMessages : m_currentMessages;
                 if (m_repeatCount == 2)
                 {
                     // we only need to attempt to combine the last message if its length
                     // is close to the maximum length...lets do that
                     // +6 is there for the count text we're inserting, 2 spaces on either side, and the 2-digit count specifier
-                    if (m_currentMessages.Last.Value.m_text.Count() + 6 <= m_messageLogTextAreaSize.x)
+                    if (repeatTarget.Last.Value.m_text.Count() + 6 <= m_messageLogTextAreaSize.x)
                     {
                         // The suffix is always 6 characters for counts 2 to 9 (" (x2) "). This is
                         // why the code checks for +6 columns and why it later replaces the last 6
@@ -156,7 +157,7 @@ public class MessageLog : MonoBehaviour
                         string countText = " (x" + m_repeatCount + ") ";
 
                         // insert '(x2) ' into the previous message
-                        m_currentMessages.Last.Value.m_text += countText;
+                        repeatTarget.Last.Value.m_text += countText;
                         // Only one merge is allowed per part; setting the flag stops later parts
                         // of the same call from merging again.
                         m_preventCombining = true;
@@ -170,7 +171,7 @@ public class MessageLog : MonoBehaviour
                     string countText = " (x" + m_repeatCount + ") ";
 
                     // insert '(x2) ' into the previous message
-                    m_currentMessages.Last.Value.m_text = m_currentMessages.Last.Value.m_text.Replace(m_currentMessages.Last.Value.m_text.Substring(m_currentMessages.Last.Value.m_text.Length - 6),
+                    repeatTarget.Last.Value.m_text = repeatTarget.Last.Value.m_text.Replace(repeatTarget.Last.Value.m_text.Substring(repeatTarget.Last.Value.m_text.Length - 6),
                                                                                                       countText);
                     m_preventCombining = true;
                     continue;
