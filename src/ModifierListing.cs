@@ -58,11 +58,11 @@ public class ModifierListing : Listing
     // called.
     m_textArea.Clear();
     
-    // An over-long prefix keeps only the characters after the first m_prefixSize. AddPrefix later
+    // An over-long prefix keeps only its first m_prefixSize characters. AddPrefix later
     // cuts it to that width.
     if (prefix.Length > m_prefixSize)
     {
-      m_prefix = prefix.Substring(m_prefixSize);
+      m_prefix = prefix.Substring(0, m_prefixSize);
     }
     else
     {
@@ -256,7 +256,7 @@ public class ModifierListing : Listing
 
     m_prefixSize = prefixSize;
     // Over-long prefixes are trimmed in the same way as in Assign.
-    if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( m_prefixSize );
+    if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( 0, m_prefixSize );
 
     // The receiver is resized first because header width depends on the new column settings.
     ResizeMouseReceiver();
