@@ -288,7 +288,7 @@ public class ModifyPreviewCharacterSheet : CharacterSheet
 
 	/// <summary>
 	/// This overload is reached only without a preview modifier. Then the fields stay null and
-	/// zero, and UpdateInstructions reads m_previewModifier without a null check.
+	/// zero, and UpdateInstructions leaves out the abilities line.
 	/// </summary>
 	public override void Initialize (Character character, CharacterSheetResult characterSheetResultDelegate)
 	{
@@ -429,11 +429,14 @@ public class ModifyPreviewCharacterSheet : CharacterSheet
 
 	protected override void UpdateInstructions ()
 	{
-		m_textArea.MoveCursor(new IVector2(0, (m_textArea.size.y - 32)));
-		m_textArea.SetTextColor(TextArea.k_highlightTextColor);
-		m_textArea.Write(m_previewModifier.abilitiesGranted.ToString());
-		m_textArea.SetTextColor(TextArea.k_defaultTextColor);
-		m_textArea.Write(" new (random) abilities will be gained.");
+		if (m_previewModifier != null)
+		{
+			m_textArea.MoveCursor(new IVector2(0, (m_textArea.size.y - 32)));
+			m_textArea.SetTextColor(TextArea.k_highlightTextColor);
+			m_textArea.Write(m_previewModifier.abilitiesGranted.ToString());
+			m_textArea.SetTextColor(TextArea.k_defaultTextColor);
+			m_textArea.Write(" new (random) abilities will be gained.");
+		}
 		m_textArea.MoveCursor(new IVector2(0, (m_textArea.size.y - 33)));
 		m_textArea.SetTextColor(TextArea.k_highlightTextColor);
 		m_textArea.Write("Enter: Confirm    " + (char)27 + " " + (char)26 + ": Change Page    Escape: Cancel");
