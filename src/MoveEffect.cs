@@ -334,7 +334,7 @@ public class MoveEffect : Effect
             {
                 swapValue *= 4;
             }
-            if (entity.attributes != null)
+            if (entity.attributes != null && entity.abilitySet != null)
             {
                 int offenseValue = 0;
                 if (!entity.abilitySet.isPacifist && !entity.abilitySet.directAttacker)
