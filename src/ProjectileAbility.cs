@@ -72,7 +72,7 @@ public class ProjectileAbility : ActiveAbility
 					}
 					if (CombatUtility.ToHitRoll(source, targetCharacter, m_aimingType, ResistanceType.None, m_accuracy))
 					{
-						int dodgeChance = targetCharacter.abilitySet.GetDodgeChance(source, false);
+						int dodgeChance = targetCharacter.abilitySet != null ? targetCharacter.abilitySet.GetDodgeChance(source, false) : 0;
 						// overpower halves dodge chance
 						if (source.abilitySet.HasPassiveFlag(PassiveFlag.Overpower))
 							dodgeChance /= 2;
