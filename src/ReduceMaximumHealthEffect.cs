@@ -132,10 +132,10 @@ public class ReduceMaximumHealthEffect : Effect
                 // percent.
                 power += 100 * m_staminaToPowerPercentage / 100;
             }
-            else
+            else if (source.abilitySet != null)
             {
-                // Reads the source's ability set without the null check used just above, so a
-                // source without one fails here whenever m_staminaToPowerPercentage is set.
+                // Reads the source's stamina percentage from its ability set; a source without
+                // one gets no stamina bonus.
                 power += source.abilitySet.percentStaminaForAbilities * m_staminaToPowerPercentage / 100;
             }
         }
@@ -261,7 +261,7 @@ public class ReduceMaximumHealthEffect : Effect
             {
                 power += 100 * m_staminaToPowerPercentage / 100;
             }
-            else
+            else if (source.abilitySet != null)
             {
                 power += source.abilitySet.percentStaminaForAbilities * m_staminaToPowerPercentage / 100;
             }
