@@ -229,7 +229,7 @@ public class RefreshEffect : Effect
                 refreshAmount = target.abilitySet.maximumStamina - target.abilitySet.stamina;
             }
             int drainAmount = refreshAmount;
-            Summoner summoner = target as Summoner;
+            Summoner summoner = source as Summoner;
             if (source.heroic)
             {
                 // A heroic source pays half: a 40 refresh costs 20, and with only 10 stamina it
@@ -253,8 +253,8 @@ public class RefreshEffect : Effect
             }
             else if (summoner != null)
             {
-                // Branches on whether the target is a summoner, not the source, and each guard
-                // level cuts the cost by 17 percent, down to half at most.
+                // A summoner source's guard levels each cut the cost by 17 percent, down to
+                // half at most.
                 drainAmount = drainAmount * (100 - Mathf.Min(50, summoner.auxGuardLevel * 17)) / 100;
                 if (drainAmount > source.abilitySet.stamina)
                 {
