@@ -167,13 +167,15 @@ public class RelicListing : Listing
     }
 
     /// <summary>
-    /// Only the three visibility flags are stored; the row is then resized and redrawn straight
+    /// The prefix settings and the three visibility flags are stored; the row is then resized and redrawn straight
     /// away.
     /// </summary>
     public void ReconfigureDisplay(int prefixSize, string prefixHeading,
                                    bool showName, bool showRelicIcon,
                                    bool showDescription)
     {
+        m_prefixSize = prefixSize;
+        m_prefixHeading = prefixHeading;
         m_showName = showName;
         m_showRelicIcon = showRelicIcon;
         m_showDescription = showDescription;
