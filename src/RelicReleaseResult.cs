@@ -101,9 +101,8 @@ public class RelicReleaseResult : Result
 				IVector2 spawnPosition = spawnPositions[Random.Range(0, spawnPositions.Count)];
 				spawnPositions.Remove(spawnPosition);
 				Demon.QueueResult(new SummonResult(m_target, spawnPosition, m_target.GetSlotOfCharacter(inactiveVictims.First.Value)));
-				// Adds the summoner itself, not the sleeper, into the leader election each time;
-				// duplicates are possible.
-				victims.Add(m_target as Character);
+				// Adds the spawned sleeper into the leader election.
+				victims.Add(inactiveVictims.First.Value);
 
 				if (m_target.enchantable != null)
 				{
