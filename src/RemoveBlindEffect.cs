@@ -93,8 +93,11 @@ public class RemoveBlindEffect : Effect
         {
             int count = target.abilitySet.GetAllActiveAbilities().Count;
             // Adds up to 150 in proportion to the share of ranged abilities, so 2 ranged out of 4
-            // gives 150 + 75 = 225; a set with no active abilities divides by zero.
-            num2 += (target.abilitySet.rangedActiveAbilityCount * 150) / count;
+            // gives 150 + 75 = 225; a set with no active abilities adds nothing.
+            if (count > 0)
+            {
+                num2 += (target.abilitySet.rangedActiveAbilityCount * 150) / count;
+            }
         }
         // Multiplying by 100 and dividing by 100 leaves the value unchanged.
         int percentEvalAdjust = (100 * num2) / 100;
