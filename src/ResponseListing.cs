@@ -25,7 +25,7 @@ public class ResponseListing : Listing
             return;
         m_responseString = responseString;
         if (prefix.Length > m_prefixSize)
-            m_prefix = prefix.Substring(m_prefixSize);
+            m_prefix = prefix.Substring(0, m_prefixSize);
         else
             m_prefix = prefix;
         ResizeMouseReceiver();
