@@ -71,9 +71,11 @@ public class RevelationEffect : Effect
 	{
 		// Get the player.
 		Player player = (source as Player);
-		// The parameter is used as a stable index without a range check.
+		// The parameter is used as a stable index; out-of-range values do nothing.
 		if (player != null)
 		{
+			if (parameter < 0 || parameter >= Demon.player.stable.Count)
+				return;
 			// Get the demon being revealed.
 			Character character = Demon.player.stable[parameter];
 
