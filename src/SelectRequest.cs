@@ -578,11 +578,13 @@ public class SelectRequest : MonoBehaviour, IMainInputReceiver
                         }
                     }
 
-                    // If no listing is enabled, the list is empty and Random.Range(0,0) returns 0,
-                    // so indexing throws. Unlike Cancel, this branch does not return, so the loop
-                    // keeps reading events after completion.
-                    m_listingSelected = enabledList[Random.Range(0, enabledList.Count)];
-                    SetSelectRequestState(SelectRequestState.Complete);
+                    // If no listing is enabled, Enter does nothing. Unlike Cancel, this branch does
+                    // not return, so the loop keeps reading events after completion.
+                    if (enabledList.Count > 0)
+                    {
+                        m_listingSelected = enabledList[Random.Range(0, enabledList.Count)];
+                        SetSelectRequestState(SelectRequestState.Complete);
+                    }
                 }
 
                 if(m_enterKeyFunction == EnterKeyFunction.Cancel)
