@@ -35,7 +35,7 @@ public class SpawnGroup : MonoBehaviour, ISpawnable {
 	
 	public bool IsValidToSpawn(string levelName) {
 		foreach(SpawnGroupEntry entry in m_contents) {
-			if(entry.contents.IsValidToSpawn(levelName) == false) {
+			if(entry.contents != null && entry.contents.IsValidToSpawn(levelName) == false) {
 				return false;
 			}
 		}
