@@ -48,7 +48,7 @@ public class SpawnTable : MonoBehaviour, ISpawnable {
 	/// </summary>
 	public bool IsValidToSpawn(string levelName) {
 		foreach(SpawnTableEntry entry in m_contents) {
-			if(entry.contents.IsValidToSpawn(levelName) == true) {
+			if(entry.contents != null && entry.contents.IsValidToSpawn(levelName) == true) {
 				return true;
 			}
 		}
