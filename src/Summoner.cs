@@ -240,9 +240,8 @@ public class Summoner : Character
 	/// </summary>
 	public void ActivateQuietly(int slotNumber)
 	{
-		// The guard only fails when slots are full and the Summoner is also dead. A live Summoner
-		// with three actives passes and can exceed k_activeLimit.
-		if(!ActiveSlotAvailable() && !IsAlive())
+		// The guard fails whenever all active slots are full.
+		if(!ActiveSlotAvailable())
 		{
 			Debug.LogWarning("Summoner.ActivateQuietly: No active slot " +
 				"available.");
@@ -277,7 +276,7 @@ public class Summoner : Character
 
 	public Character Activate(int slotNumber, IVector2 targetPosition)
 	{
-		if(!ActiveSlotAvailable() && !IsAlive())
+		if(!ActiveSlotAvailable())
 		{
 			Debug.LogWarning("Summoner.Activate: No active slot available.");
 			return null;
