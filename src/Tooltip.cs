@@ -751,8 +751,8 @@ public class Tooltip : MonoBehaviour
 			m_character = null;
 			m_enchantmentType = type;
 			m_item = null;
-			// The modifier and option targets are not cleared here, unlike in the other UpdateWith
-			// methods.
+			m_modifier = null;
+			m_option = null;
 			m_portal = null;
 			m_relic = null;
 			m_upgrade = null;
@@ -815,7 +815,8 @@ public class Tooltip : MonoBehaviour
 			m_enchantmentType = EnchantmentType.None;
 			m_item = item;
 			m_portal = null;
-			// As with statuses, the modifier and option targets are not cleared here.
+			m_modifier = null;
+			m_option = null;
 			m_relic = null;
 			m_upgrade = null;
 			m_interactable = null;
