@@ -187,6 +187,7 @@ public class UpgradeListing : Listing
 		m_showUpgradeIcon = showUpgradeIcon;
 		m_showUpgradeCost = showUpgradeCost;
 		m_prefixSize = prefixSize;
+		m_prefixHeading = prefixHeading;
 
 		// Only shortens the stored prefix; a larger size pads it at draw time instead.
 		if (m_prefix.Length > m_prefixSize)
