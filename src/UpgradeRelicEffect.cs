@@ -47,6 +47,10 @@ public class UpgradeRelicEffect : Effect
       {
         to_add = available_upgrades[parameter];
       }
+      else
+      {
+        return;
+      }
 
       // The message is logged immediately, while the upgrade itself is only queued.
       MessageLog.AddMessage("Your relic's glow dims for a moment...", MessageColor.Normal, true);
