@@ -175,11 +175,11 @@ public class CommonVfxSet : MonoBehaviour
 	/// The order of these Add calls is the lookup table. Each entry's index must equal the numeric
 	/// value of its CommonVfxId member. Inserting, removing or reordering a line shifts every later
 	/// effect onto the wrong identifier unless the enum changes the same way. Each run of Awake
-	/// appends again without clearing. Earlier entries keep their indices, so lookups keep hitting
-	/// the first set added.
+	/// clears the list and fills it again, so lookups hit the last set added.
 	/// </summary>
 	public void Awake()
 	{
+		m_commonVfx.Clear();
 		// Fills index 0 so real effects start at 1. Get and PlayAtPosition check for None before
 		// indexing.
 		m_commonVfx.Add( null );
