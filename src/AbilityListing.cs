@@ -45,10 +45,10 @@ public class AbilityListing : Listing {
     m_ability = newAbility;
     m_abilitySet = abilitySet;
     m_suggested = false;
-    // When the prefix is longer than the column, the part after the first m_prefixSize characters
-    // is stored; a shorter prefix is stored whole.
+    // When the prefix is longer than the column, its first m_prefixSize characters are stored; a
+    // shorter prefix is stored whole.
     if (prefix.Length > m_prefixSize) {
-      m_prefix = prefix.Substring(m_prefixSize);
+      m_prefix = prefix.Substring(0, m_prefixSize);
     } else {
       m_prefix = prefix;
     }
@@ -255,7 +255,7 @@ public class AbilityListing : Listing {
     m_showDisabledStatus = showDisabledStatus;
     m_prefixSize = prefixSize;
     if (m_prefix.Length > m_prefixSize) {
-      m_prefix = m_prefix.Substring(m_prefixSize);
+      m_prefix = m_prefix.Substring(0, m_prefixSize);
     }
     ResizeMouseReceiver();
     UpdateDisplay();

@@ -47,11 +47,11 @@ public class BrandListing : Listing
     // Assigns a brand as the displayed value
     public void Assign (Brand brand, string prefix = "")
     {
-        // The prefix is kept as given when its length is at most m_prefixSize, otherwise it drops
+        // The prefix is kept as given when its length is at most m_prefixSize, otherwise it keeps
         // its first m_prefixSize characters; with size 3, "a)" stays "a)".
         m_brand = brand;
         if (prefix.Length > m_prefixSize)
-            m_prefix = prefix.Substring (m_prefixSize);
+            m_prefix = prefix.Substring (0, m_prefixSize);
         else
             m_prefix = prefix;
         // The brand is stored but nothing is drawn here; UpdateDisplay must run for the row to
@@ -267,7 +267,7 @@ public class BrandListing : Listing
         m_showRefineCost = showRefineCost;
         // Unlike Assign, an equal-length prefix is left untouched here.
         if (m_prefix.Length > m_prefixSize)
-            m_prefix = m_prefix.Substring (m_prefixSize);
+            m_prefix = m_prefix.Substring (0, m_prefixSize);
         ResizeMouseReceiver ();
         // Redraws at once, so a brand should already be assigned or the empty columns are drawn.
         UpdateDisplay ();

@@ -103,11 +103,11 @@ public class CharacterListing : Listing
 			return;
 		m_character = character;
 		m_textArea.Clear();
-		// When the prefix is longer than m_prefixSize, this keeps the characters after index
-		// m_prefixSize. For example, "abcdef" with size 4 stores "ef". AddPrefix later writes at
+		// When the prefix is longer than m_prefixSize, this keeps its first m_prefixSize
+		// characters. For example, "abcdef" with size 4 stores "abcd". AddPrefix later writes at
 		// most m_prefixSize characters of whatever is stored.
 		if (prefix.Length > m_prefixSize)
-			m_prefix = prefix.Substring(m_prefixSize);
+			m_prefix = prefix.Substring(0, m_prefixSize);
 		else
 			m_prefix = prefix;
 		// Clearing an empty row hides the icon and status display and then calls Disable. Disable
@@ -874,9 +874,9 @@ public class CharacterListing : Listing
 		m_showApplyBrandCost    = showApplyBrandCost;
 		m_showCurrentBrand      = showCurrentBrand;
 		// A smaller prefix size takes effect on the stored prefix immediately, using the same
-		// tail-keeping rule as Assign.
+		// head-keeping rule as Assign.
 		if (m_prefix.Length > m_prefixSize)
-			m_prefix = m_prefix.Substring(m_prefixSize);
+			m_prefix = m_prefix.Substring(0, m_prefixSize);
 		ResizeMouseReceiver();
 		UpdateDisplay();
 	}

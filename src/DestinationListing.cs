@@ -32,7 +32,7 @@ class DestinationListing : Listing
 
     if (prefix.Length > m_prefixSize)
     {
-      m_prefix = prefix.Substring(m_prefixSize);
+      m_prefix = prefix.Substring(0, m_prefixSize);
     }
     else
     {

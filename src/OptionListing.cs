@@ -38,7 +38,7 @@ public class OptionListing : Listing
     
     if (prefix.Length > m_prefixSize)
     {
-      m_prefix = prefix.Substring(m_prefixSize);
+      m_prefix = prefix.Substring(0, m_prefixSize);
     }
     else
     {
@@ -197,7 +197,7 @@ public class OptionListing : Listing
   {
     m_showDescription = showDescription;
     m_prefixSize = prefixSize;
-    if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( m_prefixSize );
+    if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( 0, m_prefixSize );
 
     ResizeMouseReceiver();
     UpdateDisplay();

@@ -22,11 +22,10 @@ public class PortalListing : Listing
     public void Assign(Portal portal, string prefix = "")
     {
         m_portal = portal;
-        // When the prefix is longer than m_prefixSize, its leading m_prefixSize characters are
-        // dropped and the rest is kept; AddPrefix then cuts what is left down to m_prefixSize for
-        // display.
+        // When the prefix is longer than m_prefixSize, only its leading m_prefixSize characters
+        // are kept.
         if (prefix.Length > m_prefixSize)
-            m_prefix = prefix.Substring(m_prefixSize);
+            m_prefix = prefix.Substring(0, m_prefixSize);
         else
             m_prefix = prefix;
         ResizeMouseReceiver();

@@ -38,7 +38,7 @@ public class RelicListing : Listing
             return;
         m_relic = newRelic;
         if (prefix.Length > m_prefixSize)
-            m_prefix = prefix.Substring(m_prefixSize);
+            m_prefix = prefix.Substring(0, m_prefixSize);
         else
             m_prefix = prefix;
         ResizeMouseReceiver();
@@ -181,7 +181,7 @@ public class RelicListing : Listing
         m_showDescription = showDescription;
         // Long prefixes are trimmed against the current m_prefixSize, the same way Assign does.
         if (m_prefix.Length > m_prefixSize)
-            m_prefix = m_prefix.Substring(m_prefixSize);
+            m_prefix = m_prefix.Substring(0, m_prefixSize);
         ResizeMouseReceiver();
         UpdateDisplay();
     }

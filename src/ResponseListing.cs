@@ -109,7 +109,7 @@ public class ResponseListing : Listing
     {
         m_showDescription = showDescription;
         if (m_prefix.Length > m_prefixSize)
-            m_prefix = m_prefix.Substring(m_prefixSize);
+            m_prefix = m_prefix.Substring(0, m_prefixSize);
         ResizeMouseReceiver();
         UpdateDisplay();
     }

@@ -39,7 +39,7 @@ public class SaveGameListing : Listing
         m_characterIcon.Hide();
         m_textArea.Clear();
         if (prefix.Length > m_prefixSize)
-            m_prefix = prefix.Substring(m_prefixSize);
+            m_prefix = prefix.Substring(0, m_prefixSize);
         else
             m_prefix = prefix;
         ResizeMouseReceiver();
