@@ -254,6 +254,7 @@ public class AbilityListing : Listing {
     m_showCooldownTimer = showCooldownTimer;
     m_showDisabledStatus = showDisabledStatus;
     m_prefixSize = prefixSize;
+    m_prefixHeading = prefixHeading;
     if (m_prefix.Length > m_prefixSize) {
       m_prefix = m_prefix.Substring(0, m_prefixSize);
     }

@@ -255,6 +255,7 @@ public class ModifierListing : Listing
     m_showName = showName;
 
     m_prefixSize = prefixSize;
+    m_prefixHeading = prefixHeading;
     // Over-long prefixes are trimmed in the same way as in Assign.
     if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( 0, m_prefixSize );
 

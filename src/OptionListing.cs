@@ -197,6 +197,7 @@ public class OptionListing : Listing
   {
     m_showDescription = showDescription;
     m_prefixSize = prefixSize;
+    m_prefixHeading = prefixHeading;
     if ( m_prefix.Length > m_prefixSize ) m_prefix = m_prefix.Substring( 0, m_prefixSize );
 
     ResizeMouseReceiver();

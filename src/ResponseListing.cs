@@ -102,12 +102,14 @@ public class ResponseListing : Listing
     }
 
     /// <summary>
-    /// Only showDescription is kept; the row is resized and drawn again at once.
+    /// The prefix settings and showDescription are stored; the row is resized and drawn again at once.
     /// </summary>
     public void ReconfigureDisplay(int prefixSize, string prefixHeading,
                                    bool showDescription)
     {
         m_showDescription = showDescription;
+        m_prefixSize = prefixSize;
+        m_prefixHeading = prefixHeading;
         if (m_prefix.Length > m_prefixSize)
             m_prefix = m_prefix.Substring(0, m_prefixSize);
         ResizeMouseReceiver();
