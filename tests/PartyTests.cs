@@ -31,7 +31,8 @@ public class PartyTests
   {
     using HostSession game = new HostSession();
     game.NewGame();
-    game.Type("T");
+    // The transmutation list heads its keys' column with the heading that it asks for.
+    Assert.Matches("Key +Name", game.Type("T"));
     Assert.Contains("Your shared Codex Daemonium has recorded 1 demon(s)", game.Choose("Codex Daemonium"));
     Assert.Matches(@"a\)\s+1 Imp", game.screen);
   }
