@@ -100,22 +100,22 @@ public class DisconnectEffect : Effect
 		}
 		// This counts free active slots out of 3. With QuickSummon and no free slot, the unsummon
 		// is not worth it.
-		int num = 3 - summoner.activeCount;
-		if (num == 0 && summoner.HasUpgradeFlag(UpgradeFlag.QuickSummon))
+		int freeSlots = Summoner.k_activeLimit - summoner.activeCount;
+		if (freeSlots == 0 && summoner.HasUpgradeFlag(UpgradeFlag.QuickSummon))
 		{
 			return 0;
 		}
 		int basePercentHealth = 1;
 		// Targets at 40% health or less are not sent back.
-		if ((bool)target.damageable && target.damageable.basePercentHealth <= 40)
+		if (target.damageable != null && target.damageable.basePercentHealth <= 40)
 		{
 			return 0;
 		}
-		if ((bool)target.damageable)
+		if (target.damageable != null)
 		{
 			basePercentHealth = target.damageable.basePercentHealth;
 		}
-		if ((bool)target.enchantable && target.enchantable.AnyDisablingEnchantment())
+		if (target.enchantable != null && target.enchantable.AnyDisablingEnchantment())
 		{
 			return 0;
 		}
@@ -123,20 +123,20 @@ public class DisconnectEffect : Effect
 		// scores like 0.
 		if (summoner.HasUpgradeFlag(UpgradeFlag.QuickSummon))
 		{
-			num--;
+			freeSlots--;
 		}
-		int num2 = 0;
-		if (num == 0)
+		int disconnectValue = 0;
+		if (freeSlots == 0)
 		{
-			num2 = 50;
+			disconnectValue = 50;
 		}
-		else if (num == 1)
+		else if (freeSlots == 1)
 		{
-			num2 = 200;
+			disconnectValue = 200;
 		}
-		else if (num == 2)
+		else if (freeSlots == 2)
 		{
-			num2 = 500;
+			disconnectValue = 500;
 		}
 		else
 		{
@@ -147,13 +147,13 @@ public class DisconnectEffect : Effect
 		// / 100 = 60, then 60 * 100 / 80 = 75.
 		accuracy = accuracy * CombatUtility.GetAimingValue(source, target, m_aimingType, CombatantRole.Offense, -1) / 100;
 		accuracy = accuracy * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
-		if ((bool)target.resistances)
+		if (target.resistances != null)
 		{
 			accuracy = accuracy * target.resistances.GetResistanceValue(m_resistanceType) / 100;
 		}
 		accuracy = AiEvaluationUtility.AdjustAccuracy(accuracy);
-		num2 = num2 * accuracy / 100;
-		return AiEvaluationUtility.ComputeEffectEval(this, source, target, num2, basePercentHealth);
+		disconnectValue = disconnectValue * accuracy / 100;
+		return AiEvaluationUtility.ComputeEffectEval(this, source, target, disconnectValue, basePercentHealth);
 	}
 
 	public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)

@@ -101,15 +101,15 @@ public class EvasionDownEffect : ApplyEnchantmentEffect
 	{
 		int accuracyValue = GetAccuracyValue(source, sourceAbility, target, targetPosition, attenuation, parameter);
 		// Multiplying by 100 and dividing by 100 leaves the accuracy value unchanged.
-		int num = accuracyValue * 100 / 100;
-		num = AiEvaluationUtility.EvaluateEnchantmentStacking(target, enchantmentType, duration, num);
-		int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
+		int modifiedValue = accuracyValue * 100 / 100;
+		modifiedValue = AiEvaluationUtility.EvaluateEnchantmentStacking(target, enchantmentType, duration, modifiedValue);
+		int threatValue = AiEvaluationUtility.EvaluateThreatValue(source, target);
 		// Threat is weighted by defense investment on top of a base of 25%. With an investment of
 		// 75 the threat is kept at full value.
-		if ((bool)target.damageable)
+		if (target.damageable != null)
 		{
-			num2 = num2 * (25 + AiEvaluationUtility.EvaluateDefenseInvestmentValue(target)) / 100;
+			threatValue = threatValue * (25 + AiEvaluationUtility.EvaluateDefenseInvestmentValue(target)) / 100;
 		}
-		return AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num2);
+		return AiEvaluationUtility.ComputeEffectEval(this, source, target, modifiedValue, threatValue);
 	}
 }

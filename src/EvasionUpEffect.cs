@@ -84,25 +84,25 @@ public class EvasionUpEffect : Effect
 
 	public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
 	{
-		int num = 100;
+		int modifiedValue = 100;
 		// A full-health pacifist that did not last use a damaging ability gains little from
 		// evasion, so the score drops tenfold.
-		if ((bool)target.abilitySet && target.abilitySet.isFullPacifist && (bool)target.damageable && target.damageable.fullHealth && (!target.abilitySet.lastUsedAbility || !target.abilitySet.lastUsedAbility.damaging))
+		if (target.abilitySet != null && target.abilitySet.isFullPacifist && target.damageable != null && target.damageable.fullHealth && (target.abilitySet.lastUsedAbility == null || !target.abilitySet.lastUsedAbility.damaging))
 		{
-			num /= 10;
+			modifiedValue /= 10;
 		}
-		num = AiEvaluationUtility.EvaluateEnchantmentStacking(target, EnchantmentType.EvasionUp, m_duration, num);
-		int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-		if ((bool)target.damageable)
+		modifiedValue = AiEvaluationUtility.EvaluateEnchantmentStacking(target, EnchantmentType.EvasionUp, m_duration, modifiedValue);
+		int threatValue = AiEvaluationUtility.EvaluateThreatValue(source, target);
+		if (target.damageable != null)
 		{
-			num2 = num2 * (25 + AiEvaluationUtility.EvaluateDefenseInvestmentValue(target)) / 100;
+			threatValue = threatValue * (25 + AiEvaluationUtility.EvaluateDefenseInvestmentValue(target)) / 100;
 		}
-		return AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num2);
+		return AiEvaluationUtility.ComputeEffectEval(this, source, target, modifiedValue, threatValue);
 	}
 
 	public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
 	{
-		if (target.IsAlive() && (bool)target.enchantable)
+		if (target.IsAlive() && target.enchantable != null)
 		{
 			Demon.QueueResult(new EnchantResult(source, target, m_duration, EnchantmentType.EvasionUp));
 		}

@@ -16,7 +16,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.aggro)
+				if (effect != null && effect.aggro)
 				{
 					return true;
 				}
@@ -31,7 +31,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.buffing)
+				if (effect != null && effect.buffing)
 				{
 					return true;
 				}
@@ -46,7 +46,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.damaging)
+				if (effect != null && effect.damaging)
 				{
 					return true;
 				}
@@ -61,7 +61,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.debuffing)
+				if (effect != null && effect.debuffing)
 				{
 					return true;
 				}
@@ -76,7 +76,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.directlyDamaging)
+				if (effect != null && effect.directlyDamaging)
 				{
 					return true;
 				}
@@ -91,7 +91,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.helpful)
+				if (effect != null && effect.helpful)
 				{
 					return true;
 				}
@@ -106,7 +106,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.hostile)
+				if (effect != null && effect.hostile)
 				{
 					return true;
 				}
@@ -121,7 +121,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && effect.movement)
+				if (effect != null && effect.movement)
 				{
 					return true;
 				}
@@ -140,7 +140,7 @@ public class FirstSuccessfulEffect : Effect
 		{
 			foreach (Effect effect in m_effects)
 			{
-				if ((bool)effect && !effect.restorative)
+				if (effect != null && !effect.restorative)
 				{
 					return false;
 				}
@@ -155,21 +155,21 @@ public class FirstSuccessfulEffect : Effect
 		{
 			return 0;
 		}
-		int num = int.MinValue;
+		int bestEval = int.MinValue;
 		foreach (Effect effect in m_effects)
 		{
-			if ((bool)effect)
+			if (effect != null)
 			{
 				// Children are scored with parameter 0, not the caller's parameter. The best score
 				// wins; if every child is null, the result stays int.MinValue.
-				int num2 = effect.EvaluateForAi(source, sourceAbility, target, targetPosition, attenuation, 0);
-				if (num2 > num)
+				int effectEval = effect.EvaluateForAi(source, sourceAbility, target, targetPosition, attenuation, 0);
+				if (effectEval > bestEval)
 				{
-					num = num2;
+					bestEval = effectEval;
 				}
 			}
 		}
-		return num;
+		return bestEval;
 	}
 
 	public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)

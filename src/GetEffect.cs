@@ -83,14 +83,14 @@ public class GetEffect : Effect
 	public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
 	{
 		// Sources with no inventory pick up nothing.
-		if ((bool)source.inventory)
+		if (source.inventory != null)
 		{
 			Cell cell = Demon.activeLevel.GetCell(targetPosition);
 			if (cell != null && cell.items.Count > 0)
 			{
 				// A brand on top of the pile needs a confirmed pickup; any other item is picked up
 				// directly. Only the first item in the cell is taken.
-				if ((bool)(cell.items.First.Value as Brand))
+				if ((cell.items.First.Value as Brand) != null)
 				{
 					Demon.QueueResult(new ConfirmPickupResult(source, cell.items.First.Value));
 				}
