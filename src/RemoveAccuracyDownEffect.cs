@@ -87,64 +87,64 @@ public class RemoveAccuracyDownEffect : Effect
         // which matches the early return in Process.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
             {
                 return 0;
             }
         }
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
         {
             return 0;
         }
         // Base weight of 50 for removing the condition, cut to 5 below when the target's abilities
         // do not use accuracy.
-        int num = 0x32;
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        if (target.damageable != (UnityEngine.Object)null)
+        int targetValue = 50;
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
             // Threat is scaled by health percent, so a target at 40% with threat 200 counts as 80.
-            num3 = (num3 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
-        int num4 = 0;
+        int sourceValue = 0;
         int attackerValue = 0;
-        int num6 = 0;
+        int sourceWeight = 0;
         // The caster's own loss is scored only when the transfer would land, meaning the caster is
         // not Immune, and m_ignoreSourceTransferForAiEval can drop it from the score entirely.
         if (this.m_transferToSource && !this.m_ignoreSourceTransferForAiEval)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[4]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.AccuracyDown]) != ResistanceLevel.Immune)
             {
-                num4 = num;
+                sourceValue = targetValue;
                 attackerValue = AiEvaluationUtility.EvaluateThreatValue(source, source);
-                num6 = attackerValue;
-                if (source.damageable != (UnityEngine.Object)null)
+                sourceWeight = attackerValue;
+                if (source.damageable != null)
                 {
-                    num6 = (num6 * source.damageable.basePercentHealth) / 100;
+                    sourceWeight = (sourceWeight * source.damageable.basePercentHealth) / 100;
                 }
-                if ((source.abilitySet != (UnityEngine.Object)null) && (source.abilitySet.usesAccuracy == false))
+                if ((source.abilitySet != null) && (source.abilitySet.usesAccuracy == false))
                 {
-                    num4 /= 10;
+                    sourceValue /= 10;
                 }
             }
         }
-        if ((target.abilitySet != (UnityEngine.Object)null) && (target.abilitySet.usesAccuracy == false))
+        if ((target.abilitySet != null) && (target.abilitySet.usesAccuracy == false))
         {
-            num /= 10;
+            targetValue /= 10;
         }
-        int num7 = AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num3);
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, targetValue, targetWeight);
         // The caster's penalty always moves the score toward zero or lower: it is subtracted from
         // a positive gain and added to a non-positive one.
-        if (num7 > 0)
+        if (removeEval > 0)
         {
-            return (num7 - AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+            return (removeEval - AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
         }
-        return (num7 + AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+        return (removeEval + AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
         {
             return;
         }
@@ -152,7 +152,7 @@ public class RemoveAccuracyDownEffect : Effect
         // target keeps it too.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.AccuracyDown))
             {
                 return;
             }
@@ -160,7 +160,7 @@ public class RemoveAccuracyDownEffect : Effect
         Demon.QueueResult(new DisenchantResult(source, target, EnchantmentType.AccuracyDown));
         if (this.m_transferToSource)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[4]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.AccuracyDown]) != ResistanceLevel.Immune)
             {
                 // The duration is read from the target after the disenchant is queued; this relies
                 // on the queued result not having run yet.

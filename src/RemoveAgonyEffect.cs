@@ -84,17 +84,16 @@ public class RemoveAgonyEffect : Effect
     {
         // Flat weight of 33 on unscaled threat; unlike Process, this scores even when the target
         // is dead or lacks Agony, so ComputeEffectEval alone decides the value.
-        int num = 0x21;
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        return AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num3);
+        int agonyValue = 33;
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        return AiEvaluationUtility.ComputeEffectEval(this, source, target, agonyValue, targetThreat);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
         // Dead targets, targets that cannot be enchanted and targets without Agony are skipped
         // without queuing anything.
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Agony))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Agony))
         {
             return;
         }

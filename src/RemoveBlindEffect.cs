@@ -83,30 +83,29 @@ public class RemoveBlindEffect : Effect
 
     public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Blind))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Blind))
         {
             return 0;
         }
         int powerLimitEvalAdjust = 0;
-        int num2 = 150;
-        if (target.abilitySet != (UnityEngine.Object)null)
+        int blindValue = 150;
+        if (target.abilitySet != null)
         {
             int count = target.abilitySet.GetAllActiveAbilities().Count;
             // Adds up to 150 in proportion to the share of ranged abilities, so 2 ranged out of 4
             // gives 150 + 75 = 225; a set with no active abilities adds nothing.
             if (count > 0)
             {
-                num2 += (target.abilitySet.rangedActiveAbilityCount * 150) / count;
+                blindValue += (target.abilitySet.rangedActiveAbilityCount * 150) / count;
             }
         }
         // Multiplying by 100 and dividing by 100 leaves the value unchanged.
-        int percentEvalAdjust = (100 * num2) / 100;
-        int num4 = percentEvalAdjust;
-        int num5 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num6 = num5;
-        if (target.damageable != (UnityEngine.Object)null)
+        int percentEvalAdjust = (100 * blindValue) / 100;
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
-            num6 = (num6 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
         if (target is Summoner)
         {
@@ -117,19 +116,19 @@ public class RemoveBlindEffect : Effect
         else if (source == target)
         {
             // A caster clearing its own Blind counts double its own health-scaled threat.
-            num6 *= 2;
+            targetWeight *= 2;
         }
-        int num7 = AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6);
-        if (num7 < 0)
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, targetWeight);
+        if (removeEval < 0)
         {
-            return num7;
+            return removeEval;
         }
-        return (num7 + powerLimitEvalAdjust);
+        return (removeEval + powerLimitEvalAdjust);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Blind))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Blind))
         {
             return;
         }

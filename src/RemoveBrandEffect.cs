@@ -89,7 +89,7 @@ public class RemoveBrandEffect : Effect
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
         Player player = source as Player;
-        if (player != (UnityEngine.Object)null)
+        if (player != null)
         {
             // parameter indexes the player's whole party and must be inside its range; the unit
             // passed as target is not used.

@@ -82,17 +82,17 @@ public class RemoveCharmEffect : Effect
 
     public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Charm))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Charm))
         {
             return 0;
         }
         int powerLimitEvalAdjust = 0;
         int percentEvalAdjust = 500;
-        int num3 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num4 = num3;
-        if (target.damageable != (UnityEngine.Object)null)
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
-            num4 = (num4 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
         // A caster can never value removing Charm from itself: that case always returns -10000,
         // before the Summoner check.
@@ -102,21 +102,21 @@ public class RemoveCharmEffect : Effect
         }
         if (target is Summoner)
         {
-            powerLimitEvalAdjust = 0x989680;
+            powerLimitEvalAdjust = 10000000;
         }
         // Weight 500 on health-scaled threat; a negative result is returned without the Summoner
         // bonus.
-        int num5 = AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, num4);
-        if (num5 < 0)
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, targetWeight);
+        if (removeEval < 0)
         {
-            return num5;
+            return removeEval;
         }
-        return (num5 + powerLimitEvalAdjust);
+        return (removeEval + powerLimitEvalAdjust);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Charm))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Charm))
         {
             return;
         }

@@ -82,23 +82,22 @@ public class RemoveChillEffect : Effect
 
     public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Chill))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Chill))
         {
             return 0;
         }
         // Low weight of 20 on threat that is not scaled by health, so this ranks below most other
         // removals at the same threat.
         int percentEvalAdjust = 20;
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        return AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, num3);
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        return AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, targetThreat);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
         // Skips dead targets, targets that cannot be enchanted and targets without Chill, matching
         // the zero score in EvaluateForAi.
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Chill))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Chill))
         {
             return;
         }

@@ -87,72 +87,72 @@ public class RemoveDefenseDownEffect : Effect
         // it, matching Process.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
             {
                 return 0;
             }
         }
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
         {
             return 0;
         }
         // Base weight of 50, cut to 5 below for a full pacifist at full health whose last ability
         // did no damage.
-        int num = 0x32;
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        if (target.damageable != (UnityEngine.Object)null)
+        int targetValue = 50;
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
-            num3 = (num3 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
-        int num4 = 0;
+        int sourceValue = 0;
         int attackerValue = 0;
-        int num6 = 0;
+        int sourceWeight = 0;
         // The caster's loss counts only if the condition would actually land on it, meaning it is
         // not Immune, and only when m_ignoreSourceTransferForAiEval is clear.
         if (this.m_transferToSource && !this.m_ignoreSourceTransferForAiEval)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[14]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.DefenseDown]) != ResistanceLevel.Immune)
             {
-                num4 = num;
+                sourceValue = targetValue;
                 attackerValue = AiEvaluationUtility.EvaluateThreatValue(source, source);
-                num6 = attackerValue;
-                if (source.damageable != (UnityEngine.Object)null)
+                sourceWeight = attackerValue;
+                if (source.damageable != null)
                 {
-                    num6 = (num6 * source.damageable.basePercentHealth) / 100;
+                    sourceWeight = (sourceWeight * source.damageable.basePercentHealth) / 100;
                 }
                 // lastUsedAbility is read without a null check, so a pacifist at full health must
                 // have used an ability before.
-                if (((source.abilitySet != (UnityEngine.Object)null) && source.abilitySet.isFullPacifist) && ((source.damageable != (UnityEngine.Object)null) && source.damageable.fullHealth) && (!source.abilitySet.lastUsedAbility.damaging))
+                if (((source.abilitySet != null) && source.abilitySet.isFullPacifist) && ((source.damageable != null) && source.damageable.fullHealth) && (!source.abilitySet.lastUsedAbility.damaging))
                 {
-                    num4 /= 10;
+                    sourceValue /= 10;
                 }
             }
         }
-        if (((target.abilitySet != (UnityEngine.Object)null) && target.abilitySet.isFullPacifist) && ((target.damageable != (UnityEngine.Object)null) && target.damageable.fullHealth) && (!target.abilitySet.lastUsedAbility.damaging))
+        if (((target.abilitySet != null) && target.abilitySet.isFullPacifist) && ((target.damageable != null) && target.damageable.fullHealth) && (!target.abilitySet.lastUsedAbility.damaging))
         {
-            num /= 10;
+            targetValue /= 10;
         }
-        int num7 = AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num3);
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, targetValue, targetWeight);
         // Subtracting from a positive gain and adding to a non-positive one always lowers the
         // score by the caster's penalty.
-        if (num7 > 0)
+        if (removeEval > 0)
         {
-            return (num7 - AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+            return (removeEval - AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
         }
-        return (num7 + AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+        return (removeEval + AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
         {
             return;
         }
         // If the transfer cannot take place, the target keeps its condition as well.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.DefenseDown))
             {
                 return;
             }
@@ -160,7 +160,7 @@ public class RemoveDefenseDownEffect : Effect
         Demon.QueueResult(new DisenchantResult(source, target, EnchantmentType.DefenseDown));
         if (this.m_transferToSource)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[14]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.DefenseDown]) != ResistanceLevel.Immune)
             {
                 // The duration is read from the target after the disenchant is queued, which
                 // relies on queued results running later.

@@ -86,62 +86,62 @@ public class RemoveGuiltEffect : Effect
         // Scored 0 when the caster cannot take Guilt or already has it, matching Process.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.Guilt))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.Guilt))
             {
                 return 0;
             }
         }
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Guilt))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Guilt))
         {
             return 0;
         }
         // Base weight of 100, with no reduction for the target's abilities, unlike the accuracy,
         // defense and evasion variants.
-        int num = 100;
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        if (target.damageable != (UnityEngine.Object)null)
+        int targetValue = 100;
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
-            num3 = (num3 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
-        int num4 = 0;
+        int sourceValue = 0;
         int attackerValue = 0;
-        int num6 = 0;
+        int sourceWeight = 0;
         // The caster's own loss counts only when it is not Immune and
         // m_ignoreSourceTransferForAiEval is clear.
         if (this.m_transferToSource && !this.m_ignoreSourceTransferForAiEval)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[0x10]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.Guilt]) != ResistanceLevel.Immune)
             {
-                num4 = num;
+                sourceValue = targetValue;
                 attackerValue = AiEvaluationUtility.EvaluateThreatValue(source, source);
-                num6 = attackerValue;
-                if (source.damageable != (UnityEngine.Object)null)
+                sourceWeight = attackerValue;
+                if (source.damageable != null)
                 {
-                    num6 = (num6 * source.damageable.basePercentHealth) / 100;
+                    sourceWeight = (sourceWeight * source.damageable.basePercentHealth) / 100;
                 }
             }
         }
-        int num7 = AiEvaluationUtility.ComputeEffectEval(this, source, target, num, num3);
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, targetValue, targetWeight);
         // The caster's penalty always lowers the result: it is subtracted from a positive gain and
         // added to a non-positive one.
-        if (num7 > 0)
+        if (removeEval > 0)
         {
-            return (num7 - AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+            return (removeEval - AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
         }
-        return (num7 + AiEvaluationUtility.ComputeEffectEval(this, source, target, num4, num6));
+        return (removeEval + AiEvaluationUtility.ComputeEffectEval(this, source, target, sourceValue, sourceWeight));
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Guilt))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Guilt))
         {
             return;
         }
         // If the transfer cannot take place, the target keeps Guilt too.
         if (this.m_transferToSource)
         {
-            if (source.enchantable == (UnityEngine.Object)null || source.enchantable.HasEnchantment(EnchantmentType.Guilt))
+            if (source.enchantable == null || source.enchantable.HasEnchantment(EnchantmentType.Guilt))
             {
                 return;
             }
@@ -149,7 +149,7 @@ public class RemoveGuiltEffect : Effect
         Demon.QueueResult(new DisenchantResult(source, target, EnchantmentType.Guilt));
         if (this.m_transferToSource)
         {
-            if (source.resistances == (UnityEngine.Object)null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[0x10]) != ResistanceLevel.Immune)
+            if (source.resistances == null || source.resistances.GetResistanceLevel(Enchantable.k_enchantmentResistanceTypes[(int)EnchantmentType.Guilt]) != ResistanceLevel.Immune)
             {
                 // The duration is read after the disenchant is queued, which relies on queued
                 // results running later.

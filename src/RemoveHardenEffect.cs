@@ -82,40 +82,40 @@ public class RemoveHardenEffect : Effect
 
     public override int EvaluateForAi(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Harden))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Harden))
         {
             return 0;
         }
         int powerLimitEvalAdjust = 0;
         // Weight 400 on health-scaled threat.
         int percentEvalAdjust = 400;
-        int num3 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num4 = num3;
-        if (target.damageable != (UnityEngine.Object)null)
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        int targetWeight = targetThreat;
+        if (target.damageable != null)
         {
-            num4 = (num4 * target.damageable.basePercentHealth) / 100;
+            targetWeight = (targetWeight * target.damageable.basePercentHealth) / 100;
         }
         if (target is Summoner)
         {
             // The Summoner bonus is added only when the evaluation is not negative.
-            powerLimitEvalAdjust = 0x989680;
+            powerLimitEvalAdjust = 10000000;
         }
         else if (source == target)
         {
             // Removing its own Harden counts the caster's health-scaled threat double.
-            num4 *= 2;
+            targetWeight *= 2;
         }
-        int num5 = AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, num4);
-        if (num5 < 0)
+        int removeEval = AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, targetWeight);
+        if (removeEval < 0)
         {
-            return num5;
+            return removeEval;
         }
-        return (num5 + powerLimitEvalAdjust);
+        return (removeEval + powerLimitEvalAdjust);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || !target.enchantable.HasEnchantment(EnchantmentType.Harden))
+        if (!target.IsAlive() || target.enchantable == null || !target.enchantable.HasEnchantment(EnchantmentType.Harden))
         {
             return;
         }

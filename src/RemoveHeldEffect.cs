@@ -84,25 +84,24 @@ public class RemoveHeldEffect : Effect
     {
         // Held is checked by heldLevel rather than HasEnchantment; any level of 0 or below counts
         // as not held.
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || target.enchantable.heldLevel <= 0)
+        if (!target.IsAlive() || target.enchantable == null || target.enchantable.heldLevel <= 0)
         {
             return 0;
         }
         // Weight grows with the square of the level: level 1 gives 100, level 3 gives 900.
         int percentEvalAdjust = 100 * (target.enchantable.heldLevel * target.enchantable.heldLevel);
-        if ((target.abilitySet != (UnityEngine.Object)null) && (target.abilitySet.specialMovementAbilities > 0))
+        if ((target.abilitySet != null) && (target.abilitySet.specialMovementAbilities > 0))
         {
             // Doubled for targets with special movement abilities, which lose more while held.
             percentEvalAdjust *= 2;
         }
-        int num2 = AiEvaluationUtility.EvaluateThreatValue(source, target);
-        int num3 = num2;
-        return AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, num3);
+        int targetThreat = AiEvaluationUtility.EvaluateThreatValue(source, target);
+        return AiEvaluationUtility.ComputeEffectEval(this, source, target, percentEvalAdjust, targetThreat);
     }
 
     public override void Process(Entity source, ActiveAbility sourceAbility, Entity target, IVector2 targetPosition, int attenuation, int parameter)
     {
-        if (!target.IsAlive() || target.enchantable == (UnityEngine.Object)null || target.enchantable.heldLevel <= 0)
+        if (!target.IsAlive() || target.enchantable == null || target.enchantable.heldLevel <= 0)
         {
             return;
         }
