@@ -714,7 +714,7 @@ public class SelectRequest : MonoBehaviour, IMainInputReceiver
             foreach(Listing listing in m_listings)
             {
                 // Destroy the associated game object immediately.
-                GameObject.DestroyImmediate((UnityEngine.Object)(listing.gameObject));
+                GameObject.DestroyImmediate(listing.gameObject);
             }
             Resources.UnloadUnusedAssets();
             m_primedForReuse = false;
@@ -883,7 +883,7 @@ public class SelectRequest : MonoBehaviour, IMainInputReceiver
                     // Without reuse, the listings are destroyed outright. With reuse, they are
                     // only hidden, so Reinitialize can show them again.
                     if(m_primedForReuse == false)
-                        GameObject.DestroyImmediate((UnityEngine.Object)(listing.gameObject));
+                        GameObject.DestroyImmediate(listing.gameObject);
                     else
                         listing.Hide();
                 }

@@ -193,7 +193,7 @@ public class StringRequest : MonoBehaviour, IMainInputReceiver
                         InputManager.UnregisterInputReceiver(this);
                         m_stringResultDelegate((m_currentString));
                         
-                        GameObject.DestroyImmediate((UnityEngine.Object)(this.gameObject));
+                        GameObject.DestroyImmediate(this.gameObject);
                         Resources.UnloadUnusedAssets();
                     }
                     else if(m_currentString.Length < m_minimumLength)
@@ -223,7 +223,7 @@ public class StringRequest : MonoBehaviour, IMainInputReceiver
                         InputManager.UnregisterInputReceiver(this);
                         m_stringResultDelegate((k_cancelString));
                         
-                        Object.Destroy((UnityEngine.Object)(this.gameObject));
+                        Object.Destroy(this.gameObject);
                         Resources.UnloadUnusedAssets();
                     }
                 }
