@@ -62,8 +62,8 @@ public class HighLevelRequirement : BrandRequirement {
 	}
 	
 	public override string GetDescriptionString( int brandLevel, int totalBoonStrength ) {
-		// The shown level is the checked value minus 9, so text and check differ; with brand level
-		// 10 and Medium, it shows 6 while the check needs 15.
-		return "Level is " + ( GetMagnitude( brandLevel ) - 9 ) + " or higher";
+		// The check is on the internal level, which is the shown level plus the base level; with
+		// brand level 10 and Medium, it shows 6 while the check needs 15.
+		return "Level is " + ( GetMagnitude( brandLevel ) - Attributes.k_baseLevel ) + " or higher";
 	}
 }
