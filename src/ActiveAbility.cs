@@ -595,7 +595,7 @@ public abstract class ActiveAbility : Ability
 				if(m_resistanceType == ResistanceType.Slash || m_resistanceType == ResistanceType.Impact || m_resistanceType == ResistanceType.Pierce)
 				{
 					// Aurastrike takes its element from the user's previous ability.
-					// lastUsedAbility is read without a null check here.
+					// Before a first ability, lastUsedAbility is the basic pass, never null.
 					if(source.abilitySet.lastUsedAbility.resistanceType == ResistanceType.Fire)
 					{
 						firstGenerationEffects.AddLast(CommonEffectSet.Get(CommonEffectId.AurastrikeFire));

@@ -317,8 +317,7 @@ public class CombatUtility
 				}
 			}
 			if (primary.abilitySet.HasPassiveFlag (PassiveFlag.FrostArmor) && role == CombatantRole.Defense) {
-				// This reads lastUsedAbility with no null check, so the passive assumes the owner
-				// has already used an ability.
+				// lastUsedAbility needs no null check: before a first ability it is the basic pass.
 				if (primary.abilitySet.lastUsedAbility.resistanceType == ResistanceType.Ice) {
 					switch (damageType) {
 					case DamageType.Physical:

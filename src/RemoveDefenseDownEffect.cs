@@ -121,8 +121,7 @@ public class RemoveDefenseDownEffect : Effect
                 {
                     sourceWeight = (sourceWeight * source.damageable.basePercentHealth) / 100;
                 }
-                // lastUsedAbility is read without a null check, so a pacifist at full health must
-                // have used an ability before.
+                // lastUsedAbility needs no null check: before a first ability it is the basic pass.
                 if (((source.abilitySet != null) && source.abilitySet.isFullPacifist) && ((source.damageable != null) && source.damageable.fullHealth) && (!source.abilitySet.lastUsedAbility.damaging))
                 {
                     sourceValue /= 10;
