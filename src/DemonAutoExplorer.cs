@@ -88,7 +88,7 @@ public class DemonAutoExplorer : MonoBehaviour
 	/// </summary>
 	public static AutoExploreResult AutoExplore()
 	{
-		AutoExploreResult result = DemonAutoExplorer.CheckAutoExploreValidity(false);
+		AutoExploreResult result = CheckAutoExploreValidity(false);
 		if (!result.successful)
 		{
 			return result;
@@ -99,65 +99,65 @@ public class DemonAutoExplorer : MonoBehaviour
 			{
 				// Items under the player are marked ignored so the explorer does not keep walking
 				// back to them.
-				DemonAutoExplorer.m_ignoreItemPositions.Add(Demon.player.position);
+				m_ignoreItemPositions.Add(Demon.player.position);
 			}
 		}
 		// The "fully explored" message is shown once. Later calls go on to travel mode until the
 		// level is no longer fully explored.
-		if (DemonAutoExplorer.m_fullExploreAcknowledged)
+		if (m_fullExploreAcknowledged)
 		{
 			if (!Demon.activeLevel.fullyExplored)
 			{
-				DemonAutoExplorer.m_fullExploreAcknowledged = false;
+				m_fullExploreAcknowledged = false;
 			}
 		}
 		else if (Demon.activeLevel.fullyExplored)
 		{
 			// An exploration target is dropped once there is nothing left unseen. Item and travel
 			// targets are kept.
-			if (DemonAutoExplorer.m_destinationIsExploration)
+			if (m_destinationIsExploration)
 			{
-				DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-				DemonAutoExplorer.m_currentPath.Clear();
-				DemonAutoExplorer.m_destinationIsExploration = false;
+				m_currentDestination = new IVector2(-1, -1);
+				m_currentPath.Clear();
+				m_destinationIsExploration = false;
 			}
-			DemonAutoExplorer.m_fullExploreAcknowledged = true;
+			m_fullExploreAcknowledged = true;
 			return new AutoExploreResult(false, "This level has been fully explored. Press 'o' to revisit points of interest and portals, or Shift + 'p' to travel to a specific destination.", MessageColor.Tutorial);
 		}
-		if (!DemonAutoExplorer.ActiveDestination() && !DemonAutoExplorer.GetNewDestination())
+		if (!ActiveDestination() && !GetNewDestination())
 		{
 			return new AutoExploreResult(false, "There doesn't seem to be anything of further interest in this level.", MessageColor.Caution);
 		}
-		if (DemonAutoExplorer.ActiveDestination())
+		if (ActiveDestination())
 		{
-			Cell cell2 = Demon.activeLevel.GetCell(DemonAutoExplorer.m_currentDestination);
-			if (cell2 == null)
+			Cell destinationCell = Demon.activeLevel.GetCell(m_currentDestination);
+			if (destinationCell == null)
 			{
-				DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-				DemonAutoExplorer.m_currentPath.Clear();
-				if (DemonAutoExplorer.m_destinationIsExploration)
+				m_currentDestination = new IVector2(-1, -1);
+				m_currentPath.Clear();
+				if (m_destinationIsExploration)
 				{
-					DemonAutoExplorer.m_destinationIsExploration = false;
+					m_destinationIsExploration = false;
 					// Recursion ends because the exploration flag is cleared first, and the next
 					// pick either finds a new target or fails.
-					return DemonAutoExplorer.AutoExplore();
+					return AutoExplore();
 				}
 				return new AutoExploreResult(false, "Invalid auto explore destination.", MessageColor.Caution);
 			}
 			else
 			{
-				if (!cell2.solid)
+				if (!destinationCell.solid)
 				{
-					if (Demon.player.position.x == cell2.position.x)
+					if (Demon.player.position.x == destinationCell.position.x)
 					{
-						if (Demon.player.position.y == cell2.position.y)
+						if (Demon.player.position.y == destinationCell.position.y)
 						{
-							DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-							DemonAutoExplorer.m_currentPath.Clear();
-							if (DemonAutoExplorer.m_destinationIsExploration)
+							m_currentDestination = new IVector2(-1, -1);
+							m_currentPath.Clear();
+							if (m_destinationIsExploration)
 							{
-								DemonAutoExplorer.m_destinationIsExploration = false;
-								return DemonAutoExplorer.AutoExplore();
+								m_destinationIsExploration = false;
+								return AutoExplore();
 							}
 							return new AutoExploreResult(false, string.Empty, MessageColor.Normal);
 						}
@@ -166,78 +166,78 @@ public class DemonAutoExplorer : MonoBehaviour
 
 				// Solid targets such as interactables can't be entered, so being adjacent counts
 				// as arrived.
-				if (cell2.solid && GridUtility.GetWalkDistanceTo(Demon.player.position, cell2.position) <= 1)
+				if (destinationCell.solid && GridUtility.GetWalkDistanceTo(Demon.player.position, destinationCell.position) <= 1)
 				{
-					DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-					DemonAutoExplorer.m_currentPath.Clear();
-					if (DemonAutoExplorer.m_destinationIsExploration)
+					m_currentDestination = new IVector2(-1, -1);
+					m_currentPath.Clear();
+					if (m_destinationIsExploration)
 					{
-						DemonAutoExplorer.m_destinationIsExploration = false;
-						return DemonAutoExplorer.AutoExplore();
+						m_destinationIsExploration = false;
+						return AutoExplore();
 					}
 					return new AutoExploreResult(false, string.Empty, MessageColor.Normal);
 				}
-				if (DemonAutoExplorer.m_currentPath.Count > 0)
+				if (m_currentPath.Count > 0)
 				{
-					if (DemonAutoExplorer.m_currentPath.Last.Value.x == DemonAutoExplorer.m_currentDestination.x)
+					if (m_currentPath.Last.Value.x == m_currentDestination.x)
 					{
-						if (DemonAutoExplorer.m_currentPath.Last.Value.y == DemonAutoExplorer.m_currentDestination.y)
+						if (m_currentPath.Last.Value.y == m_currentDestination.y)
 						{
 							// If the cached path no longer starts next to the player, for example
 							// after they moved by hand, the path is discarded. Exploration targets
 							// are also re-picked, since a better frontier may now exist.
-							if (GridUtility.GetWalkDistanceTo(Demon.player.position, DemonAutoExplorer.m_currentPath.First.Value) != 1)
+							if (GridUtility.GetWalkDistanceTo(Demon.player.position, m_currentPath.First.Value) != 1)
 							{
-								DemonAutoExplorer.m_currentPath = new LinkedList<IVector2>();
-								if (DemonAutoExplorer.m_destinationIsExploration)
+								m_currentPath = new LinkedList<IVector2>();
+								if (m_destinationIsExploration)
 								{
-									DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-									DemonAutoExplorer.m_currentPath.Clear();
-									DemonAutoExplorer.m_destinationIsExploration = false;
-									return DemonAutoExplorer.AutoExplore();
+									m_currentDestination = new IVector2(-1, -1);
+									m_currentPath.Clear();
+									m_destinationIsExploration = false;
+									return AutoExplore();
 								}
 							}
 						}
 					}
 				}
-				if (DemonAutoExplorer.m_currentPath.Count <= 0)
+				if (m_currentPath.Count <= 0)
 				{
 					// Only replans when no cached path remains, so a path is computed once and
 					// then consumed one step per call.
-					DemonAutoExplorer.m_currentPath = PathingUtility.GetPath(Demon.player, Demon.player.position, DemonAutoExplorer.m_currentDestination, PathingMode.Travel, false);
+					m_currentPath = PathingUtility.GetPath(Demon.player, Demon.player.position, m_currentDestination, PathingMode.Travel, false);
 				}
-				if (DemonAutoExplorer.m_currentPath.Count > 0)
+				if (m_currentPath.Count > 0)
 				{
-					AutoExploreResult result2 = new AutoExploreResult(true, DemonAutoExplorer.m_currentPath.First.Value);
-					DemonAutoExplorer.m_currentPath.RemoveFirst();
-					return result2;
+					AutoExploreResult step = new AutoExploreResult(true, m_currentPath.First.Value);
+					m_currentPath.RemoveFirst();
+					return step;
 				}
-				if (!DemonAutoExplorer.m_destinationIsExploration)
+				if (!m_destinationIsExploration)
 				{
-					DemonAutoExplorer.m_ignoreItemPositions.Add(DemonAutoExplorer.m_currentDestination);
+					m_ignoreItemPositions.Add(m_currentDestination);
 				}
-				DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-				DemonAutoExplorer.m_destinationIsExploration = false;
+				m_currentDestination = new IVector2(-1, -1);
+				m_destinationIsExploration = false;
 			}
 		}
-		Debug.Log("playerPosition: " + Demon.player.position.x + "," + Demon.player.position.y + " m_currentDestination: " + DemonAutoExplorer.m_currentDestination.x + "," + DemonAutoExplorer.m_currentDestination.y);
+		Debug.Log("playerPosition: " + Demon.player.position.x + "," + Demon.player.position.y + " m_currentDestination: " + m_currentDestination.x + "," + m_currentDestination.y);
 		return new AutoExploreResult(false, "There doesn't seem to be anything of further interest in this level.", MessageColor.Caution);
 	}
 
 	protected static bool ActiveDestination()
 	{
-		return DemonAutoExplorer.m_currentDestination.x >= 0 && DemonAutoExplorer.m_currentDestination.y >= 0;
+		return m_currentDestination.x >= 0 && m_currentDestination.y >= 0;
 	}
 
 	public static void Clear()
 	{
-		DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-		DemonAutoExplorer.m_destinationIsExploration = false;
-		DemonAutoExplorer.m_fullExploreAcknowledged = false;
-		DemonAutoExplorer.m_ignoreItemPositions = new List<IVector2>();
-		DemonAutoExplorer.m_postExploreTravelPriority = DemonAutoExplorer.PostExploreTravelPriority.None;
-		DemonAutoExplorer.m_postExploreDestinations = new List<IVector2>();
-		DemonAutoExplorer.m_currentPath.Clear();
+		m_currentDestination = new IVector2(-1, -1);
+		m_destinationIsExploration = false;
+		m_fullExploreAcknowledged = false;
+		m_ignoreItemPositions = new List<IVector2>();
+		m_postExploreTravelPriority = PostExploreTravelPriority.None;
+		m_postExploreDestinations = new List<IVector2>();
+		m_currentPath.Clear();
 	}
 
 	/// <summary>
@@ -246,52 +246,52 @@ public class DemonAutoExplorer : MonoBehaviour
 	/// </summary>
 	protected static bool GetNewDestination()
 	{
-		DemonAutoExplorer.m_destinationIsExploration = false;
-		DemonAutoExplorer.m_currentDestination = DemonAutoExplorer.FindClosestKnownItem();
-		if (DemonAutoExplorer.ActiveDestination())
+		m_destinationIsExploration = false;
+		m_currentDestination = FindClosestKnownItem();
+		if (ActiveDestination())
 		{
 			return true;
 		}
-		if (!DemonAutoExplorer.m_fullExploreAcknowledged)
+		if (!m_fullExploreAcknowledged)
 		{
-			DemonAutoExplorer.GetNewExplorationDestination();
+			GetNewExplorationDestination();
 		}
 		else
 		{
-			DemonAutoExplorer.GetNewTravelDestination();
-			IVector2 currentDestination = DemonAutoExplorer.m_currentDestination;
-			if (DemonAutoExplorer.ActiveDestination())
+			GetNewTravelDestination();
+			IVector2 currentDestination = m_currentDestination;
+			if (ActiveDestination())
 			{
 				return true;
 			}
-			// Restores the value saved at 593, which is (-1,-1) when this line runs. The result is
+			// Restores the value saved above, which is (-1,-1) when this line runs. The result is
 			// still "no destination".
-			DemonAutoExplorer.m_currentDestination = currentDestination;
+			m_currentDestination = currentDestination;
 		}
-		return DemonAutoExplorer.ActiveDestination();
+		return ActiveDestination();
 	}
 
 	protected static void GetNewExplorationDestination()
 	{
 		
-		DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-		DemonAutoExplorer.m_currentPath.Clear();
+		m_currentDestination = new IVector2(-1, -1);
+		m_currentPath.Clear();
 		IVector2 size = Demon.activeLevel.size;
-		int num = size.x;
+		int searchRadius = size.x;
 		if (size.y > size.x)
 		{
-			num = size.y;
+			searchRadius = size.y;
 		}
 		
 		// find an open cell around the middle of the active level
 		Cell cell = null;
 		// This centre cell is worked out but never used by the frontier searches below.
-		IVector2 iVector = Demon.activeLevel.activeLevelMinimum;
-		iVector.x = iVector.x + Demon.activeLevel.activeLevelMaximum.x / 2;
-		iVector.y = iVector.y + Demon.activeLevel.activeLevelMaximum.y / 2;
+		IVector2 levelCentre = Demon.activeLevel.activeLevelMinimum;
+		levelCentre.x = levelCentre.x + Demon.activeLevel.activeLevelMaximum.x / 2;
+		levelCentre.y = levelCentre.y + Demon.activeLevel.activeLevelMaximum.y / 2;
 
 		LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(
-		                                                                                iVector, 0, num);
+		                                                                                levelCentre, 0, searchRadius);
 		
 		foreach (IVector2 current in positionsAroundPoint)
 		{
@@ -302,7 +302,7 @@ public class DemonAutoExplorer : MonoBehaviour
 				continue;
 			}
 			
-			iVector = current;
+			levelCentre = current;
 			break;
 		}
 
@@ -312,34 +312,34 @@ public class DemonAutoExplorer : MonoBehaviour
 		// cell. The one whose 12-radius area is most explored wins, which favours small pockets
 		// next to the player.
 		positionsAroundPoint = GridUtility.GetPositionsAroundPoint(Demon.player.position, 1, 9);
-		int num3 = -1;
-		IVector2 a = Demon.player.position;
-		IVector2 current2 = new IVector2(0, 0);
-		foreach (IVector2 current3 in positionsAroundPoint)
+		int bestScore = -1;
+		IVector2 bestPosition = Demon.player.position;
+		IVector2 neighbour = new IVector2(0, 0);
+		foreach (IVector2 candidate in positionsAroundPoint)
 		{
-			cell = Demon.activeLevel.GetCell(current3);
+			cell = Demon.activeLevel.GetCell(candidate);
 			if (cell != null)
 			{
 				if (cell.visibilityLevel == VisibilityLevel.OutOfSight)
 				{
-					current2.x = 0;
-					current2.y = 0;
-					for (int i = current3.y - 1; i <= current3.y + 1; i++)
+					neighbour.x = 0;
+					neighbour.y = 0;
+					for (int i = candidate.y - 1; i <= candidate.y + 1; i++)
 					{
-						for (int j = current3.x - 1; j <= current3.x + 1; j++)
+						for (int j = candidate.x - 1; j <= candidate.x + 1; j++)
 						{
-							current2.x = j;
-							current2.y = i;
-							Cell cell2 = Demon.activeLevel.GetCell(current2);
-							if (cell2 != null)
+							neighbour.x = j;
+							neighbour.y = i;
+							Cell neighbourCell = Demon.activeLevel.GetCell(neighbour);
+							if (neighbourCell != null)
 							{
-								if (cell2.visibilityLevel == VisibilityLevel.InSight && !cell2.solid)
+								if (neighbourCell.visibilityLevel == VisibilityLevel.InSight && !neighbourCell.solid)
 								{
-									int exploredPercentage = DemonAutoExplorer.GetExploredPercentage(current3, 12);
-									if (exploredPercentage > num3)
+									int exploredPercentage = GetExploredPercentage(candidate, 12);
+									if (exploredPercentage > bestScore)
 									{
-										num3 = exploredPercentage;
-										a = current3;
+										bestScore = exploredPercentage;
+										bestPosition = candidate;
 									}
 								}
 							}
@@ -348,46 +348,46 @@ public class DemonAutoExplorer : MonoBehaviour
 				}
 			}
 		}
-		if (num3 != -1)
+		if (bestScore != -1)
 		{
-			DemonAutoExplorer.m_currentDestination = a;
-			DemonAutoExplorer.m_destinationIsExploration = true;
+			m_currentDestination = bestPosition;
+			m_destinationIsExploration = true;
 			return;
 		}
 
 		// Second pass, level-wide: borders may be any seen cell, not just in-sight ones. Cells
 		// within 20 steps get up to +40, so (20 - 5) * 2 = +30 for a cell 5 steps away.
-		positionsAroundPoint = GridUtility.GetPositionsAroundPoint(Demon.player.position, 1, num);
-		foreach (IVector2 current4 in positionsAroundPoint)
+		positionsAroundPoint = GridUtility.GetPositionsAroundPoint(Demon.player.position, 1, searchRadius);
+		foreach (IVector2 candidate in positionsAroundPoint)
 		{
-			cell = Demon.activeLevel.GetCell(current4);
+			cell = Demon.activeLevel.GetCell(candidate);
 			if (cell != null)
 			{
 				if (cell.visibilityLevel == VisibilityLevel.OutOfSight)
 				{
-					current2.x = 0;
-					current2.y = 0;
-					for (int k = current4.y - 1; k <= current4.y + 1; k++)
+					neighbour.x = 0;
+					neighbour.y = 0;
+					for (int k = candidate.y - 1; k <= candidate.y + 1; k++)
 					{
-						for (int l = current4.x - 1; l <= current4.x + 1; l++)
+						for (int l = candidate.x - 1; l <= candidate.x + 1; l++)
 						{
-							current2.x = l;
-							current2.y = k;
-							Cell cell3 = Demon.activeLevel.GetCell(current2);
-							if (cell3 != null)
+							neighbour.x = l;
+							neighbour.y = k;
+							Cell neighbourCell = Demon.activeLevel.GetCell(neighbour);
+							if (neighbourCell != null)
 							{
-								if (cell3.visibilityLevel != VisibilityLevel.OutOfSight && !cell3.solid)
+								if (neighbourCell.visibilityLevel != VisibilityLevel.OutOfSight && !neighbourCell.solid)
 								{
-									int num4 = DemonAutoExplorer.GetExploredPercentage(current4, 12);
-									int num5 = GridUtility.GetWalkDistanceTo(Demon.player.position, current4);
-									if (num5 < 20)
+									int score = GetExploredPercentage(candidate, 12);
+									int walkDistance = GridUtility.GetWalkDistanceTo(Demon.player.position, candidate);
+									if (walkDistance < 20)
 									{
-										num4 += (20 - num5) * 2;
+										score += (20 - walkDistance) * 2;
 									}
-									if (num4 > num3)
+									if (score > bestScore)
 									{
-										num3 = num4;
-										a = current4;
+										bestScore = score;
+										bestPosition = candidate;
 									}
 								}
 							}
@@ -396,28 +396,28 @@ public class DemonAutoExplorer : MonoBehaviour
 				}
 			}
 		}
-		if (num3 != -1)
+		if (bestScore != -1)
 		{
-			DemonAutoExplorer.m_currentDestination = a;
-			DemonAutoExplorer.m_destinationIsExploration = true;
+			m_currentDestination = bestPosition;
+			m_destinationIsExploration = true;
 			return;
 		}
 	}
 	
 	protected static void GetNewTravelDestination()
 	{
-		DemonAutoExplorer.m_currentDestination = new IVector2(-1, -1);
-		DemonAutoExplorer.m_currentPath.Clear();
-		if (DemonAutoExplorer.m_postExploreDestinations.Count > 0)
+		m_currentDestination = new IVector2(-1, -1);
+		m_currentPath.Clear();
+		if (m_postExploreDestinations.Count > 0)
 		{
-			DemonAutoExplorer.m_currentDestination = DemonAutoExplorer.ChoosePostExploreDestination();
+			m_currentDestination = ChoosePostExploreDestination();
 		}
-		if (!DemonAutoExplorer.ActiveDestination())
+		if (!ActiveDestination())
 		{
-			DemonAutoExplorer.m_postExploreDestinations = DemonAutoExplorer.GeneratePostExploreDestinations();
-			if (DemonAutoExplorer.m_postExploreDestinations.Count > 0)
+			m_postExploreDestinations = GeneratePostExploreDestinations();
+			if (m_postExploreDestinations.Count > 0)
 			{
-				DemonAutoExplorer.m_currentDestination = DemonAutoExplorer.ChoosePostExploreDestination();
+				m_currentDestination = ChoosePostExploreDestination();
 			}
 		}
 	}
@@ -427,43 +427,43 @@ public class DemonAutoExplorer : MonoBehaviour
 		// Moves on to the next category each time the list runs out: None, then Interactables,
 		// then Portals, then wrapping back. On a wrap the item ignore list is also reset, so
 		// skipped items can be chosen again.
-		DemonAutoExplorer.m_postExploreTravelPriority += 1;
-		if (DemonAutoExplorer.m_postExploreTravelPriority >= DemonAutoExplorer.PostExploreTravelPriority.End)
+		m_postExploreTravelPriority += 1;
+		if (m_postExploreTravelPriority >= PostExploreTravelPriority.End)
 		{
-			DemonAutoExplorer.m_ignoreItemPositions = new List<IVector2>();
-			DemonAutoExplorer.m_postExploreTravelPriority = DemonAutoExplorer.PostExploreTravelPriority.None;
+			m_ignoreItemPositions = new List<IVector2>();
+			m_postExploreTravelPriority = PostExploreTravelPriority.None;
 		}
-		DemonAutoExplorer.PostExploreTravelPriority postExploreTravelPriority = DemonAutoExplorer.m_postExploreTravelPriority;
-		bool flag = true;
-		// Loops until one category gives targets or the cycle returns to where it began. flag
+		PostExploreTravelPriority startPriority = m_postExploreTravelPriority;
+		bool firstPass = true;
+		// Loops until one category gives targets or the cycle returns to where it began. firstPass
 		// forces the first pass, since start and current are equal at first.
-		while (DemonAutoExplorer.m_postExploreTravelPriority != postExploreTravelPriority || flag)
+		while (m_postExploreTravelPriority != startPriority || firstPass)
 		{
-			flag = false;
-			if (DemonAutoExplorer.m_postExploreTravelPriority >= DemonAutoExplorer.PostExploreTravelPriority.End)
+			firstPass = false;
+			if (m_postExploreTravelPriority >= PostExploreTravelPriority.End)
 			{
-				DemonAutoExplorer.m_ignoreItemPositions = new List<IVector2>();
-				DemonAutoExplorer.m_postExploreTravelPriority = DemonAutoExplorer.PostExploreTravelPriority.None;
+				m_ignoreItemPositions = new List<IVector2>();
+				m_postExploreTravelPriority = PostExploreTravelPriority.None;
 			}
 			else
 			{
-				if (DemonAutoExplorer.m_postExploreTravelPriority == DemonAutoExplorer.PostExploreTravelPriority.Interactables)
+				if (m_postExploreTravelPriority == PostExploreTravelPriority.Interactables)
 				{
-					List<IVector2> list = DemonAutoExplorer.GeneratePostExploreInteractableDestinations();
-					if (list.Count > 0)
+					List<IVector2> interactableDestinations = GeneratePostExploreInteractableDestinations();
+					if (interactableDestinations.Count > 0)
 					{
-						return list;
+						return interactableDestinations;
 					}
 				}
-				else if (DemonAutoExplorer.m_postExploreTravelPriority == DemonAutoExplorer.PostExploreTravelPriority.Portals)
+				else if (m_postExploreTravelPriority == PostExploreTravelPriority.Portals)
 				{
-					List<IVector2> list2 = DemonAutoExplorer.GeneratePostExplorePortalDestinations();
-					if (list2.Count > 0)
+					List<IVector2> portalDestinations = GeneratePostExplorePortalDestinations();
+					if (portalDestinations.Count > 0)
 					{
-						return list2;
+						return portalDestinations;
 					}
 				}
-				DemonAutoExplorer.m_postExploreTravelPriority = DemonAutoExplorer.m_postExploreTravelPriority + 1;
+				m_postExploreTravelPriority = m_postExploreTravelPriority + 1;
 			}
 		}
 		return new List<IVector2>();
@@ -471,65 +471,65 @@ public class DemonAutoExplorer : MonoBehaviour
 
 	protected static List<IVector2> GeneratePostExploreInteractableDestinations()
 	{
-		List<IVector2> list = new List<IVector2>(Demon.activeLevel.interactables.Count);
-		foreach (Interactable current in Demon.activeLevel.interactables)
+		List<IVector2> destinations = new List<IVector2>(Demon.activeLevel.interactables.Count);
+		foreach (Interactable interactable in Demon.activeLevel.interactables)
 		{
-			if (Demon.player.position.x != current.position.x || Demon.player.position.y != current.position.y)
+			if (Demon.player.position.x != interactable.position.x || Demon.player.position.y != interactable.position.y)
 			{
-				list.Add(current.position);
+				destinations.Add(interactable.position);
 			}
 		}
-		return list;
+		return destinations;
 	}
 
 	protected static List<IVector2> GeneratePostExplorePortalDestinations()
 	{
-		List<IVector2> list = new List<IVector2>(Demon.activeLevel.portals.Count);
-		List<Portal> list2 = new List<Portal>(Demon.activeLevel.portals.Count);
-		string text = string.Empty;
-		foreach (Portal current in Demon.activeLevel.portals)
+		List<IVector2> destinations = new List<IVector2>(Demon.activeLevel.portals.Count);
+		List<Portal> portals = new List<Portal>(Demon.activeLevel.portals.Count);
+		string skippedLevel = string.Empty;
+		foreach (Portal candidate in Demon.activeLevel.portals)
 		{
 			// A portal the player stands on is skipped, along with later portals to the same
 			// level. Portals seen before it are filtered again by the second loop.
-			if (Demon.player.position.x == current.position.x && Demon.player.position.y == current.position.y)
+			if (Demon.player.position.x == candidate.position.x && Demon.player.position.y == candidate.position.y)
 			{
-				text = current.destinationLevel;
+				skippedLevel = candidate.destinationLevel;
 			}
-			else if (current.destinationLevel != text)
+			else if (candidate.destinationLevel != skippedLevel)
 			{
-				if (current.usable)
+				if (candidate.usable)
 				{
-					list2.Add(current);
+					portals.Add(candidate);
 				}
 			}
 		}
 		// Sorted by uid and then reversed, so the portal with the highest uid comes first.
 		// ChoosePostExplorePortalDestination then aims for that portal's destination level.
-		list2 = Enumerable.ToList<Portal>(Enumerable.OrderBy<Portal, int>(list2, new Func<Portal, int>((Portal portal) => portal.uid)));
-		list2.Reverse();
-		foreach (Portal current2 in list2)
+		portals = portals.OrderBy(portal => portal.uid).ToList();
+		portals.Reverse();
+		foreach (Portal candidate in portals)
 		{
-			if (current2.destinationLevel != text)
+			if (candidate.destinationLevel != skippedLevel)
 			{
-				list.Add(current2.position);
+				destinations.Add(candidate.position);
 			}
 		}
-		return list;
+		return destinations;
 	}
 
 	protected static IVector2 ChoosePostExploreDestination()
 	{
-		if (DemonAutoExplorer.FindClosestKnownItem().x != -1)
+		if (FindClosestKnownItem().x != -1)
 		{
-			return DemonAutoExplorer.FindClosestKnownItem();
+			return FindClosestKnownItem();
 		}
-		if (DemonAutoExplorer.m_postExploreTravelPriority == DemonAutoExplorer.PostExploreTravelPriority.Interactables)
+		if (m_postExploreTravelPriority == PostExploreTravelPriority.Interactables)
 		{
-			return DemonAutoExplorer.ChoosePostExploreInteractableDestination();
+			return ChoosePostExploreInteractableDestination();
 		}
-		if (DemonAutoExplorer.m_postExploreTravelPriority == DemonAutoExplorer.PostExploreTravelPriority.Portals)
+		if (m_postExploreTravelPriority == PostExploreTravelPriority.Portals)
 		{
-			return DemonAutoExplorer.ChoosePostExplorePortalDestination();
+			return ChoosePostExplorePortalDestination();
 		}
 
 		return new IVector2(-1, -1);
@@ -537,49 +537,49 @@ public class DemonAutoExplorer : MonoBehaviour
 
 	protected static IVector2 ChoosePostExploreInteractableDestination()
 	{
-		LinkedList<IVector2> linkedList = new LinkedList<IVector2>();
-		foreach (IVector2 current in DemonAutoExplorer.m_postExploreDestinations)
+		LinkedList<IVector2> goneDestinations = new LinkedList<IVector2>();
+		foreach (IVector2 destination in m_postExploreDestinations)
 		{
-			Cell cell = Demon.activeLevel.GetCell(current);
+			Cell cell = Demon.activeLevel.GetCell(destination);
 			// Drops targets whose interactable is gone, for example one that has been used up.
 			if (cell == null || cell.interactable == null)
 			{
-				linkedList.AddLast(current);
+				goneDestinations.AddLast(destination);
 			}
 		}
-		foreach (IVector2 current2 in linkedList)
+		foreach (IVector2 destination in goneDestinations)
 		{
-			DemonAutoExplorer.m_postExploreDestinations.Remove(current2);
+			m_postExploreDestinations.Remove(destination);
 		}
-		IVector2 result = new IVector2(-1, -1);
-		int num = int.MaxValue;
-		foreach (IVector2 current3 in DemonAutoExplorer.m_postExploreDestinations)
+		IVector2 closest = new IVector2(-1, -1);
+		int bestDistance = int.MaxValue;
+		foreach (IVector2 destination in m_postExploreDestinations)
 		{
-			int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, current3);
+			int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, destination);
 			// The cheap walk distance is checked first, to skip path searches that cannot beat the
 			// current best.
-			if (walkDistanceTo < num)
+			if (walkDistanceTo < bestDistance)
 			{
-				int pathDistanceTo = PathingUtility.GetPathDistanceTo(Demon.player, Demon.player.position, current3, PathingMode.PlayerTravel, false);
-				if (pathDistanceTo < num)
+				int pathDistanceTo = PathingUtility.GetPathDistanceTo(Demon.player, Demon.player.position, destination, PathingMode.PlayerTravel, false);
+				if (pathDistanceTo < bestDistance)
 				{
-					num = pathDistanceTo;
-					result = current3;
+					bestDistance = pathDistanceTo;
+					closest = destination;
 				}
 			}
 		}
 		// The chosen target is removed so the next call moves on. A (-1,-1) result removes
 		// nothing.
-		DemonAutoExplorer.m_postExploreDestinations.Remove(result);
-		return result;
+		m_postExploreDestinations.Remove(closest);
+		return closest;
 	}
 
 	protected static IVector2 ChoosePostExplorePortalDestination()
 	{
 		Portal portal = null;
-		if (DemonAutoExplorer.m_postExploreDestinations.Count > 0)
+		if (m_postExploreDestinations.Count > 0)
 		{
-			Cell cell = Demon.activeLevel.GetCell(DemonAutoExplorer.m_postExploreDestinations[0]);
+			Cell cell = Demon.activeLevel.GetCell(m_postExploreDestinations[0]);
 			if (cell != null && cell.portal != null)
 			{
 				portal = cell.portal;
@@ -589,50 +589,50 @@ public class DemonAutoExplorer : MonoBehaviour
 		{
 			return new IVector2(-1, -1);
 		}
-		List<Portal> list = new List<Portal>(5);
-		foreach (Portal current in Demon.activeLevel.portals)
+		List<Portal> sameLevelPortals = new List<Portal>(5);
+		foreach (Portal candidate in Demon.activeLevel.portals)
 		{
-			if (current.destinationLevel == portal.destinationLevel)
+			if (candidate.destinationLevel == portal.destinationLevel)
 			{
-				if (DemonAutoExplorer.m_postExploreDestinations.Contains(current.position))
+				if (m_postExploreDestinations.Contains(candidate.position))
 				{
-					list.Add(current);
+					sameLevelPortals.Add(candidate);
 				}
 			}
 		}
-		IVector2 result = new IVector2(-1, -1);
-		int num = int.MaxValue;
-		foreach (Portal current2 in list)
+		IVector2 closest = new IVector2(-1, -1);
+		int bestDistance = int.MaxValue;
+		foreach (Portal candidate in sameLevelPortals)
 		{
 			// Every portal to that level is removed, so one visit covers all of them, and the
 			// nearest reachable one is returned.
-			DemonAutoExplorer.m_postExploreDestinations.Remove(current2.position);
-			int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, current2.position);
-			if (walkDistanceTo < num)
+			m_postExploreDestinations.Remove(candidate.position);
+			int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, candidate.position);
+			if (walkDistanceTo < bestDistance)
 			{
-				int pathDistanceTo = PathingUtility.GetPathDistanceTo(Demon.player, Demon.player.position, current2.position, PathingMode.Travel, false);
-				if (pathDistanceTo < num)
+				int pathDistanceTo = PathingUtility.GetPathDistanceTo(Demon.player, Demon.player.position, candidate.position, PathingMode.Travel, false);
+				if (pathDistanceTo < bestDistance)
 				{
-					result = current2.position;
-					num = pathDistanceTo;
+					closest = candidate.position;
+					bestDistance = pathDistanceTo;
 				}
 			}
 		}
-		return result;
+		return closest;
 	}
 
 	public static AutoExploreResult CheckAutoExploreValidity(bool priorCheck)
 	{
 		// priorCheck is true when called before an explore starts. It is false when an explore is
 		// cut short, so the message says who spotted the enemy.
-		Character character = Demon.player.playerController.IsPartyInCombat();
-		if (character != null)
+		Character spotter = Demon.player.playerController.IsPartyInCombat();
+		if (spotter != null)
 		{
 			if (priorCheck)
 			{
 				return new AutoExploreResult(false, "You cannot auto-explore while in combat!", MessageColor.Warning);
 			}
-			if (character == Demon.player)
+			if (spotter == Demon.player)
 			{
 				return new AutoExploreResult(false, "You have spotted an enemy!", MessageColor.Warning);
 			}
@@ -651,29 +651,29 @@ public class DemonAutoExplorer : MonoBehaviour
 
 	protected static IVector2 FindClosestKnownItem()
 	{
-		Item item = null;
-		int num = int.MaxValue;
-		foreach (Item current in Demon.activeLevel.items)
+		Item closestItem = null;
+		int bestDistance = int.MaxValue;
+		foreach (Item candidate in Demon.activeLevel.items)
 		{
-			if (!current.ignored)
+			if (!candidate.ignored)
 			{
-				if (Demon.activeLevel.GetCell(current.position).visibilityLevel != VisibilityLevel.OutOfSight)
+				if (Demon.activeLevel.GetCell(candidate.position).visibilityLevel != VisibilityLevel.OutOfSight)
 				{
-					if (!DemonAutoExplorer.m_ignoreItemPositions.Contains(current.position))
+					if (!m_ignoreItemPositions.Contains(candidate.position))
 					{
-						int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, current.position);
-						if (walkDistanceTo < num)
+						int walkDistanceTo = GridUtility.GetWalkDistanceTo(Demon.player.position, candidate.position);
+						if (walkDistanceTo < bestDistance)
 						{
-							item = current;
-							num = walkDistanceTo;
+							closestItem = candidate;
+							bestDistance = walkDistanceTo;
 						}
 					}
 				}
 			}
 		}
-		if (item != null)
+		if (closestItem != null)
 		{
-			return item.position;
+			return closestItem.position;
 		}
 		return new IVector2(-1, -1);
 	}
@@ -686,33 +686,33 @@ public class DemonAutoExplorer : MonoBehaviour
 	{
 		LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(position, 0, radius);
 		Cell cell = null;
-		int num = 0;
-		int num2 = 0;
-		foreach (IVector2 current in positionsAroundPoint)
+		int cellCount = 0;
+		int exploredCount = 0;
+		foreach (IVector2 candidate in positionsAroundPoint)
 		{
-			cell = Demon.activeLevel.GetCell(current);
+			cell = Demon.activeLevel.GetCell(candidate);
 			
-			if (cell == null || current.x < Demon.activeLevel.activeLevelMinimum.x || current.y < Demon.activeLevel.activeLevelMinimum.y || current.x > Demon.activeLevel.activeLevelMaximum.x || current.y > Demon.activeLevel.activeLevelMaximum.y)
+			if (cell == null || candidate.x < Demon.activeLevel.activeLevelMinimum.x || candidate.y < Demon.activeLevel.activeLevelMinimum.y || candidate.x > Demon.activeLevel.activeLevelMaximum.x || candidate.y > Demon.activeLevel.activeLevelMaximum.y)
 			{
-				num++;
-				num2++;
+				cellCount++;
+				exploredCount++;
 			}
 			else
 			{
-				num++;
+				cellCount++;
 				if (cell.visibilityLevel != VisibilityLevel.OutOfSight || cell.solid)
 				{
-					num2++;
+					exploredCount++;
 				}
 			}
 		}
-		return num2 * 100 / num;
+		return exploredCount * 100 / cellCount;
 	}
 
 	protected static IVector2 m_currentDestination = new IVector2(-1, -1);
 	protected static bool m_destinationIsExploration = false;
 	protected static bool m_fullExploreAcknowledged = false;
-	protected static DemonAutoExplorer.PostExploreTravelPriority m_postExploreTravelPriority = DemonAutoExplorer.PostExploreTravelPriority.None;
+	protected static PostExploreTravelPriority m_postExploreTravelPriority = PostExploreTravelPriority.None;
 	protected static List<IVector2> m_ignoreItemPositions = new List<IVector2>();
 	protected static List<IVector2> m_postExploreDestinations = new List<IVector2>();
 	protected static LinkedList<IVector2> m_currentPath = new LinkedList<IVector2>();
