@@ -215,15 +215,15 @@ public class AiController : EntityComponent
         {
             leaderOf = entity;
         }
-        LinkedList<Entity> linkedList = new LinkedList<Entity>();
-        foreach (Entity entity2 in allCharacters)
+        LinkedList<Entity> groupMembers = new LinkedList<Entity>();
+        foreach (Entity member in allCharacters)
         {
-            if (GetLeaderOf(entity2.aiController) == leaderOf)
+            if (GetLeaderOf(member.aiController) == leaderOf)
             {
-                linkedList.AddLast(entity2);
+                groupMembers.AddLast(member);
             }
         }
-        return linkedList;
+        return groupMembers;
     }
 
 
@@ -236,7 +236,7 @@ public class AiController : EntityComponent
     {
         // Raw score from the ability itself; the rest of this method only scales, zeroes or boosts
         // it. A negative score is returned unchanged so callers can reject the combination.
-        int num = ability.EvaluateForAi(this.entity, position, -1);
+        int score = ability.EvaluateForAi(this.entity, position, -1);
         if (m_debugReporting)
         {
             Debug.Log(string.Concat(new object[]
@@ -250,12 +250,12 @@ public class AiController : EntityComponent
                 ",",
                 position.y,
                 ") : Value = ",
-                num
+                score
             }));
         }
-        if (num < 0)
+        if (score < 0)
         {
-            return num;
+            return score;
         }
         // A player-faction charge ability aimed at a cell the player cannot see scores zero and is
         // never picked.
@@ -269,21 +269,21 @@ public class AiController : EntityComponent
             // zero, so they are kept for real fights.
             if (!inCombat)
             {
-                num -= 400000;
-                if (num < 0)
+                score -= 400000;
+                if (score < 0)
                 {
-                    num = 0;
+                    score = 0;
                 }
             }
             // At 51% health or more the score is cut by up to 50%. Example: 80% health gives a cut
             // of min(50, 30) = 30, so 200000 becomes 140000.
             if (this.entity.damageable != null && this.entity.damageable.basePercentHealth >= 51)
             {
-                int num2 = Mathf.Min(50, this.entity.damageable.basePercentHealth - 50);
-                num = num * (100 - num2) / 100;
+                int healthCut = Mathf.Min(50, this.entity.damageable.basePercentHealth - 50);
+                score = score * (100 - healthCut) / 100;
                 // Scores under 100000 are then dropped at random: at 60000 the roll must exceed
                 // 10000, so about 90% of them survive; at 50000 or below they are always dropped.
-                if (num < 100000 && UnityEngine.Random.Range(0, 10001) > num - 50000)
+                if (score < 100000 && UnityEngine.Random.Range(0, 10001) > score - 50000)
                 {
                     return 0;
                 }
@@ -295,19 +295,19 @@ public class AiController : EntityComponent
             // and a random cutoff below 20000.
             if (!inCombat)
             {
-                num -= 200000;
-                if (num < 0)
+                score -= 200000;
+                if (score < 0)
                 {
-                    num = 0;
+                    score = 0;
                 }
             }
             if (this.entity.damageable != null && this.entity.damageable.basePercentHealth >= 51)
             {
-                int num3 = Mathf.Min(50, this.entity.damageable.basePercentHealth - 50);
-                num = num * (100 - num3) / 100;
+                int healthCut = Mathf.Min(50, this.entity.damageable.basePercentHealth - 50);
+                score = score * (100 - healthCut) / 100;
                 // At 15000 the roll must exceed 5000, so the score survives about half the time;
                 // at 10000 or below it is always dropped.
-                if (num < 20000 && UnityEngine.Random.Range(0, 10001) > num - 10000)
+                if (score < 20000 && UnityEngine.Random.Range(0, 10001) > score - 10000)
                 {
                     return 0;
                 }
@@ -316,74 +316,74 @@ public class AiController : EntityComponent
         int staminaCost = ability.GetStaminaCost(this.entity);
         // Above 67% health, low-scoring abilities that cost stamina are damped when stamina left
         // after use is below twice the largest stamina cost.
-        if (num < 30000 && this.entity.damageable != null && this.entity.damageable.basePercentHealth > 67 && staminaCost > 0)
+        if (score < 30000 && this.entity.damageable != null && this.entity.damageable.basePercentHealth > 67 && staminaCost > 0)
         {
-            int num4 = this.entity.abilitySet.stamina - staminaCost;
-            if (-1 * (num4 - this.entity.abilitySet.maximumStaminaCost * 2) > 0 && this.entity.abilitySet.maximumStaminaCost > 0)
+            int staminaLeft = this.entity.abilitySet.stamina - staminaCost;
+            if (-1 * (staminaLeft - this.entity.abilitySet.maximumStaminaCost * 2) > 0 && this.entity.abilitySet.maximumStaminaCost > 0)
             {
-                // num5 is remaining stamina as a percent of twice the maximum cost. It can be
+                // staminaLeftPercent is remaining stamina as a percent of twice the maximum cost. It can be
                 // negative, which pushes the damping past 80%. Example: 10 left of a limit of 40
                 // gives 12%, so the cut is 80 - 9 = 71% and the score keeps 29%.
-                int num5 = 100 * num4 / (this.entity.abilitySet.maximumStaminaCost * 2);
-                int num6 = 80 - num5 * 80 / 100;
-                num = num * (100 - num6) / 100;
+                int staminaLeftPercent = 100 * staminaLeft / (this.entity.abilitySet.maximumStaminaCost * 2);
+                int damping = 80 - staminaLeftPercent * 80 / 100;
+                score = score * (100 - damping) / 100;
             }
         }
         // Every 5 stamina of cost removes 1% from a base of 105%. Cost 0 gives x1.05 and cost 25
         // gives x1.00.
-        int num7 = 105 - ability.GetStaminaCost(this.entity) / 5;
-        num = num * num7 / 100;
+        int staminaFactor = 105 - ability.GetStaminaCost(this.entity) / 5;
+        score = score * staminaFactor / 100;
         // Abilities that cost no energy are multiplied by 3, plus 1 if they also cost no stamina
         // and plus 1 more if they are cantrips, up to x5.
-        if (num != 0 && ability.GetEnergyCost(this.entity) == 0)
+        if (score != 0 && ability.GetEnergyCost(this.entity) == 0)
         {
-            int num8 = 3;
+            int freeActionFactor = 3;
             if (ability.GetStaminaCost(this.entity) <= 0)
             {
-                num8++;
+                freeActionFactor++;
             }
             if (ability.IsCantripForUser(this.entity))
             {
-                num8++;
+                freeActionFactor++;
             }
-            num *= num8;
+            score *= freeActionFactor;
         }
         // In combat, non-damaging abilities must beat a threshold of 7500 or face a random drop.
         // Non-hostile ones need x1.5. For a pacifist, the threshold is x12 when its leader is out
         // of sight and halved otherwise.
         if (!ability.damaging && inCombat)
         {
-            int num9 = 7500;
+            int threshold = 7500;
             if (!ability.hostile)
             {
-                num9 = num9 * 3 / 2;
+                threshold = threshold * 3 / 2;
             }
             if (this.entity.abilitySet.isPacifist)
             {
                 if (leader != null && !this.entity.sightTracker.CanSee(leader as Character))
                 {
-                    num9 *= 12;
+                    threshold *= 12;
                 }
                 else
                 {
-                    num9 /= 2;
+                    threshold /= 2;
                 }
             }
             // Scores of 100 or less under the threshold are always dropped. Above 100 the chance
-            // to keep one is about num / threshold.
-            if (num < num9 && (num <= 100 || UnityEngine.Random.Range(0, num9) > num))
+            // to keep one is about score / threshold.
+            if (score < threshold && (score <= 100 || UnityEngine.Random.Range(0, threshold) > score))
             {
-                num = 0;
+                score = 0;
             }
         }
         else if (ability.damaging && ability.GetStaminaCost(this.entity) > 0)
         {
-            int num10 = 1666;
+            int threshold = 1666;
             // Damaging abilities with a stamina cost get the same treatment with a fixed threshold
             // of 1666.
-            if (num < num10 && (num <= 100 || UnityEngine.Random.Range(0, num10) > num))
+            if (score < threshold && (score <= 100 || UnityEngine.Random.Range(0, threshold) > score))
             {
-                num = 0;
+                score = 0;
             }
         }
         // A brand whose first condition matches this ability's element gives x1.25. Only
@@ -393,10 +393,10 @@ public class AiController : EntityComponent
             LastUsedAbilityOfElementCondition lastUsedAbilityOfElementCondition = this.entity.brandable.brand.conditions[0] as LastUsedAbilityOfElementCondition;
             if (lastUsedAbilityOfElementCondition != null && lastUsedAbilityOfElementCondition.element == ability.resistanceType)
             {
-                num = num * 5 / 4;
+                score = score * 5 / 4;
             }
         }
-        return num;
+        return score;
     }
 
     /// <summary>
@@ -514,58 +514,58 @@ public class AiController : EntityComponent
     protected bool MoveAwayFromTarget(Entity target, PathingMode pathingMode)
     {
         var summonerTarget = target as Summoner;
-        List<Character> list;
+        List<Character> targetActives;
         if (summonerTarget != null)
         {
-            list = summonerTarget.actives;
+            targetActives = summonerTarget.actives;
         }
         else
         {
             // The empty list is used only so the summing loops below run with nothing to add when
             // the target is not a Summoner.
-            list = new List<Character>(6);
+            targetActives = new List<Character>(6);
         }
-        int num = GridUtility.GetWalkDistanceTo(this.entity.position, target.position);
-        foreach (Entity active in list)
+        int currentDistance = GridUtility.GetWalkDistanceTo(this.entity.position, target.position);
+        foreach (Entity active in targetActives)
         {
-            num += GridUtility.GetWalkDistanceTo(this.entity.position, active.position) * 2 / 3;
+            currentDistance += GridUtility.GetWalkDistanceTo(this.entity.position, active.position) * 2 / 3;
         }
-        IVector2 position = this.entity.position;
-        int num2 = num;
-        int num3 = 0;
+        IVector2 fleePoint = this.entity.position;
+        int bestDistance = currentDistance;
+        int distance = 0;
         LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(this.entity.position, 1, 8);
-        foreach (IVector2 ivector in positionsAroundPoint)
+        foreach (IVector2 candidate in positionsAroundPoint)
         {
-            num3 = GridUtility.GetWalkDistanceTo(ivector, target.position);
-            foreach (Entity entity2 in list)
+            distance = GridUtility.GetWalkDistanceTo(candidate, target.position);
+            foreach (Entity active in targetActives)
             {
-                num3 += GridUtility.GetWalkDistanceTo(ivector, entity2.position) * 2 / 3;
+                distance += GridUtility.GetWalkDistanceTo(candidate, active.position) * 2 / 3;
             }
             // The random 0 or 1 lets ties and near-ties move, so the flee point changes between
             // turns. Candidates must also be visible and within a short path of 8.
-            if (num2 < num3 + UnityEngine.Random.Range(0, 2) && SightUtility.CanSee(this.entity, this.entity.position, ivector) && PathingUtility.GetPathDistanceTo(this.entity, this.entity.position, ivector, PathingMode.Short, false) <= 8)
+            if (bestDistance < distance + UnityEngine.Random.Range(0, 2) && SightUtility.CanSee(this.entity, this.entity.position, candidate) && PathingUtility.GetPathDistanceTo(this.entity, this.entity.position, candidate, PathingMode.Short, false) <= 8)
             {
-                position = ivector;
-                num2 = num3;
+                fleePoint = candidate;
+                bestDistance = distance;
             }
         }
-        this.m_fleePoint = position;
-        ActiveAbility activeAbility = null;
-        IVector2 selectedTargetPosition = new IVector2(-1, -1);
-        int num4 = -10000;
+        this.m_fleePoint = fleePoint;
+        ActiveAbility fleeAbility = null;
+        IVector2 fleeTargetPosition = new IVector2(-1, -1);
+        int bestScore = -10000;
         LinkedList<ActiveAbility> allActiveAbilities = this.entity.abilitySet.GetAllActiveAbilities();
-        foreach (ActiveAbility activeAbility2 in allActiveAbilities)
+        foreach (ActiveAbility ability in allActiveAbilities)
         {
-            if (!activeAbility2.hostile && activeAbility2.HasEffectOfType<MoveEffect>())
+            if (!ability.hostile && ability.HasEffectOfType<MoveEffect>())
             {
-                LinkedList<IVector2> possibleTargetPositions = activeAbility2.GetPossibleTargetPositions(this.entity, -1);
+                LinkedList<IVector2> possibleTargetPositions = ability.GetPossibleTargetPositions(this.entity, -1);
                 if (this.m_debugReporting)
                 {
-                    Debug.Log("(Flee mode) Trying " + activeAbility2.name + " with " + possibleTargetPositions.Count + " targets");
+                    Debug.Log("(Flee mode) Trying " + ability.name + " with " + possibleTargetPositions.Count + " targets");
                 }
-                foreach (IVector2 ivector2 in possibleTargetPositions)
+                foreach (IVector2 targetPosition in possibleTargetPositions)
                 {
-                    int num5 = EvaluateAbilityPositionCombo(activeAbility2, ivector2);
+                    int score = EvaluateAbilityPositionCombo(ability, targetPosition);
                     if (this.m_debugReporting)
                     {
                         Debug.Log(string.Concat(new object[]
@@ -575,31 +575,31 @@ public class AiController : EntityComponent
                             ", ",
                             this.entity.position.y,
                             " to ",
-                            ivector2.x,
+                            targetPosition.x,
                             ", ",
-                            ivector2.y,
+                            targetPosition.y,
                             ": ",
-                            num5
+                            score
                         }));
                     }
-                    // num4 starts at -10000, so only strictly positive scores are ever chosen.
-                    if (num5 > 0 && num5 > num4)
+                    // bestScore starts at -10000, so only strictly positive scores are ever chosen.
+                    if (score > 0 && score > bestScore)
                     {
-                        activeAbility = activeAbility2;
-                        selectedTargetPosition = ivector2;
-                        num4 = num5;
+                        fleeAbility = ability;
+                        fleeTargetPosition = targetPosition;
+                        bestScore = score;
                     }
                 }
             }
         }
-        if (activeAbility != null)
+        if (fleeAbility != null)
         {
-            m_selectedActiveAbility = activeAbility;
-            m_selectedTargetPosition = selectedTargetPosition;
+            m_selectedActiveAbility = fleeAbility;
+            m_selectedTargetPosition = fleeTargetPosition;
             m_selectedParameter = -1;
             return true;
         }
-        IVector2 nextStep = PathingUtility.GetNextStep(this.entity, position, pathingMode, false);
+        IVector2 nextStep = PathingUtility.GetNextStep(this.entity, fleePoint, pathingMode, false);
         if (CommonAbilitySet.Get(CommonAbilityId.BasicMove).CanUse(this.entity, nextStep, -1, false))
         {
             this.m_selectedActiveAbility = CommonAbilitySet.Get(CommonAbilityId.BasicMove);
@@ -650,36 +650,36 @@ public class AiController : EntityComponent
         this.m_playerPacifistEvaluation = 0;
         this.m_playerPacifistStep = new IVector2(-1, -1);
         LinkedList<Character> allVisibleCharacters = this.entity.sightTracker.GetAllVisibleCharacters();
-        bool flag = false;
+        bool charmed = false;
         // While charmed, hostiles are treated as allies and same-group friendlies as enemies. The
         // entity itself always stays in the ally list.
         if (this.entity.enchantable != null && this.entity.enchantable.HasEnchantment(EnchantmentType.Charm))
         {
-            flag = true;
+            charmed = true;
         }
-        LinkedList<Character> linkedList = new LinkedList<Character>();
-        LinkedList<Character> linkedList2 = new LinkedList<Character>();
+        LinkedList<Character> enemies = new LinkedList<Character>();
+        LinkedList<Character> allies = new LinkedList<Character>();
         foreach (Character character in allVisibleCharacters)
         {
             Reaction reaction = this.entity.GetReaction(character);
             if (reaction == Reaction.Hostile)
             {
-                if (!flag)
+                if (!charmed)
                 {
-                    linkedList.AddLast(character);
+                    enemies.AddLast(character);
                 }
                 else
                 {
-                    linkedList2.AddLast(character);
+                    allies.AddLast(character);
                 }
             }
-            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || flag) && (!flag || character == this.entity))
+            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || charmed) && (!charmed || character == this.entity))
             {
-                linkedList2.AddLast(character);
+                allies.AddLast(character);
             }
-            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || flag) && flag && character != this.entity)
+            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || charmed) && charmed && character != this.entity)
             {
-                linkedList.AddLast(character);
+                enemies.AddLast(character);
             }
         }
         if (this.m_ignoreEnemyDisabled > 0)
@@ -687,26 +687,25 @@ public class AiController : EntityComponent
             this.m_ignoreEnemyDisabled--;
         }
         // After a pass, the entity may keep ignoring enemies only if every ally also passed and
-        // can ignore enemies. Otherwise ignoring is disabled for 8 turns; this literal equals
-        // k_ignoredEnemyDisableDuration.
+        // can ignore enemies. Otherwise ignoring is disabled for 8 turns.
         if (this.canIgnoreEnemies && this.entity.abilitySet != null && this.entity.abilitySet.passedLastTurn)
         {
-            bool flag2 = true;
-            foreach (Character character2 in linkedList2)
+            bool alliesAllPassed = true;
+            foreach (Character ally in allies)
             {
-                if (!(character2 == this.entity) && ((character2.abilitySet != null && !character2.abilitySet.passedLastTurn) || (character2.aiController != null && !character2.aiController.canIgnoreEnemies)))
+                if (!(ally == this.entity) && ((ally.abilitySet != null && !ally.abilitySet.passedLastTurn) || (ally.aiController != null && !ally.aiController.canIgnoreEnemies)))
                 {
-                    flag2 = false;
+                    alliesAllPassed = false;
                     break;
                 }
             }
-            if (!flag2)
+            if (!alliesAllPassed)
             {
-                this.m_ignoreEnemyDisabled = 8;
+                this.m_ignoreEnemyDisabled = k_ignoredEnemyDisableDuration;
             }
         }
         // Seeing an enemy resets the give-up counter used when guessing a lost enemy's position.
-        if (linkedList.Count > 0)
+        if (enemies.Count > 0)
         {
             this.m_pursuitCounter = 0;
         }
@@ -720,19 +719,19 @@ public class AiController : EntityComponent
         switch (this.m_mode)
         {
             case AiController.AiMode.Normal:
-                this.ProcessNormalTurn(linkedList, linkedList2);
+                this.ProcessNormalTurn(enemies, allies);
                 break;
             case AiController.AiMode.Passive:
-                this.ProcessPassiveTurn(linkedList, linkedList2);
+                this.ProcessPassiveTurn(enemies, allies);
                 break;
             case AiController.AiMode.Fleeing:
-                this.ProcessFleeingTurn(linkedList, linkedList2);
+                this.ProcessFleeingTurn(enemies, allies);
                 break;
             case AiController.AiMode.ForcedFollow:
-                this.ProcessForcedFollowTurn(linkedList, linkedList2);
+                this.ProcessForcedFollowTurn(enemies, allies);
                 break;
             case AiController.AiMode.FollowTarget:
-                this.ProcessFollowTargetTurn(linkedList, linkedList2);
+                this.ProcessFollowTargetTurn(enemies, allies);
                 break;
         }
         this.ExecuteAction();
@@ -750,38 +749,38 @@ public class AiController : EntityComponent
         this.m_selectedTargetPosition = this.entity.position;
         this.m_selectedParameter = -1;
         var allVisibleCharacters = this.entity.sightTracker.GetAllVisibleCharacters();
-        bool flag = false;
+        bool charmed = false;
         if (this.entity.enchantable != null && this.entity.enchantable.HasEnchantment(EnchantmentType.Charm))
         {
-            flag = true;
+            charmed = true;
         }
-        var linkedList = new LinkedList<Character>();
-        var linkedList2 = new LinkedList<Character>();
+        var enemies = new LinkedList<Character>();
+        var allies = new LinkedList<Character>();
         foreach (Character character in allVisibleCharacters)
         {
             Reaction reaction = this.entity.GetReaction(character);
             if (reaction == Reaction.Hostile)
             {
-                if (!flag)
+                if (!charmed)
                 {
-                    linkedList.AddLast(character);
+                    enemies.AddLast(character);
                 }
                 else
                 {
-                    linkedList2.AddLast(character);
+                    allies.AddLast(character);
                 }
             }
-            else if (reaction == Reaction.Friendly && (!flag || character == this.entity))
+            else if (reaction == Reaction.Friendly && (!charmed || character == this.entity))
             {
-                linkedList2.AddLast(character);
+                allies.AddLast(character);
             }
             else if (reaction == Reaction.Friendly)
             {
-                linkedList.AddLast(character);
+                enemies.AddLast(character);
             }
         }
-        this.SelectAbilityToUse(linkedList, linkedList2);
-        if (flag)
+        this.SelectAbilityToUse(enemies, allies);
+        if (charmed)
         {
             return -1 * this.m_selectedAbilityEvaluation;
         }
@@ -798,37 +797,37 @@ public class AiController : EntityComponent
         this.m_selectedTargetPosition = this.entity.position;
         this.m_selectedParameter = -1;
         var allVisibleCharacters = this.entity.sightTracker.GetAllVisibleCharacters();
-        bool flag = false;
+        bool charmed = false;
         if (this.entity.enchantable != null && this.entity.enchantable.HasEnchantment(EnchantmentType.Charm))
         {
-            flag = true;
+            charmed = true;
         }
-        var linkedList = new LinkedList<Character>();
-        var linkedList2 = new LinkedList<Character>();
+        var enemies = new LinkedList<Character>();
+        var allies = new LinkedList<Character>();
         foreach (Character character in allVisibleCharacters)
         {
             Reaction reaction = this.entity.GetReaction(character);
             if (reaction == Reaction.Hostile)
             {
-                if (!flag)
+                if (!charmed)
                 {
-                    linkedList.AddLast(character);
+                    enemies.AddLast(character);
                 }
                 else
                 {
-                    linkedList2.AddLast(character);
+                    allies.AddLast(character);
                 }
             }
-            else if (reaction == Reaction.Friendly && (!flag || character == this.entity))
+            else if (reaction == Reaction.Friendly && (!charmed || character == this.entity))
             {
-                linkedList2.AddLast(character);
+                allies.AddLast(character);
             }
-            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || flag) && flag && character != this.entity)
+            else if (reaction == Reaction.Friendly && (AreInSameGroup(this, character.aiController) || charmed) && charmed && character != this.entity)
             {
-                linkedList.AddLast(character);
+                enemies.AddLast(character);
             }
         }
-        this.SelectAbilityToUse(linkedList, linkedList2);
+        this.SelectAbilityToUse(enemies, allies);
         this.ExecuteAction();
     }
 
@@ -861,46 +860,46 @@ public class AiController : EntityComponent
             }
         }
         LinkedList<Entity> partyAllies = new LinkedList<Entity>();
-        LinkedList<Entity> list = GetAllGroupMembers(Demon.activeLevel.characters, entity);
-        foreach (Entity member in list)
+        LinkedList<Entity> groupMembers = GetAllGroupMembers(Demon.activeLevel.characters, entity);
+        foreach (Entity member in groupMembers)
         {
             if (member as Character != null && !allies.Contains(member as Character))
             {
                 partyAllies.AddLast(member);
             }
         }
-        int num = 200;
-        Entity entity2 = null;
-        IVector2 step2 = new IVector2(-1, -1);
-        foreach (Entity entity3 in partyAllies)
+        int healthLimit = 200;
+        Entity chosenMember = null;
+        IVector2 chosenStep = new IVector2(-1, -1);
+        foreach (Entity member in partyAllies)
         {
-            // num never changes from 200, so the last qualifying member in the list wins, not the
+            // healthLimit never changes from 200, so the last qualifying member in the list wins, not the
             // most hurt one.
-            if (entity3.damageable != null && entity3.damageable.basePercentHealth < num)
+            if (member.damageable != null && member.damageable.basePercentHealth < healthLimit)
             {
-                IVector2 nextStep = PathingUtility.GetNextStep(entity, entity3.position, PathingMode.Medium, false);
+                IVector2 nextStep = PathingUtility.GetNextStep(entity, member.position, PathingMode.Medium, false);
                 if (CommonAbilitySet.Get(CommonAbilityId.BasicMove).CanUse(entity, nextStep, -1, false))
                 {
-                    bool flag = true;
-                    foreach (Character character in allies)
+                    bool alliesStayInSight = true;
+                    foreach (Character ally in allies)
                     {
-                        if (!SightUtility.CanSee(entity, nextStep, character.position))
+                        if (!SightUtility.CanSee(entity, nextStep, ally.position))
                         {
-                            flag = false;
+                            alliesStayInSight = false;
                             break;
                         }
                     }
-                    if (flag)
+                    if (alliesStayInSight)
                     {
-                        entity2 = entity3;
-                        step2 = nextStep;
+                        chosenMember = member;
+                        chosenStep = nextStep;
                     }
                 }
             }
         }
-        if (entity2 != null)
+        if (chosenMember != null)
         {
-            m_playerPacifistStep = step2;
+            m_playerPacifistStep = chosenStep;
             m_playerPacifistEvaluation = 9999;
         }
     }
@@ -913,17 +912,17 @@ public class AiController : EntityComponent
     /// </summary>
     protected void ProcessNormalTurn(LinkedList<Character> enemies, LinkedList<Character> allies)
     {
-        bool flag = false;
-        bool flag2 = false;
-        foreach (Character character in allies)
+        bool allyHurt = false;
+        bool fightingAlly = false;
+        foreach (Character ally in allies)
         {
-            if (!character.FullyHealed(true, true))
+            if (!ally.FullyHealed(true, true))
             {
-                flag = true;
+                allyHurt = true;
             }
-            if (character != this.entity && character.abilitySet != null && !character.abilitySet.isPacifist)
+            if (ally != this.entity && ally.abilitySet != null && !ally.abilitySet.isPacifist)
             {
-                flag2 = true;
+                fightingAlly = true;
             }
         }
         if (leader != null && leader as Player != null && entity.abilitySet != null && entity.abilitySet.isPacifist && killOrderTarget == null)
@@ -931,7 +930,7 @@ public class AiController : EntityComponent
             this.PlayerPacifistCombatMovement(allies);
         }
         Summoner summoner = this.entity as Summoner;
-        if (enemies.Count > 0 || flag)
+        if (enemies.Count > 0 || allyHurt)
         {
             if (this.m_debugReporting)
             {
@@ -967,9 +966,9 @@ public class AiController : EntityComponent
             {
                 return;
             }
-            foreach (Character character2 in summoner.actives)
+            foreach (Character active in summoner.actives)
             {
-                if (character2.damageable != null && character2.damageable.basePercentHealth < 100)
+                if (active.damageable != null && active.damageable.basePercentHealth < 100)
                 {
                     if (this.SelectSummonerAbilityToUse())
                     {
@@ -1002,24 +1001,24 @@ public class AiController : EntityComponent
                 enemies.AddLast(this.m_killOrderTarget as Character);
             }
         }
-        if (this.entity.abilitySet.isPacifist && enemies.Count > 0 && this.m_killOrderTarget == null && flag2)
+        if (this.entity.abilitySet.isPacifist && enemies.Count > 0 && this.m_killOrderTarget == null && fightingAlly)
         {
             this.PacifistCombatMovement(enemies, allies);
             return;
         }
         Character bestEnemy = null;
-        bool flag3 = false;
-        int num = 99;
-        foreach (Character character3 in enemies)
+        bool enemyLeftInRange = false;
+        int bestDistance = 99;
+        foreach (Character enemy in enemies)
         {
-            int num2 = GridUtility.GetWalkDistanceTo(this.entity.position, character3.position);
+            int distance = GridUtility.GetWalkDistanceTo(this.entity.position, enemy.position);
             // A sleeping enemy is skipped unless a Dreamstalker can reach it at full health. Melee
             // combatants still consider it, but at distance 98 so awake enemies come first.
-            if (character3.enchantable != null && character3.enchantable.HasEnchantment(EnchantmentType.Sleep) && (this.entity.abilitySet == null || !this.entity.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) || character3.damageable == null || !character3.damageable.fullHealth))
+            if (enemy.enchantable != null && enemy.enchantable.HasEnchantment(EnchantmentType.Sleep) && (this.entity.abilitySet == null || !this.entity.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) || enemy.damageable == null || !enemy.damageable.fullHealth))
             {
                 if (this.entity.abilitySet != null && this.entity.abilitySet.meleeCombatant)
                 {
-                    num2 = 98;
+                    distance = 98;
                 }
                 else
                 {
@@ -1028,26 +1027,26 @@ public class AiController : EntityComponent
             }
             // Adjacent enemies are skipped because an advance is pointless; attacks were already
             // tried.
-            if (num2 == 1)
+            if (distance == 1)
             {
                 continue;
             }
             // Distance 0 makes the kill target always win.
-            if (character3 == this.killOrderTarget)
+            if (enemy == this.killOrderTarget)
             {
-                num2 = 0;
+                distance = 0;
             }
-            else if (!this.ConsiderAdvancingOnEnemy(num2, character3))
+            else if (!this.ConsiderAdvancingOnEnemy(distance, enemy))
             {
-                // flag3 records that an enemy was left alone on purpose, because it is already in
+                // enemyLeftInRange records that an enemy was left alone on purpose, because it is already in
                 // range and in sight.
-                flag3 = true;
+                enemyLeftInRange = true;
                 continue;
             }
-            if (num2 < num)
+            if (distance < bestDistance)
             {
-                bestEnemy = character3;
-                num = num2;
+                bestEnemy = enemy;
+                bestDistance = distance;
             }
         }
         if (bestEnemy != null && this.MoveTowardsTarget(bestEnemy, PathingMode.Short))
@@ -1067,55 +1066,55 @@ public class AiController : EntityComponent
         LinkedList<Entity> allGroupMembers = GetAllGroupMembers(Demon.activeLevel.characters, this.entity);
         foreach (Entity member in allGroupMembers)
         {
-            Character character4 = member as Character;
-            if (character4 != null && !allies.Contains(character4))
+            Character memberCharacter = member as Character;
+            if (memberCharacter != null && !allies.Contains(memberCharacter))
             {
-                allies.AddLast(character4);
+                allies.AddLast(memberCharacter);
             }
         }
         bestEnemy = null;
-        num = 9999;
-        LinkedList<Character> linkedList = new LinkedList<Character>();
-        foreach (Character character5 in allies)
+        bestDistance = 9999;
+        LinkedList<Character> enemiesSeenByAllies = new LinkedList<Character>();
+        foreach (Character ally in allies)
         {
-            if (!(character5 == this.entity) && (AreInSameGroup(this, character5.aiController) || this.entity.faction == Faction.Player) && character5.sightTracker != null)
+            if (!(ally == this.entity) && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player) && ally.sightTracker != null)
             {
-                foreach (Character character6 in character5.sightTracker.GetAllVisibleCharacters())
+                foreach (Character seen in ally.sightTracker.GetAllVisibleCharacters())
                 {
-                    if (character6.GetReaction(character5) == Reaction.Hostile && !linkedList.Contains(character6))
+                    if (seen.GetReaction(ally) == Reaction.Hostile && !enemiesSeenByAllies.Contains(seen))
                     {
-                        linkedList.AddLast(character6);
+                        enemiesSeenByAllies.AddLast(seen);
                     }
                 }
             }
         }
-        foreach (Character character7 in linkedList)
+        foreach (Character enemy in enemiesSeenByAllies)
         {
-            int num3 = GridUtility.GetWalkDistanceTo(this.entity.position, character7.position);
-            if (character7.enchantable != null && character7.enchantable.HasEnchantment(EnchantmentType.Sleep) && (this.entity.abilitySet == null || !this.entity.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) || character7.damageable == null || !character7.damageable.fullHealth))
+            int distance = GridUtility.GetWalkDistanceTo(this.entity.position, enemy.position);
+            if (enemy.enchantable != null && enemy.enchantable.HasEnchantment(EnchantmentType.Sleep) && (this.entity.abilitySet == null || !this.entity.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) || enemy.damageable == null || !enemy.damageable.fullHealth))
             {
                 if (this.entity.abilitySet != null && this.entity.abilitySet.meleeCombatant)
                 {
-                    num3 = 98;
+                    distance = 98;
                 }
                 else
                 {
                     continue;
                 }
             }
-            if (character7 == this.killOrderTarget)
+            if (enemy == this.killOrderTarget)
             {
-                num3 = 0;
+                distance = 0;
             }
-            else if (!this.ConsiderAdvancingOnEnemy(num3, character7))
+            else if (!this.ConsiderAdvancingOnEnemy(distance, enemy))
             {
-                flag3 = true;
+                enemyLeftInRange = true;
                 continue;
             }
-            if (num3 < num)
+            if (distance < bestDistance)
             {
-                bestEnemy = character7;
-                num = num3;
+                bestEnemy = enemy;
+                bestDistance = distance;
             }
         }
         if (bestEnemy != null && this.MoveTowardsTarget(bestEnemy, PathingMode.Medium))
@@ -1140,7 +1139,7 @@ public class AiController : EntityComponent
         }
         // Holds position while enemies are deliberately ignored, but only with enough stamina for
         // the costliest ability.
-        if (flag3 && this.entity.abilitySet.stamina >= this.entity.abilitySet.maximumStaminaCost)
+        if (enemyLeftInRange && this.entity.abilitySet.stamina >= this.entity.abilitySet.maximumStaminaCost)
         {
             if (this.m_debugReporting)
             {
@@ -1217,58 +1216,58 @@ public class AiController : EntityComponent
                 // m_selectedTargetPosition is still the entity's own cell from the ProcessTurn
                 // reset, so the search is centred on the entity.
                 LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(this.m_selectedTargetPosition, 1, 8);
-                IVector2 ivector = new IVector2(this.m_selectedTargetPosition.x, this.m_selectedTargetPosition.y);
-                int num4 = 2147483647;
-                LinkedList<IVector2> linkedList2 = new LinkedList<IVector2>();
-                LinkedList<IVector2> linkedList3 = new LinkedList<IVector2>();
-                foreach (IVector2 ivector2 in positionsAroundPoint)
+                IVector2 guess = new IVector2(this.m_selectedTargetPosition.x, this.m_selectedTargetPosition.y);
+                int bestGuessDistance = 2147483647;
+                LinkedList<IVector2> visibleCells = new LinkedList<IVector2>();
+                LinkedList<IVector2> hiddenCells = new LinkedList<IVector2>();
+                foreach (IVector2 position in positionsAroundPoint)
                 {
-                    if (linkedList3.Contains(ivector2))
+                    if (hiddenCells.Contains(position))
                     {
                         continue;
                     }
-                    if (!linkedList2.Contains(ivector2))
+                    if (!visibleCells.Contains(position))
                     {
-                        if (!SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, ivector2))
+                        if (!SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, position))
                         {
-                            linkedList3.AddLast(ivector2);
+                            hiddenCells.AddLast(position);
                             continue;
                         }
-                        linkedList2.AddLast(ivector2);
+                        visibleCells.AddLast(position);
                     }
-                    LinkedList<IVector2> positionsAroundPoint2 = GridUtility.GetPositionsAroundPoint(ivector2, 1, 1);
-                    foreach (IVector2 ivector3 in positionsAroundPoint2)
+                    LinkedList<IVector2> positionsAroundPoint2 = GridUtility.GetPositionsAroundPoint(position, 1, 1);
+                    foreach (IVector2 neighbour in positionsAroundPoint2)
                     {
-                        Cell cell = Demon.activeLevel.GetCell(ivector3);
-                        if (cell == null || cell.solid || linkedList2.Contains(ivector3))
+                        Cell cell = Demon.activeLevel.GetCell(neighbour);
+                        if (cell == null || cell.solid || visibleCells.Contains(neighbour))
                         {
                             continue;
                         }
-                        if (!linkedList3.Contains(ivector3))
+                        if (!hiddenCells.Contains(neighbour))
                         {
-                            if (SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, ivector3))
+                            if (SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, neighbour))
                             {
-                                linkedList2.AddLast(ivector2);
+                                visibleCells.AddLast(position);
                                 continue;
                             }
-                            linkedList3.AddLast(ivector2);
+                            hiddenCells.AddLast(position);
                         }
-                        int num5 = GridUtility.GetSightDistanceTo(this.m_selectedTargetPosition, ivector3);
-                        int num6 = GridUtility.GetSightDistanceTo(this.entity.position, ivector3);
+                        int guessDistance = GridUtility.GetSightDistanceTo(this.m_selectedTargetPosition, neighbour);
+                        int distanceFromEntity = GridUtility.GetSightDistanceTo(this.entity.position, neighbour);
                         // Guess cells nearer to the entity's current position get a penalty of 8
                         // sight steps, which favours guesses further along.
-                        if (num6 < num5)
+                        if (distanceFromEntity < guessDistance)
                         {
-                            num5 += 8;
+                            guessDistance += 8;
                         }
-                        if (num5 < num4)
+                        if (guessDistance < bestGuessDistance)
                         {
-                            num4 = num5;
-                            ivector = ivector3;
+                            bestGuessDistance = guessDistance;
+                            guess = neighbour;
                         }
                     }
                 }
-                this.m_lastEnemyPositionMemory = new IVector2(ivector.x, ivector.y);
+                this.m_lastEnemyPositionMemory = new IVector2(guess.x, guess.y);
                 if (this.m_debugReporting)
                 {
                     Debug.LogWarning("Ai: " + this.entity.name + " can't find that enemy, guesses at " + this.m_lastEnemyPositionMemory.x + "," + this.m_lastEnemyPositionMemory.y + ".");
@@ -1299,7 +1298,7 @@ public class AiController : EntityComponent
         }
         // Enemies seen by allies that could not be reached or were ignored keep the entity from
         // following or wandering.
-        if (linkedList.Count > 0)
+        if (enemiesSeenByAllies.Count > 0)
         {
             return;
         }
@@ -1329,24 +1328,24 @@ public class AiController : EntityComponent
             this.FollowTarget(this.leader);
             return;
         }
-        Character character8 = null;
-        int num7 = 9999;
+        Character missingAlly = null;
+        int missingAllyDistance = 9999;
         // 0 >= Count holds only for an empty list, so the loop body never runs.
         if (this.leader == null && 0 >= allGroupMembers.Count && this.entity.sightTracker != null)
         {
-            foreach (Entity entity2 in allGroupMembers)
+            foreach (Entity groupMember in allGroupMembers)
             {
-                if (!this.entity.sightTracker.CanSee(entity2 as Character))
+                if (!this.entity.sightTracker.CanSee(groupMember as Character))
                 {
-                    int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, entity2.position);
-                    if (walkDistanceTo < num7)
+                    int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, groupMember.position);
+                    if (walkDistanceTo < missingAllyDistance)
                     {
-                        character8 = null;
-                        num7 = walkDistanceTo;
+                        missingAlly = null;
+                        missingAllyDistance = walkDistanceTo;
                     }
                 }
             }
-            if (character8 != null && this.MoveTowardsTarget(character8, PathingMode.Travel))
+            if (missingAlly != null && this.MoveTowardsTarget(missingAlly, PathingMode.Travel))
             {
                 if (this.m_debugReporting)
                 {
@@ -1404,23 +1403,23 @@ public class AiController : EntityComponent
             this.MoveTowardsTarget(this.leader, PathingMode.Medium);
             return;
         }
-        Character entity = null;
-        int num = 3;
-        foreach (Character character in allies)
+        Character farthestAlly = null;
+        int farthestDistance = 3;
+        foreach (Character ally in allies)
         {
-            if (!(character == this.entity) && (AreInSameGroup(this, character.aiController) || this.entity.faction == Faction.Player))
+            if (!(ally == this.entity) && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player))
             {
-                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, character.position);
-                if (walkDistanceTo > num)
+                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, ally.position);
+                if (walkDistanceTo > farthestDistance)
                 {
-                    entity = character;
-                    num = walkDistanceTo;
+                    farthestAlly = ally;
+                    farthestDistance = walkDistanceTo;
                 }
             }
         }
-        if (entity != null)
+        if (farthestAlly != null)
         {
-            if (this.MoveTowardsTarget(entity, PathingMode.Short) && this.leader != null && !SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, this.leader.position))
+            if (this.MoveTowardsTarget(farthestAlly, PathingMode.Short) && this.leader != null && !SightUtility.CanSee(this.entity, this.m_selectedTargetPosition, this.leader.position))
             {
                 this.m_selectedActiveAbility = CommonAbilitySet.Get(CommonAbilityId.BasicPass);
                 this.m_selectedTargetPosition = this.entity.position;
@@ -1455,7 +1454,7 @@ public class AiController : EntityComponent
     /// </summary>
     protected void ProcessForcedFollowTurn(LinkedList<Character> enemies, LinkedList<Character> allies)
     {
-        LinkedList<GridDirection> linkedList = new LinkedList<GridDirection>();
+        LinkedList<GridDirection> triedDirections = new LinkedList<GridDirection>();
         IVector2 position = this.entity.position;
         if (!this.entity.sightTracker.CanSee(this.leader.position))
         {
@@ -1468,10 +1467,10 @@ public class AiController : EntityComponent
             this.MoveTowardsTarget(position, PathingMode.Short);
             return;
         }
-        linkedList.AddLast(this.m_forcedFollowDirection);
+        triedDirections.AddLast(this.m_forcedFollowDirection);
         foreach (GridDirection gridDirection in GridUtility.GetComponentDirections(this.m_forcedFollowDirection))
         {
-            if (!linkedList.Contains(gridDirection))
+            if (!triedDirections.Contains(gridDirection))
             {
                 position = this.entity.position;
                 position.ApplyDirection(gridDirection);
@@ -1480,13 +1479,13 @@ public class AiController : EntityComponent
                     this.MoveTowardsTarget(position, PathingMode.Short);
                     return;
                 }
-                linkedList.AddLast(gridDirection);
+                triedDirections.AddLast(gridDirection);
             }
         }
         int pathDistanceTo = PathingUtility.GetPathDistanceTo(this.entity, this.entity.position, this.leader.position, PathingMode.Travel, true);
         foreach (GridDirection gridDirection2 in GridUtility.GetAdjacentDirections(this.m_forcedFollowDirection))
         {
-            if (linkedList.Contains(gridDirection2))
+            if (triedDirections.Contains(gridDirection2))
             {
                 continue;
             }
@@ -1497,11 +1496,11 @@ public class AiController : EntityComponent
                 this.MoveTowardsTarget(position, PathingMode.Short);
                 return;
             }
-            linkedList.AddLast(gridDirection2);
+            triedDirections.AddLast(gridDirection2);
         }
         foreach (GridDirection gridDirection3 in GridUtility.GetPerpendicularDirections(this.m_forcedFollowDirection))
         {
-            if (linkedList.Contains(gridDirection3))
+            if (triedDirections.Contains(gridDirection3))
             {
                 continue;
             }
@@ -1512,7 +1511,7 @@ public class AiController : EntityComponent
                 this.MoveTowardsTarget(position, PathingMode.Short);
                 return;
             }
-            linkedList.AddLast(gridDirection3);
+            triedDirections.AddLast(gridDirection3);
         }
         // position is the last perpendicular cell tried, not the leader.
         this.MoveTowardsTarget(position, PathingMode.Travel);
@@ -1538,27 +1537,27 @@ public class AiController : EntityComponent
         }
         if (this.entity.sightTracker != null)
         {
-            LinkedList<IVector2> linkedList = new LinkedList<IVector2>();
+            LinkedList<IVector2> targetPositions = new LinkedList<IVector2>();
             foreach (Character character in this.entity.sightTracker.GetAllVisibleCharacters())
             {
                 if (!(character != this.m_followTarget))
                 {
-                    linkedList.AddLast(character.position);
+                    targetPositions.AddLast(character.position);
                 }
             }
-            LinkedList<GridDirection> directionsAwayFromPoints = GridUtility.GetDirectionsAwayFromPoints(this.entity.position, linkedList, 4);
-            int num = 4;
+            LinkedList<GridDirection> directionsAwayFromPoints = GridUtility.GetDirectionsAwayFromPoints(this.entity.position, targetPositions, 4);
+            int triesLeft = 4;
             foreach (GridDirection direction in directionsAwayFromPoints)
             {
-                IVector2 ivector = new IVector2(this.entity.position.x, this.entity.position.y);
-                ivector.ApplyDirection(direction);
-                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.m_followTarget.position, ivector);
-                if ((walkDistanceTo < 4 || walkDistanceTo <= GridUtility.GetWalkDistanceTo(this.m_followTarget.position, this.entity.position)) && this.MoveTowardsTarget(ivector, PathingMode.Short))
+                IVector2 step = new IVector2(this.entity.position.x, this.entity.position.y);
+                step.ApplyDirection(direction);
+                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.m_followTarget.position, step);
+                if ((walkDistanceTo < 4 || walkDistanceTo <= GridUtility.GetWalkDistanceTo(this.m_followTarget.position, this.entity.position)) && this.MoveTowardsTarget(step, PathingMode.Short))
                 {
                     return;
                 }
-                num--;
-                if (num == 0)
+                triesLeft--;
+                if (triesLeft == 0)
                 {
                     return;
                 }
@@ -1678,103 +1677,103 @@ public class AiController : EntityComponent
     protected bool SelectAbilityToUse(LinkedList<Character> enemies, LinkedList<Character> allies)
     {
         LinkedList<ActiveAbility> allActiveAbilities = this.entity.abilitySet.GetAllActiveAbilities();
-        bool flag = false;
+        bool alliesSeeEnemies = false;
         foreach (Character ally in allies)
         {
             if (ally.sightTracker.enemiesInSight)
             {
-                flag = true;
+                alliesSeeEnemies = true;
                 break;
             }
         }
         // With no visible enemies, either here or for allies, only restorative abilities remain.
         // Removing from the returned list assumes that list is a fresh copy.
-        if (enemies.Count <= 0 && !flag)
+        if (enemies.Count <= 0 && !alliesSeeEnemies)
         {
-            LinkedList<ActiveAbility> linkedList = new LinkedList<ActiveAbility>();
-            foreach (ActiveAbility activeAbility in allActiveAbilities)
+            LinkedList<ActiveAbility> nonRestorative = new LinkedList<ActiveAbility>();
+            foreach (ActiveAbility ability in allActiveAbilities)
             {
-                if (!activeAbility.restorative)
+                if (!ability.restorative)
                 {
-                    linkedList.AddLast(activeAbility);
+                    nonRestorative.AddLast(ability);
                 }
             }
-            foreach (ActiveAbility item in linkedList)
+            foreach (ActiveAbility ability in nonRestorative)
             {
-                allActiveAbilities.Remove(item);
+                allActiveAbilities.Remove(ability);
             }
         }
-        ActiveAbility activeAbility2 = null;
+        ActiveAbility bestAbility = null;
         Character targetEnemy = null;
         IVector2 selectedTargetPosition = new IVector2(-1, -1);
-        int num = -10000;
-        foreach (ActiveAbility activeAbility3 in allActiveAbilities)
+        int bestScore = -10000;
+        foreach (ActiveAbility ability in allActiveAbilities)
         {
             // Single-target non-move abilities are scored only on visible characters; all others
             // are scored on every target cell.
-            if (activeAbility3.area == AreaType.None && !activeAbility3.HasEffectOfType<MoveEffect>())
+            if (ability.area == AreaType.None && !ability.HasEffectOfType<MoveEffect>())
             {
-                foreach (Character character in enemies)
+                foreach (Character enemy in enemies)
                 {
-                    int num2 = this.EvaluateAbilityCharacterCombo(activeAbility3, character);
+                    int score = this.EvaluateAbilityCharacterCombo(ability, enemy);
                     // A pacifist under a kill order randomly drops its non-aggro options scoring
                     // under 10000, and always drops those at 5000 or less.
-                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && activeAbility3 != null && !activeAbility3.aggro && num2 < 10000 && UnityEngine.Random.Range(0, 5001) > num2 - 5000)
+                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && ability != null && !ability.aggro && score < 10000 && UnityEngine.Random.Range(0, 5001) > score - 5000)
                     {
-                        num2 = 0;
+                        score = 0;
                     }
-                    if (num2 > 0 && num2 > num)
+                    if (score > 0 && score > bestScore)
                     {
-                        activeAbility2 = activeAbility3;
-                        targetEnemy = character;
-                        selectedTargetPosition = character.position;
-                        num = num2;
+                        bestAbility = ability;
+                        targetEnemy = enemy;
+                        selectedTargetPosition = enemy.position;
+                        bestScore = score;
                     }
                 }
-                foreach (Character character2 in allies)
+                foreach (Character ally in allies)
                 {
-                    int num3 = this.EvaluateAbilityCharacterCombo(activeAbility3, character2);
-                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && activeAbility3 != null && !activeAbility3.aggro && num3 < 10000 && UnityEngine.Random.Range(0, 5001) > num3 - 5000)
+                    int score = this.EvaluateAbilityCharacterCombo(ability, ally);
+                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && ability != null && !ability.aggro && score < 10000 && UnityEngine.Random.Range(0, 5001) > score - 5000)
                     {
-                        num3 = 0;
+                        score = 0;
                     }
-                    if (num3 > 0 && num3 > num)
+                    if (score > 0 && score > bestScore)
                     {
-                        activeAbility2 = activeAbility3;
+                        bestAbility = ability;
                         targetEnemy = null;
-                        selectedTargetPosition = character2.position;
-                        num = num3;
+                        selectedTargetPosition = ally.position;
+                        bestScore = score;
                     }
                 }
             }
             else
             {
-                LinkedList<IVector2> possibleTargetPositions = activeAbility3.GetPossibleTargetPositions(this.entity, -1);
-                foreach (IVector2 ivector in possibleTargetPositions)
+                LinkedList<IVector2> possibleTargetPositions = ability.GetPossibleTargetPositions(this.entity, -1);
+                foreach (IVector2 targetPosition in possibleTargetPositions)
                 {
-                    int num4 = this.EvaluateAbilityPositionCombo(activeAbility3, ivector);
-                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && activeAbility3 != null && !activeAbility3.aggro && num4 < 10000 && UnityEngine.Random.Range(0, 5001) > num4 - 5000)
+                    int score = this.EvaluateAbilityPositionCombo(ability, targetPosition);
+                    if (this.killOrderTarget != null && this.entity.abilitySet.isPacifist && ability != null && !ability.aggro && score < 10000 && UnityEngine.Random.Range(0, 5001) > score - 5000)
                     {
-                        num4 = 0;
+                        score = 0;
                     }
-                    if (num4 > 0 && num4 > num)
+                    if (score > 0 && score > bestScore)
                     {
-                        activeAbility2 = activeAbility3;
+                        bestAbility = ability;
                         targetEnemy = null;
-                        selectedTargetPosition = ivector;
-                        num = num4;
+                        selectedTargetPosition = targetPosition;
+                        bestScore = score;
                     }
                 }
             }
         }
-        if (activeAbility2 != null)
+        if (bestAbility != null)
         {
             if (targetEnemy != null && enemies.Contains(targetEnemy))
             {
                 this.SetLastEnemy(targetEnemy, targetEnemy.position);
             }
-            this.m_selectedAbilityEvaluation = num;
-            this.m_selectedActiveAbility = activeAbility2;
+            this.m_selectedAbilityEvaluation = bestScore;
+            this.m_selectedActiveAbility = bestAbility;
             this.m_selectedTargetPosition = selectedTargetPosition;
             this.m_selectedParameter = -1;
             return true;
@@ -1808,33 +1807,33 @@ public class AiController : EntityComponent
         // eligible one with the lowest health.
         if (summoner.HasUpgradeFlag(UpgradeFlag.ConsumeDemon) && entity.damageable != null && entity.damageable.percentHealth <= 40)
         {
-            Character character = null;
-            int num = 255;
-            foreach (Character character2 in summoner.inactives)
+            Character consumeTarget = null;
+            int lowestHealth = 255;
+            foreach (Character inactive in summoner.inactives)
             {
-                if (!character2.unique && (!(character2.damageable == null) && character2.damageable.basePercentHealth <= 26 && character2.damageable.percentMaximumHealth > 35) && character2.damageable.basePercentHealth < num)
+                if (!inactive.unique && (!(inactive.damageable == null) && inactive.damageable.basePercentHealth <= 26 && inactive.damageable.percentMaximumHealth > 35) && inactive.damageable.basePercentHealth < lowestHealth)
                 {
-                    character = character2;
-                    num = character2.damageable.basePercentHealth;
+                    consumeTarget = inactive;
+                    lowestHealth = inactive.damageable.basePercentHealth;
                 }
             }
-            if (character == null)
+            if (consumeTarget == null)
             {
-                foreach (Character character3 in summoner.inactives)
+                foreach (Character inactive in summoner.inactives)
                 {
-                    if (!character3.unique && character3.damageable != null && character3.damageable.percentMaximumHealth > 35 && character3.damageable.basePercentHealth < num)
+                    if (!inactive.unique && inactive.damageable != null && inactive.damageable.percentMaximumHealth > 35 && inactive.damageable.basePercentHealth < lowestHealth)
                     {
-                        character = character3;
-                        num = character3.damageable.basePercentHealth;
+                        consumeTarget = inactive;
+                        lowestHealth = inactive.damageable.basePercentHealth;
                     }
                 }
             }
             int slotOfCharacter = -1;
-            if (character != null)
+            if (consumeTarget != null)
             {
-                slotOfCharacter = summoner.GetSlotOfCharacter(character);
+                slotOfCharacter = summoner.GetSlotOfCharacter(consumeTarget);
             }
-            if (character != null && CommonAbilitySet.Get(CommonAbilityId.ConsumeDemon).CanUse(entity, entity.position, slotOfCharacter, false))
+            if (consumeTarget != null && CommonAbilitySet.Get(CommonAbilityId.ConsumeDemon).CanUse(entity, entity.position, slotOfCharacter, false))
             {
                 m_selectedAbilityEvaluation = 20000000;
                 m_selectedActiveAbility = CommonAbilitySet.Get(CommonAbilityId.ConsumeDemon);
@@ -1843,14 +1842,14 @@ public class AiController : EntityComponent
                 return true;
             }
         }
-        LinkedList<Character> list;
-        LinkedList<Character> list2;
-        summoner.GetAdvisableSummonables(out list, out list2);
-        if (list.Count <= 0)
+        LinkedList<Character> summonables;
+        LinkedList<Character> decayingSummonables;
+        summoner.GetAdvisableSummonables(out summonables, out decayingSummonables);
+        if (summonables.Count <= 0)
         {
-            if (list2.Count > 0)
+            if (decayingSummonables.Count > 0)
             {
-                list = new LinkedList<Character>(list2);
+                summonables = new LinkedList<Character>(decayingSummonables);
             }
             else
             {
@@ -1861,32 +1860,32 @@ public class AiController : EntityComponent
                 return false;
             }
         }
-        int num2 = 41;
+        int lowestScore = 41;
         int index = -1;
-        int num3 = -1;
-        foreach (Character character4 in summoner.actives)
+        int slot = -1;
+        foreach (Character active in summoner.actives)
         {
             // An active ally is dismissed only if its adjusted score falls below 41. A disabling
             // or lose-a-turn effect costs 25, and missing stamina is subtracted point for point.
-            int num4 = 41;
-            num3++;
-            if (character4.damageable == null)
+            int score = 41;
+            slot++;
+            if (active.damageable == null)
             {
                 continue;
             }
-            num4 = character4.damageable.basePercentHealth;
-            if (character4.enchantable != null && (character4.enchantable.AnyDisablingEnchantment() || character4.enchantable.AnyLoseATurnEnchantment()))
+            score = active.damageable.basePercentHealth;
+            if (active.enchantable != null && (active.enchantable.AnyDisablingEnchantment() || active.enchantable.AnyLoseATurnEnchantment()))
             {
-                num4 -= 25;
+                score -= 25;
             }
-            if (character4.abilitySet != null && character4.abilitySet.stamina < character4.abilitySet.maximumStaminaCost)
+            if (active.abilitySet != null && active.abilitySet.stamina < active.abilitySet.maximumStaminaCost)
             {
-                num4 -= character4.abilitySet.maximumStaminaCost - character4.abilitySet.stamina;
+                score -= active.abilitySet.maximumStaminaCost - active.abilitySet.stamina;
             }
-            if (num4 < num2)
+            if (score < lowestScore)
             {
-                num2 = num4;
-                index = num3;
+                lowestScore = score;
+                index = slot;
             }
         }
         if (index != -1 && CommonAbilitySet.Get(CommonAbilityId.Unsummon).CanUse(entity, entity.position, index, false) && (m_selectedAbilityEvaluation < 250000 || summoner.HasUpgradeFlag(UpgradeFlag.QuickDismiss)))
@@ -1913,20 +1912,20 @@ public class AiController : EntityComponent
             }
             return false;
         }
-        if (summoner.activeCount < summoner.desiredActives && list.Count > 0)
+        if (summoner.activeCount < summoner.desiredActives && summonables.Count > 0)
         {
-            int num5 = 0;
-            Character character5 = null;
-            foreach (Character character6 in list)
+            int bestEval = 0;
+            Character bestInactive = null;
+            foreach (Character inactive in summonables)
             {
-                int num6 = AiEvaluationUtility.EvaluateInactiveForSummoning(summoner, character6);
-                if (num6 > num5)
+                int eval = AiEvaluationUtility.EvaluateInactiveForSummoning(summoner, inactive);
+                if (eval > bestEval)
                 {
-                    num5 = num6;
-                    character5 = character6;
+                    bestEval = eval;
+                    bestInactive = inactive;
                 }
             }
-            if (character5 == null)
+            if (bestInactive == null)
             {
                 if (m_debugReporting)
                 {
@@ -1934,13 +1933,13 @@ public class AiController : EntityComponent
                 }
                 return false;
             }
-            IVector2 ivector = FindSummonPositionForCharacter(character5);
-            if (CommonAbilitySet.Get(CommonAbilityId.Summon).CanUse(entity, ivector, summoner.GetSlotOfCharacter(character5), true))
+            IVector2 summonPosition = FindSummonPositionForCharacter(bestInactive);
+            if (CommonAbilitySet.Get(CommonAbilityId.Summon).CanUse(entity, summonPosition, summoner.GetSlotOfCharacter(bestInactive), true))
             {
                 m_selectedAbilityEvaluation = 100000;
                 m_selectedActiveAbility = CommonAbilitySet.Get(CommonAbilityId.Summon);
-                m_selectedTargetPosition = ivector;
-                m_selectedParameter = summoner.GetSlotOfCharacter(character5);
+                m_selectedTargetPosition = summonPosition;
+                m_selectedParameter = summoner.GetSlotOfCharacter(bestInactive);
                 return true;
             }
             if (m_debugReporting)
@@ -1963,84 +1962,84 @@ public class AiController : EntityComponent
         {
             maxRangeForUser = 2;
         }
-        int num = 1 + GridUtility.GetWalkDistanceTo(entity.position, Demon.player.position);
+        int playerDistanceLimit = 1 + GridUtility.GetWalkDistanceTo(entity.position, Demon.player.position);
         LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(entity.position, 1, maxRangeForUser);
-        LinkedList<IVector2> linkedList = new LinkedList<IVector2>();
-        foreach (IVector2 ivector in positionsAroundPoint)
+        LinkedList<IVector2> candidates = new LinkedList<IVector2>();
+        foreach (IVector2 position in positionsAroundPoint)
         {
-            if (entity.sightTracker == null || !entity.sightTracker.CanSee(ivector))
+            if (entity.sightTracker == null || !entity.sightTracker.CanSee(position))
             {
                 continue;
             }
-            Cell cell = Demon.activeLevel.GetCell(ivector);
+            Cell cell = Demon.activeLevel.GetCell(position);
             if (cell == null || cell.collision)
             {
                 continue;
             }
             if (inCombat)
             {
-                int walkDistanceTo = GridUtility.GetWalkDistanceTo(ivector, Demon.player.position);
-                if (walkDistanceTo > num)
+                int walkDistanceTo = GridUtility.GetWalkDistanceTo(position, Demon.player.position);
+                if (walkDistanceTo > playerDistanceLimit)
                 {
                     continue;
                 }
             }
-            linkedList.AddLast(ivector);
+            candidates.AddLast(position);
         }
         if (!inCombat || entity.sightTracker == null)
         {
-            if (linkedList.Count > 0)
+            if (candidates.Count > 0)
             {
-                return new List<IVector2>(linkedList)[UnityEngine.Random.Range(0, linkedList.Count)];
+                return new List<IVector2>(candidates)[UnityEngine.Random.Range(0, candidates.Count)];
             }
             return new IVector2(-1, -1);
         }
         else
         {
-            LinkedList<IVector2> linkedList2 = null;
-            bool flag = true;
+            LinkedList<IVector2> preferred = null;
+            bool keepAway = true;
             // Short-ranged attackers are placed next to visible hostiles; all others are placed
             // away from them. If that leaves nothing, any candidate cell is used.
             if (target.abilitySet != null && target.abilitySet.longestHostileAbilityRange <= 3 && (target.abilitySet.usesPhysicalPower || target.abilitySet.usesMagicalPower))
             {
-                flag = false;
+                keepAway = false;
             }
-            if (flag)
+            if (keepAway)
             {
-                linkedList2 = new LinkedList<IVector2>(linkedList);
+                preferred = new LinkedList<IVector2>(candidates);
             }
             else
             {
-                linkedList2 = new LinkedList<IVector2>();
+                preferred = new LinkedList<IVector2>();
             }
-            foreach (Character character in entity.sightTracker.GetAllVisibleCharacters())
+            foreach (Character hostile in entity.sightTracker.GetAllVisibleCharacters())
             {
-                if (entity.GetReaction(character) == Reaction.Hostile)
+                if (entity.GetReaction(hostile) == Reaction.Hostile)
                 {
-                    LinkedList<IVector2> positionsAroundPoint2 = GridUtility.GetPositionsAroundPoint(character.position, 1, 1);
-                    foreach (IVector2 item in positionsAroundPoint2)
+                    LinkedList<IVector2> positionsAroundPoint2 = GridUtility.GetPositionsAroundPoint(hostile.position, 1, 1);
+                    foreach (IVector2 position in positionsAroundPoint2)
                     {
-                        if (linkedList.Contains(item))
+                        if (candidates.Contains(position))
                         {
-                            if (flag)
+                            if (keepAway)
                             {
-                                linkedList2.Remove(item);
+                                preferred.Remove(position);
                             }
                             else
                             {
-                                linkedList2.AddLast(item);
+                                preferred.AddLast(position);
                             }
                         }
                     }
                 }
             }
-            if (linkedList2.Count > 0)
+            if (preferred.Count > 0)
             {
-                return new List<IVector2>(linkedList2)[UnityEngine.Random.Range(0, linkedList2.Count)];
+                return new List<IVector2>(preferred)[UnityEngine.Random.Range(0, preferred.Count)];
             }
-            if (linkedList.Count > 0)
+            if (candidates.Count > 0)
             {
-                return new List<IVector2>(linkedList)[UnityEngine.Random.Range(0, linkedList.Count)];
+                return new List<IVector2>(candidates)[UnityEngine.Random.Range(0, candidates.Count)];
             }
             return new IVector2(-1, -1);
         }
@@ -2138,20 +2137,20 @@ public class AiController : EntityComponent
         Player player = this.entity as Player;
         if (player != null)
         {
-            bool flag = false;
-            foreach (Character character in player.actives)
+            bool enemySeen = false;
+            foreach (Character active in player.actives)
             {
-                if (character.sightTracker != null && character.sightTracker.GetAllVisibleCharacters().Contains(this.m_lastEnemy as Character))
+                if (active.sightTracker != null && active.sightTracker.GetAllVisibleCharacters().Contains(this.m_lastEnemy as Character))
                 {
-                    flag = true;
+                    enemySeen = true;
                     break;
                 }
             }
-            if (!flag && this.entity.sightTracker != null && this.entity.sightTracker.GetAllVisibleCharacters().Contains(this.m_lastEnemy as Character))
+            if (!enemySeen && this.entity.sightTracker != null && this.entity.sightTracker.GetAllVisibleCharacters().Contains(this.m_lastEnemy as Character))
             {
-                flag = true;
+                enemySeen = true;
             }
-            if (!flag)
+            if (!enemySeen)
             {
                 this.m_lastEnemy = null;
             }
@@ -2196,13 +2195,13 @@ public class AiController : EntityComponent
 
     protected bool WanderRandomly()
     {
-        IVector2 ivector = this.entity.position;
-        ivector.ApplyRandomDirection(true);
-        ivector = PathingUtility.GetNextStep(this.entity, ivector, PathingMode.Short, false);
-        if (CommonAbilitySet.Get(CommonAbilityId.BasicMove).CanUse(this.entity, ivector, -1, false))
+        IVector2 step = this.entity.position;
+        step.ApplyRandomDirection(true);
+        step = PathingUtility.GetNextStep(this.entity, step, PathingMode.Short, false);
+        if (CommonAbilitySet.Get(CommonAbilityId.BasicMove).CanUse(this.entity, step, -1, false))
         {
             this.m_selectedActiveAbility = CommonAbilitySet.Get(CommonAbilityId.BasicMove);
-            this.m_selectedTargetPosition = ivector;
+            this.m_selectedTargetPosition = step;
             this.m_selectedParameter = -1;
             return true;
         }
@@ -2223,34 +2222,34 @@ public class AiController : EntityComponent
             return this.WanderRandomly();
         }
         LinkedList<Character> characters = Demon.activeLevel.characters;
-        Character character = null;
-        int num = 17;
-        int num2 = 0;
-        foreach (Character character2 in characters)
+        Character nearestWanderer = null;
+        int nearestDistance = 17;
+        int nearbyCount = 0;
+        foreach (Character other in characters)
         {
-            if (character2 == this.entity || character2.faction != Faction.Enemy)
+            if (other == this.entity || other.faction != Faction.Enemy)
             {
                 continue;
             }
-            if (character2.aiController != null && character2.aiController.leader == null && Demon.player.captureTargetEntity != character2)
+            if (other.aiController != null && other.aiController.leader == null && Demon.player.captureTargetEntity != other)
             {
-                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, character2.position);
+                int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, other.position);
                 if (walkDistanceTo < 17)
                 {
-                    num2++;
+                    nearbyCount++;
                 }
-                if (walkDistanceTo < num)
+                if (walkDistanceTo < nearestDistance)
                 {
-                    num = walkDistanceTo;
-                    character = character2;
+                    nearestDistance = walkDistanceTo;
+                    nearestWanderer = other;
                 }
             }
         }
-        if (character != null)
+        if (nearestWanderer != null)
         {
-            if (UnityEngine.Random.Range(0, num2) == 0)
+            if (UnityEngine.Random.Range(0, nearbyCount) == 0)
             {
-                return MoveAwayFromTarget(character, PathingMode.Travel);
+                return MoveAwayFromTarget(nearestWanderer, PathingMode.Travel);
             }
             return true;
         }
