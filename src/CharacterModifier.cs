@@ -169,25 +169,25 @@ public class CharacterModifier : MonoBehaviour
 	/// </summary>
 	public bool Apply(Entity entity, bool afterMarket, bool grantAbilities)
 	{
-		LinkedList<Character> linkedList = new LinkedList<Character>();
+		LinkedList<Character> characters = new LinkedList<Character>();
 		if (entity is Character)
 		{
-			linkedList.AddLast(entity as Character);
+			characters.AddLast(entity as Character);
 		}
-		return Apply(linkedList, afterMarket, grantAbilities);
+		return Apply(characters, afterMarket, grantAbilities);
 	}
 
 	public bool Apply(LinkedList<Entity> entities, bool afterMarket, bool grantAbilities)
 	{
-		LinkedList<Character> linkedList = new LinkedList<Character>();
+		LinkedList<Character> characters = new LinkedList<Character>();
 		foreach (Entity entity in entities)
 		{
 			if (entity is Character)
 			{
-				linkedList.AddLast(entity as Character);
+				characters.AddLast(entity as Character);
 			}
 		}
-		return Apply(linkedList, afterMarket, grantAbilities);
+		return Apply(characters, afterMarket, grantAbilities);
 	}
 
 	/// <summary>
@@ -197,46 +197,46 @@ public class CharacterModifier : MonoBehaviour
 	/// </summary>
 	public bool Apply(LinkedList<Character> characters, bool afterMarket, bool grantAbilities)
 	{
-		LinkedList<Character> linkedList = new LinkedList<Character>();
+		LinkedList<Character> targets = new LinkedList<Character>();
 		foreach (Character character in characters)
 		{
 			if (!afterMarket)
 			{
 				if (character.captureable != null && !character.unique)
 				{
-					linkedList.AddLast(character);
+					targets.AddLast(character);
 				}
 			}
 			else if (character.captureable != null && character.prefix == string.Empty)
 			{
-				linkedList.AddLast(character);
+				targets.AddLast(character);
 			}
 		}
-		if (linkedList.Count <= 0)
+		if (targets.Count <= 0)
 		{
 			return false;
 		}
 		// More than 4 candidates: 4 are drawn at random without repeats.
-		if (linkedList.Count > 4)
+		if (targets.Count > 4)
 		{
-			LinkedList<Character> linkedList2 = new LinkedList<Character>();
-			List<Character> list = new List<Character>(linkedList);
-			while (linkedList2.Count < 4 && list.Count > 0)
+			LinkedList<Character> picked = new LinkedList<Character>();
+			List<Character> candidates = new List<Character>(targets);
+			while (picked.Count < 4 && candidates.Count > 0)
 			{
-				int index = Random.Range(0, list.Count);
-				linkedList2.AddLast(list[index]);
-				list.RemoveAt(index);
+				int index = Random.Range(0, candidates.Count);
+				picked.AddLast(candidates[index]);
+				candidates.RemoveAt(index);
 			}
-			linkedList = linkedList2;
+			targets = picked;
 		}
 		// Every picked character must meet each growth minimum; the after-market path skips this
 		// check.
-		if (!afterMarket && !CheckGrowthValidity(linkedList))
+		if (!afterMarket && !CheckGrowthValidity(targets))
 		{
 			return false;
 		}
-		List<Ability> firstLearnableAbilities = GetFirstLearnableAbilities(linkedList);
-		List<Ability> learnableAbilities = GetLearnableAbilities(linkedList);
+		List<Ability> firstLearnableAbilities = GetFirstLearnableAbilities(targets);
+		List<Ability> learnableAbilities = GetLearnableAbilities(targets);
 		if (!afterMarket && grantAbilities)
 		{
 			if (firstLearnableAbilities.Count < 0)
@@ -247,11 +247,11 @@ public class CharacterModifier : MonoBehaviour
 			{
 				return false;
 			}
-			foreach (Character item in linkedList)
+			foreach (Character target in targets)
 			{
 				// Refuses the whole group if any member would pass 9 abilities, e.g. 8 known plus
 				// 2 granted.
-				if (item.abilitySet == null || item.abilitySet.abilityCount + m_abilitiesGranted > 9)
+				if (target.abilitySet == null || target.abilitySet.abilityCount + m_abilitiesGranted > 9)
 				{
 					return false;
 				}
@@ -259,85 +259,85 @@ public class CharacterModifier : MonoBehaviour
 		}
 		// Stat, resistance, health and speed changes below happen before abilities are chosen and
 		// are not undone if no ability is granted.
-		ApplyGrowthBonuses(linkedList);
-		ApplyResistanceBonuses(linkedList);
-		foreach (Character item2 in linkedList)
+		ApplyGrowthBonuses(targets);
+		ApplyResistanceBonuses(targets);
+		foreach (Character target in targets)
 		{
-			if (item2.attributes != null)
+			if (target.attributes != null)
 			{
-				item2.attributes.healthModifier += m_healthBonus;
-				item2.attributes.speedModifier += m_speedBonus;
+				target.attributes.healthModifier += m_healthBonus;
+				target.attributes.speedModifier += m_speedBonus;
 			}
 		}
-		LinkedList<Ability> linkedList3 = new LinkedList<Ability>();
+		LinkedList<Ability> grantedAbilities = new LinkedList<Ability>();
 		if (grantAbilities)
 		{
 			// The first pick comes from the first list; when that list is empty nothing is
 			// granted. Each pick is removed from the general list so it cannot be drawn twice.
 			for (int i = 0; i < m_abilitiesGranted && (firstLearnableAbilities.Count > 0 || i != 0) && learnableAbilities.Count > 0; i++)
 			{
-				int index2 = 0;
+				int pick = 0;
 				if (i == 0)
 				{
-					index2 = Random.Range(0, firstLearnableAbilities.Count);
-					linkedList3.AddLast(firstLearnableAbilities[index2]);
-					learnableAbilities.Remove(firstLearnableAbilities[index2]);
-					firstLearnableAbilities.RemoveAt(index2);
+					pick = Random.Range(0, firstLearnableAbilities.Count);
+					grantedAbilities.AddLast(firstLearnableAbilities[pick]);
+					learnableAbilities.Remove(firstLearnableAbilities[pick]);
+					firstLearnableAbilities.RemoveAt(pick);
 				}
 				else
 				{
-					index2 = Random.Range(0, learnableAbilities.Count);
-					linkedList3.AddLast(learnableAbilities[index2]);
-					learnableAbilities.RemoveAt(index2);
+					pick = Random.Range(0, learnableAbilities.Count);
+					grantedAbilities.AddLast(learnableAbilities[pick]);
+					learnableAbilities.RemoveAt(pick);
 				}
 			}
 		}
-		foreach (Character item3 in linkedList)
+		foreach (Character target in targets)
 		{
-			if (item3.abilitySet == null)
+			if (target.abilitySet == null)
 			{
 				continue;
 			}
 			if (!afterMarket)
 			{
-				foreach (Ability item4 in linkedList3)
+				foreach (Ability ability in grantedAbilities)
 				{
-					item3.abilitySet.AddAbility(item4);
+					target.abilitySet.AddAbility(ability);
 				}
 				// Non-player health drainers gain 12 to 25 percent of base maximum health, e.g.
 				// base 80 with a roll of 20 gives +16.
-				if (item3.faction != Faction.Player && item3.abilitySet.maximumHealthDrainer && item3.damageable != null)
+				if (target.faction != Faction.Player && target.abilitySet.maximumHealthDrainer && target.damageable != null)
 				{
-					int num = Random.Range(12, 26);
-					item3.damageable.AdjustMaximumHealthModifier(item3, item3.damageable.baseMaximumHealth * num / 100, false, false);
+					int healthBonusPercent = Random.Range(12, 26);
+					target.damageable.AdjustMaximumHealthModifier(target, target.damageable.baseMaximumHealth * healthBonusPercent / 100, false, false);
 				}
 			}
 			else
 			{
 				// After market the abilities go through a queued result instead of being added
 				// directly.
-				Demon.QueueResult(new GiveAbilityResult(item3, item3, new List<Ability>(linkedList3), true));
+				Demon.QueueResult(new GiveAbilityResult(target, target, new List<Ability>(grantedAbilities), true));
 			}
 		}
 		// Random.Range with ints excludes the upper bound, so index 0 is never picked; the whole
 		// group shares one colour.
-		int num2 = Random.Range(1, CharacterMaterialSet.GetMaterialCount());
-		foreach (Character item5 in linkedList)
+		int colour = Random.Range(1, CharacterMaterialSet.GetMaterialCount());
+		foreach (Character target in targets)
 		{
-			item5.prefix = base.name;
-			item5.alternateColor = num2;
-			item5.passedModifier = this;
+			target.prefix = base.name;
+			target.alternateColor = colour;
+			target.passedModifier = this;
 		}
 		// Derived stats refresh after all modifiers; only the before-market path restores full
 		// health.
-		foreach (Character item6 in linkedList)
+		foreach (Character target in targets)
 		{
-			if (item6.damageable != null)
+			if (target.damageable != null)
 			{
-				item6.damageable.UpdateFromAttributes();
+				target.damageable.UpdateFromAttributes();
 				if (!afterMarket)
 				{
-					item6.FullyHeal();
+					target.FullyHeal();
 				}
 			}
 		}
@@ -428,47 +428,47 @@ public class CharacterModifier : MonoBehaviour
 		{
 			return GetLearnableAbilities(characters);
 		}
-		bool flag = true;
-		foreach (Character item in characters)
+		bool allHaveForcedType = true;
+		foreach (Character character in characters)
 		{
-			bool flag2 = false;
-			foreach (Ability allLearnedAbility in item.abilitySet.GetAllLearnedAbilities())
+			bool hasForcedType = false;
+			foreach (Ability ability in character.abilitySet.GetAllLearnedAbilities())
 			{
-				ActiveAbility activeAbility = allLearnedAbility as ActiveAbility;
+				ActiveAbility activeAbility = ability as ActiveAbility;
 				if (activeAbility != null && activeAbility.reactionTriggers.Count == 0 && activeAbility.resistanceType == m_forceActiveOfType)
 				{
-					flag2 = true;
+					hasForcedType = true;
 					break;
 				}
 			}
-			if (!flag2)
+			if (!hasForcedType)
 			{
-				flag = false;
+				allHaveForcedType = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allHaveForcedType)
 		{
 			return GetLearnableAbilities(characters);
 		}
-		List<Ability> list = new List<Ability>();
+		List<Ability> firstAbilities = new List<Ability>();
 		foreach (Ability firstAbility in m_firstAbilityList)
 		{
-			bool flag3 = false;
-			foreach (Character item2 in characters)
+			bool known = false;
+			foreach (Character character in characters)
 			{
-				if (item2.abilitySet != null && item2.abilitySet.Contains(firstAbility))
+				if (character.abilitySet != null && character.abilitySet.Contains(firstAbility))
 				{
-					flag3 = true;
+					known = true;
 					break;
 				}
 			}
-			if (!flag3)
+			if (!known)
 			{
-				list.Add(firstAbility);
+				firstAbilities.Add(firstAbility);
 			}
 		}
-		return list;
+		return firstAbilities;
 	}
 
 	/// <summary>
@@ -477,24 +477,24 @@ public class CharacterModifier : MonoBehaviour
 	/// </summary>
 	protected List<Ability> GetLearnableAbilities(LinkedList<Character> characters)
 	{
-		List<Ability> list = new List<Ability>();
+		List<Ability> learnable = new List<Ability>();
 		foreach (Ability ability in m_abilityList)
 		{
-			bool flag = false;
-			foreach (Character item in characters)
+			bool known = false;
+			foreach (Character character in characters)
 			{
-				if (item.abilitySet != null && item.abilitySet.Contains(ability))
+				if (character.abilitySet != null && character.abilitySet.Contains(ability))
 				{
-					flag = true;
+					known = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!known)
 			{
-				list.Add(ability);
+				learnable.Add(ability);
 			}
 		}
-		return list;
+		return learnable;
 	}
 
 	public bool GrantsResistanceTo(ResistanceType type)
