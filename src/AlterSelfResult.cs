@@ -30,7 +30,7 @@ public class AlterSelfResult : Result
     /// </summary>
     public override bool Process()
     {
-        int num = 0;
+        int bonusPoints = 0;
         foreach (PrimaryStat primaryStat in System.Enum.GetValues(typeof(PrimaryStat)))
         {
             if (primaryStat == PrimaryStat.None)
@@ -40,22 +40,22 @@ public class AlterSelfResult : Result
             int primaryStatBase = Demon.player.attributes.GetPrimaryStatBase(primaryStat);
             if (primaryStatBase > 10)
             {
-                num += 10;
+                bonusPoints += 10;
                 Demon.player.attributes.AdjustPrimaryStat(primaryStat, -10);
             }
             else
             {
                 // A base of 1 adds 0 here; a base below 1 would add a negative amount and raise
                 // the stat.
-                num += primaryStatBase - 1;
+                bonusPoints += primaryStatBase - 1;
                 Demon.player.attributes.AdjustPrimaryStat(primaryStat, (primaryStatBase - 1) * -1);
             }
         }
-        if (num > 0)
+        if (bonusPoints > 0)
         {
-            Demon.player.attributes.bonusPoints += num;
+            Demon.player.attributes.bonusPoints += bonusPoints;
             MessageLog.AddMessage("You suddenly feel drained, yet full of new potential!", MessageColor.Good);
-            MessageLog.AddMessage("You gain " + num + " bonus point(s)!", MessageColor.VeryGood);
+            MessageLog.AddMessage("You gain " + bonusPoints + " bonus point(s)!", MessageColor.VeryGood);
             MessageLog.AddMessage("You can spend these points using the Level Up Transmutation.", MessageColor.Tutorial);
         }
         else

@@ -165,13 +165,13 @@ public class DamageResult : Result
 			// branch is certain.
 			if (m_target.abilitySet != null && m_target.abilitySet.HasPassiveFlag(PassiveFlag.Diehard) && m_amount >= m_target.damageable.health)
 			{
-				int num = m_amount - (m_target.damageable.health - 1);
+				int overflow = m_amount - (m_target.damageable.health - 1);
 				m_amount = m_target.damageable.health - 1;
-				int num2 = 10;
+				int endureChance = 10;
 				// Integer division: overflow below 1% of maximum health adds nothing to the base
 				// 10%.
-				num2 += 3 * (num * 100 / m_target.damageable.maximumHealth);
-				if (Random.Range(1, 101) <= num2)
+				endureChance += 3 * (overflow * 100 / m_target.damageable.maximumHealth);
+				if (Random.Range(1, 101) <= endureChance)
 				{
 					m_target.abilitySet.AddCooldown(CooldownType.Endure, 60);
 					if (m_target.faction == Faction.Enemy)

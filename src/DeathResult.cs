@@ -63,12 +63,12 @@ public class DeathResult : Result
 			Demon.Defeat();
 			return true;
 		}
-		bool flag = false;
+		bool forceMorePrompt = false;
 		// This flag is passed to the message log for captures, allies and heroes, likely to make
 		// those messages stand out.
 		if (Demon.player.captureTargetEntity == m_target || m_target.faction == Faction.Player || m_target.rank == CharacterRank.Hero)
 		{
-			flag = true;
+			forceMorePrompt = true;
 		}
 		// A defeat-type capture is completed with the target left alive at 1 health instead of
 		// dying.
@@ -76,11 +76,11 @@ public class DeathResult : Result
 		{
 			if (m_source != null)
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "defeat", "!!"), MessageColor.VeryGood, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "defeat", "!!"), MessageColor.VeryGood, forceMorePrompt);
 			}
 			else
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "are defeated", "!!"), MessageColor.VeryGood, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "are defeated", "!!"), MessageColor.VeryGood, forceMorePrompt);
 			}
 			Demon.player.captureTarget.End(true);
 			// Maximum health is raised to 1 first so setting health to 1 stays within bounds.
@@ -99,11 +99,11 @@ public class DeathResult : Result
 		{
 			if (m_source != null)
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "kill", "!!"), MessageColor.Warning, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "kill", "!!"), MessageColor.Warning, forceMorePrompt);
 			}
 			else
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "die", "!!"), MessageColor.Warning, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "die", "!!"), MessageColor.Warning, forceMorePrompt);
 			}
 			Demon.player.playerController.autoFightDeathBan = true;
 		}
@@ -111,11 +111,11 @@ public class DeathResult : Result
 		{
 			if (m_source != null)
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "kill", "!!"), MessageColor.VeryGood, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, m_target, "kill", "!!"), MessageColor.VeryGood, forceMorePrompt);
 			}
 			else
 			{
-				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "die", "!!"), MessageColor.VeryGood, flag);
+				MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_target, null, "die", "!!"), MessageColor.VeryGood, forceMorePrompt);
 			}
 			if (m_target.faction == Faction.Enemy && m_target.attributes != null)
 			{

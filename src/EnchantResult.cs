@@ -205,12 +205,12 @@ public class EnchantResult : Result
             // checks the tier the target already has, so each tier can only step up by one.
             if (m_enchantmentType == EnchantmentType.Held)
             {
-                int num = Random.Range(1, 101);
+                int roll = Random.Range(1, 101);
 
                 // Increase if holding
                 if (m_target.enchantable.HasEnchantment(EnchantmentType.Held))
                 {
-                    if (num <= 66)
+                    if (roll <= 66)
                     {
                         m_enchantmentType = EnchantmentType.HeldPlus;
 
@@ -229,7 +229,7 @@ public class EnchantResult : Result
                 // Increase if + holding
                 else if (m_target.enchantable.HasEnchantment(EnchantmentType.HeldPlus))
                 {
-                    if (num <= 43)
+                    if (roll <= 43)
                     {
                         m_enchantmentType = EnchantmentType.HeldPlusPlus;
 
@@ -260,19 +260,19 @@ public class EnchantResult : Result
             // the lower tier is removed.
             if (m_enchantmentType == EnchantmentType.Poison)
             {
-                int num = Random.Range(1, 101);
+                int roll = Random.Range(1, 101);
 
                 // A source with VileAlchemy forces the roll to -1, which passes every threshold,
                 // so poison always escalates when a lower tier is present.
                 if (m_source.abilitySet != null && m_source.abilitySet.HasPassiveFlag(PassiveFlag.VileAlchemy))
                 {
-                    num = -1;
+                    roll = -1;
                 }
 
                 // Increase if poisoned
                 if (m_target.enchantable.HasEnchantment(EnchantmentType.Poison))
                 {
-                    if (num <= 50)
+                    if (roll <= 50)
                     {
                         m_enchantmentType = EnchantmentType.PoisonPlus;
 
@@ -287,7 +287,7 @@ public class EnchantResult : Result
                 // Increase if + poisoned
                 else if (m_target.enchantable.HasEnchantment(EnchantmentType.PoisonPlus))
                 {
-                    if (num <= 25)
+                    if (roll <= 25)
                     {
                         m_enchantmentType = EnchantmentType.PoisonPlusPlus;
 

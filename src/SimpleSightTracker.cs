@@ -38,50 +38,50 @@ public class SimpleSightTracker : SightTracker
 		{
 			return;
 		}
-		LinkedList<IVector2> linkedList = new LinkedList<IVector2>();
-		Character character = null;
-		foreach (Character character2 in Demon.activeLevel.characters)
+		LinkedList<IVector2> line = new LinkedList<IVector2>();
+		Character firstEnemy = null;
+		foreach (Character other in Demon.activeLevel.characters)
 		{
-			linkedList = SightUtility.CanSeeWithLine(entity, entity.position, character2.position);
-			if (linkedList.Count <= 0)
+			line = SightUtility.CanSeeWithLine(entity, entity.position, other.position);
+			if (line.Count <= 0)
 			{
 				continue;
 			}
 			// Pariah list records every character with a clear line, even ones Blind then hides,
 			// so it can hold more than the visible list.
-			m_currentPariahCharacters.AddLast(character2);
-			if (entity.enchantable != null && entity.enchantable.HasEnchantment(EnchantmentType.Blind) && GridUtility.GetSightDistanceTo(entity.position, character2.position) > 1)
+			m_currentPariahCharacters.AddLast(other);
+			if (entity.enchantable != null && entity.enchantable.HasEnchantment(EnchantmentType.Blind) && GridUtility.GetSightDistanceTo(entity.position, other.position) > 1)
 			{
 				continue;
 			}
-			m_currentCharactersInView.AddLast(character2);
-			m_currentView.AddLast(character2.position);
-			if (entity.GetReaction(character2) == Reaction.Hostile)
+			m_currentCharactersInView.AddLast(other);
+			m_currentView.AddLast(other.position);
+			if (entity.GetReaction(other) == Reaction.Hostile)
 			{
 				// Only the first hostile seen in iteration order is reported to the AI, not the
 				// nearest.
 				if (!m_enemiesInSight)
 				{
 					m_enemiesInSight = true;
-					character = character2;
+					firstEnemy = other;
 				}
 				// Nearest-enemy range uses walk distance, while Blind and fire range use sight
 				// distance.
-				int walkDistanceTo = GridUtility.GetWalkDistanceTo(entity.position, character2.position);
+				int walkDistanceTo = GridUtility.GetWalkDistanceTo(entity.position, other.position);
 				if (walkDistanceTo <= m_rangeToNearestEnemy)
 				{
 					m_rangeToNearestEnemy = walkDistanceTo;
 				}
-				AddFiringLineToCharacter(linkedList, character2);
+				AddFiringLineToCharacter(line, other);
 			}
-			else if (entity.GetReaction(character2) == Reaction.Friendly && character2 != entity)
+			else if (entity.GetReaction(other) == Reaction.Friendly && other != entity)
 			{
 				m_visibleAllyCount++;
 			}
 		}
-		if (character != null && entity.aiController != null)
+		if (firstEnemy != null && entity.aiController != null)
 		{
-			entity.aiController.ReportEnemySighting(character);
+			entity.aiController.ReportEnemySighting(firstEnemy);
 		}
 	}
 }

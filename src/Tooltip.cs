@@ -657,18 +657,18 @@ public class Tooltip : MonoBehaviour
 				{
 					// One-based position of the character within the player's active party, shown
 					// beside the portrait.
-					int num = 0;
-					foreach (Character current in player.actives)
+					int partyPosition = 0;
+					foreach (Character active in player.actives)
 					{
-						num++;
-						if (current == m_character)
+						partyPosition++;
+						if (active == m_character)
 						{
 							break;
 						}
 					}
 					m_textArea.MoveCursor(new IVector2(1, m_textArea.size.y - 3));
 					m_textArea.SetTextColor(TextArea.k_highlightTextColor);
-					m_textArea.Write("" + num);
+					m_textArea.Write("" + partyPosition);
 				}
 			}
 
@@ -1103,23 +1103,23 @@ public class Tooltip : MonoBehaviour
 			{
 				entity = abilitySet.entity;
 			}
-			int num = activeAbility.minRange;
-			int num2 = activeAbility.GetMaxRangeForUser(entity);
+			int minRange = activeAbility.minRange;
+			int maxRange = activeAbility.GetMaxRangeForUser(entity);
 			// SelfLine counts as starting on the user. A self-centred Circle (range 0..0) shows
 			// its area extent instead of its range.
 			if (activeAbility.area == AreaType.SelfLine)
 			{
-				num = 0;
+				minRange = 0;
 			}
-			if (num == 0 && num2 == 0 && activeAbility.area == AreaType.Circle) // as befitting a self-centered circle.
+			if (minRange == 0 && maxRange == 0 && activeAbility.area == AreaType.Circle) // as befitting a self-centered circle.
 			{
-				num = activeAbility.areaMinimum;
-				num2 = activeAbility.areaMaximum;
+				minRange = activeAbility.areaMinimum;
+				maxRange = activeAbility.areaMaximum;
 			}
 
 			// Eight cells follow the origin marker, one per tile distance from 1 to 8. Ranges
 			// beyond 8 are clipped. Example: min 2, max 4 draws "@.<->....".
-			if (num == 0 && num2 == 0) // Self-only.
+			if (minRange == 0 && maxRange == 0) // Self-only.
 			{
 				m_textArea.SetTextColor(TextArea.k_highlightTextColor);
 				m_textArea.Write("*");
@@ -1128,7 +1128,7 @@ public class Tooltip : MonoBehaviour
 			}
 			else
 			{
-				if (num == 0)
+				if (minRange == 0)
 				{
 					m_textArea.SetTextColor(TextArea.k_highlightTextColor);
 					m_textArea.Write('\u000F'); // This signifies the area is centered on you, either via SelfLine or Circle with minimum of 0.
@@ -1142,7 +1142,7 @@ public class Tooltip : MonoBehaviour
 				{
 					// A single-tile range shows ">" at distance 1 and "x" elsewhere. At a minimum
 					// of 1, a span draws as a plain line starting with "-" instead of "<".
-					if (i == num && i == num2)
+					if (i == minRange && i == maxRange)
 					{
 						if (i == 1) // Line of one (melee)
 						{
@@ -1155,7 +1155,7 @@ public class Tooltip : MonoBehaviour
 							m_textArea.Write("x");
 						}
 					}
-					else if (i == num)
+					else if (i == minRange)
 					{
 						if (i == 1) // Start of line of more than one
 						{
@@ -1168,12 +1168,12 @@ public class Tooltip : MonoBehaviour
 							m_textArea.Write("<");
 						}
 					}
-					else if (i == num2) // End of range
+					else if (i == maxRange) // End of range
 					{
 						m_textArea.SetTextColor(TextArea.k_highlightTextColor);
 						m_textArea.Write(">");
 					}
-					else if (i > num && i < num2)
+					else if (i > minRange && i < maxRange)
 					{
 						m_textArea.SetTextColor(TextArea.k_highlightTextColor);
 						m_textArea.Write("-");

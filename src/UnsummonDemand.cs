@@ -190,11 +190,11 @@ public class UnsummonDemand : Demand
 		// Acceptance chance in percent. Example: 1 player ally, 2 enemy allies and 1 observed
 		// death give 30 - 25 + 50 - 15 = 40. The value can drop to zero or below, which means no
 		// chance.
-		int num = 30;
-		num -= 25 * m_visiblePlayerAllies;
-		num += 25 * m_visibleEnemyAllies;
-		num -= 15 * m_allyDeathsObserved;
-		if (Random.Range(1, 101) <= num)
+		int acceptChance = 30;
+		acceptChance -= 25 * m_visiblePlayerAllies;
+		acceptChance += 25 * m_visibleEnemyAllies;
+		acceptChance -= 15 * m_allyDeathsObserved;
+		if (Random.Range(1, 101) <= acceptChance)
 		{
 			m_responseType = DialogueType.UnsummonDemandAllyExcuseAccepted;
 			m_demandResult = DemandResult.None;
