@@ -693,7 +693,7 @@ public class AiController : EntityComponent
             bool alliesAllPassed = true;
             foreach (Character ally in allies)
             {
-                if (!(ally == this.entity) && ((ally.abilitySet != null && !ally.abilitySet.passedLastTurn) || (ally.aiController != null && !ally.aiController.canIgnoreEnemies)))
+                if (ally != this.entity && ((ally.abilitySet != null && !ally.abilitySet.passedLastTurn) || (ally.aiController != null && !ally.aiController.canIgnoreEnemies)))
                 {
                     alliesAllPassed = false;
                     break;
@@ -1077,7 +1077,7 @@ public class AiController : EntityComponent
         LinkedList<Character> enemiesSeenByAllies = new LinkedList<Character>();
         foreach (Character ally in allies)
         {
-            if (!(ally == this.entity) && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player) && ally.sightTracker != null)
+            if (ally != this.entity && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player) && ally.sightTracker != null)
             {
                 foreach (Character seen in ally.sightTracker.GetAllVisibleCharacters())
                 {
@@ -1164,7 +1164,7 @@ public class AiController : EntityComponent
         {
             if (this.m_lastEnemy.enchantable != null && this.m_lastEnemy.enchantable.HasEnchantment(EnchantmentType.Sleep) && (this.entity.abilitySet == null || !this.entity.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) || this.m_lastEnemy.damageable == null || !this.m_lastEnemy.damageable.fullHealth))
             {
-                if (!(this.entity.abilitySet != null) || !this.entity.abilitySet.meleeCombatant)
+                if (this.entity.abilitySet == null || !this.entity.abilitySet.meleeCombatant)
                 {
                     return;
                 }
@@ -1407,7 +1407,7 @@ public class AiController : EntityComponent
         int farthestDistance = 3;
         foreach (Character ally in allies)
         {
-            if (!(ally == this.entity) && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player))
+            if (ally != this.entity && (AreInSameGroup(this, ally.aiController) || this.entity.faction == Faction.Player))
             {
                 int walkDistanceTo = GridUtility.GetWalkDistanceTo(this.entity.position, ally.position);
                 if (walkDistanceTo > farthestDistance)
@@ -1540,7 +1540,7 @@ public class AiController : EntityComponent
             LinkedList<IVector2> targetPositions = new LinkedList<IVector2>();
             foreach (Character character in this.entity.sightTracker.GetAllVisibleCharacters())
             {
-                if (!(character != this.m_followTarget))
+                if (character == this.m_followTarget)
                 {
                     targetPositions.AddLast(character.position);
                 }
@@ -1811,7 +1811,7 @@ public class AiController : EntityComponent
             int lowestHealth = 255;
             foreach (Character inactive in summoner.inactives)
             {
-                if (!inactive.unique && (!(inactive.damageable == null) && inactive.damageable.basePercentHealth <= 26 && inactive.damageable.percentMaximumHealth > 35) && inactive.damageable.basePercentHealth < lowestHealth)
+                if (!inactive.unique && (inactive.damageable != null && inactive.damageable.basePercentHealth <= 26 && inactive.damageable.percentMaximumHealth > 35) && inactive.damageable.basePercentHealth < lowestHealth)
                 {
                     consumeTarget = inactive;
                     lowestHealth = inactive.damageable.basePercentHealth;

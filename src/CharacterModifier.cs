@@ -348,7 +348,7 @@ public class CharacterModifier : MonoBehaviour
 	{
 		foreach (Character character in characters)
 		{
-			if (!(character.attributes == null))
+			if (character.attributes != null)
 			{
 				character.attributes.strengthGrowthRate += m_strengthGrowthBonus;
 				character.attributes.magicGrowthRate += m_magicGrowthBonus;
@@ -366,7 +366,7 @@ public class CharacterModifier : MonoBehaviour
 	{
 		foreach (Character character in characters)
 		{
-			if (!(character.resistances == null))
+			if (character.resistances != null)
 			{
 				foreach (ResistanceType resistanceBonuse in m_resistanceBonuses)
 				{

@@ -167,7 +167,7 @@ public class DisconnectEffect : Effect
 		if (summoner.ActiveContains(target as Character))
 		{
 			Character character = target as Character;
-			if (!(character == null))
+			if (character != null)
 			{
 				if (CombatUtility.ToHitRoll(source, target, m_aimingType, m_resistanceType, m_accuracy))
 				{

@@ -29,7 +29,7 @@ public class FeedSpecificCaptureable : Captureable
 			// is not in the player's stable.
 			foreach (Character character in Demon.activeLevel.characters)
 			{
-				if (!(character.messageName != m_targetType.messageName) && !Demon.player.StableContains(character))
+				if (character.messageName == m_targetType.messageName && !Demon.player.StableContains(character))
 				{
 					return CaptureValidityResult.NoProblem;
 				}

@@ -87,7 +87,7 @@ public class RefineBrandEffect : Effect
     {
         // Only a player source can refine; any other source does nothing.
         Player player = source as Player;
-        if (!(player != null))
+        if (player == null)
         {
             return;
         }

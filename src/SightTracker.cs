@@ -68,7 +68,7 @@ public abstract class SightTracker : EntityComponent
 	/// </summary>
 	protected void AddFiringLineToCharacter(LinkedList<IVector2> sightLine, Character target)
 	{
-		if (!(entity.abilitySet == null) && GridUtility.GetSightDistanceTo(entity.position, target.position) <= entity.abilitySet.longestAimedHostileAbilityRange)
+		if (entity.abilitySet != null && GridUtility.GetSightDistanceTo(entity.position, target.position) <= entity.abilitySet.longestAimedHostileAbilityRange)
 		{
 			foreach (IVector2 item in sightLine)
 			{
@@ -150,7 +150,7 @@ public abstract class SightTracker : EntityComponent
 	/// </summary>
 	public static void RegisterForUpdate(Character characterToUpdate)
 	{
-		if (!(characterToUpdate == null) && !m_updateList.Contains(characterToUpdate))
+		if (characterToUpdate != null && !m_updateList.Contains(characterToUpdate))
 		{
 			if (characterToUpdate is Player)
 			{
