@@ -1217,7 +1217,7 @@ public class AiController : EntityComponent
                 // reset, so the search is centred on the entity.
                 LinkedList<IVector2> positionsAroundPoint = GridUtility.GetPositionsAroundPoint(this.m_selectedTargetPosition, 1, 8);
                 IVector2 guess = new IVector2(this.m_selectedTargetPosition.x, this.m_selectedTargetPosition.y);
-                int bestGuessDistance = 2147483647;
+                int bestGuessDistance = int.MaxValue;
                 LinkedList<IVector2> visibleCells = new LinkedList<IVector2>();
                 LinkedList<IVector2> hiddenCells = new LinkedList<IVector2>();
                 foreach (IVector2 position in positionsAroundPoint)
