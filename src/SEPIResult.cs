@@ -31,7 +31,7 @@ public class SEPIResult : Result {
             Demon.QueueResult(new MessageResult("Your relic receives Credits from S.E.P.I.!", MessageColor.VeryGood));
             // Range with int arguments excludes the maximum, so the award runs from 20 to 28 times
             // the level minus one; at level 5 that is 100 to 139. Both bounds are zero at level 0.
-            Demon.QueueResult(new AddCurrencyResult(Demon.player, (int)Random.Range(20 * Demon.player.attributes.currentLevel, 28 * Demon.player.attributes.currentLevel)));
+            Demon.QueueResult(new AddCurrencyResult(Demon.player, Random.Range(20 * Demon.player.attributes.currentLevel, 28 * Demon.player.attributes.currentLevel)));
         }
 		return true;
 	}
