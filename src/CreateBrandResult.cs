@@ -37,8 +37,8 @@ public class CreateBrandResult : Result
 		}
 		// Unity's integer Random.Range excludes the maximum, so this picks one of SimpleBrand1 to
 		// SimpleBrand7.
-		int num = Random.Range(1, 8);
-		Brand brand = ((GameObject)Object.Instantiate((GameObject)Resources.Load("Prefabs/Brand/SimpleBrand" + num))).GetComponent<Brand>();
+		int brandNumber = Random.Range(1, 8);
+		Brand brand = ((GameObject)Object.Instantiate((GameObject)Resources.Load("Prefabs/Brand/SimpleBrand" + brandNumber))).GetComponent<Brand>();
 		brand.InitializeWithLists(character.passedModifier.brandModifierLists, character.attributes.currentLevel);
 		brand.SetVisibilityLevel(VisibilityLevel.OutOfSight);
 		MessageLog.AddMessage(GrammarUtility.CreateActionMessage(m_source, brand, "gain", "!"), MessageColor.VeryGood);

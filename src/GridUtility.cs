@@ -386,9 +386,9 @@ public static class GridUtility {
 		return new IVector2(distanceX, distanceY);
 	}
 	public static GridDirection RandomCardinalDirection() {
-		// The upper bound is exclusive for integers, so num is 1 to 4.
-		Int32 num = UnityEngine.Random.Range(1, 5);
-		switch (num) {
+		// The upper bound is exclusive for integers, so roll is 1 to 4.
+		Int32 roll = UnityEngine.Random.Range(1, 5);
+		switch (roll) {
 		case 1:
 			return GridDirection.North;
 		case 2:

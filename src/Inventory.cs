@@ -243,12 +243,12 @@ public class Inventory : EntityComponent
             {
                 int quantity = 0;
                 Item lastItem = item;
-                foreach(Item item2 in carriedItems)
+                foreach(Item other in carriedItems)
                 {
-                    if(item2.messageName == item.messageName)
+                    if(other.messageName == item.messageName)
                     {
                         quantity += 1;
-                        lastItem = item2;
+                        lastItem = other;
                     }
                 }
                 m_stackedItems.Add(new ItemStack(lastItem, quantity));
