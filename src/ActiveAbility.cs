@@ -1665,7 +1665,7 @@ public abstract class ActiveAbility : Ability
 			{
 				// do the whole hit roll thing
 				accuracy = accuracy * CombatUtility.GetAimingValue(source, target, m_aimingType, CombatantRole.Offense) / k_attenuationAtCenter;
-				accuracy = accuracy * k_attenuationAtCenter / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+				accuracy = accuracy * k_attenuationAtCenter / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
 				if (accuracy > k_attenuationAtCenter)
 				{
 					accuracy = k_attenuationAtCenter;

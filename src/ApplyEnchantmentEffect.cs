@@ -52,7 +52,7 @@ public abstract class ApplyEnchantmentEffect : Effect
         // Dividing by the defender's aiming value assumes it is never zero.
         accuracyValue = accuracyValue * 100 / CombatUtility.GetAimingValue
             (target, source, m_aimingType, CombatantRole.Defense,
-                source.attributes != null ? source.attributes.currentLevel : -1);
+                CombatUtility.GetSourceLevel(source));
 
         if (target.resistances != null)
         {

@@ -22,6 +22,15 @@ public class CombatUtility
 	}
 
 	/// <summary>
+	/// The level to read the other side's stats at: the source's level, or -1 (no override) for a
+	/// source without attributes.
+	/// </summary>
+	public static int GetSourceLevel (Entity source)
+	{
+		return source.attributes != null ? source.attributes.currentLevel : -1;
+	}
+
+	/// <summary>
 	/// Returns whole damage points. The working value is kept scaled by 100 so the integer steps
 	/// keep precision until the final divide.
 	/// </summary>
@@ -30,7 +39,7 @@ public class CombatUtility
 		int offenseValue = GetDamageValue (source, target, damageType, resistanceType, CombatantRole.Offense);
 		// The defender's stats are read at the attacker's level, so defense is judged against the
 		// source's level.
-		int defenseValue = GetDamageValue (target, source, damageType, resistanceType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+		int defenseValue = GetDamageValue (target, source, damageType, resistanceType, CombatantRole.Defense, GetSourceLevel (source));
 
 		// A zero on either side yields no damage, and this also guards the divide by defenseValue
 		// below.
@@ -381,8 +390,8 @@ public class CombatUtility
 	public static bool ToHitRoll (Entity source, Entity target, AimingType aimingType, ResistanceType resistanceType, int accuracy)
 	{
 		// Both sides are read at the source's level, matching the defense lookup in DamageRoll.
-		int offenseValue = GetAimingValue (source, target, aimingType, CombatantRole.Offense, source.attributes != null ? source.attributes.currentLevel : -1);
-		int defenseValue = GetAimingValue (target, source, aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+		int offenseValue = GetAimingValue (source, target, aimingType, CombatantRole.Offense, GetSourceLevel (source));
+		int defenseValue = GetAimingValue (target, source, aimingType, CombatantRole.Defense, GetSourceLevel (source));
 
 		// A zero aim on either side counts as a hit, not a miss.
 		if (aimingType == AimingType.Neutral || offenseValue == 0 || defenseValue == 0) {

@@ -94,7 +94,7 @@ public class DamageEffect : Effect
         damageValue = damageValue * CombatUtility.GetDamageValue(source, target, m_damageType, m_resistanceType,
             CombatantRole.Offense) / 100;
         damageValue = damageValue * 100 / CombatUtility.GetDamageValue(target, source, m_damageType, m_resistanceType,
-            CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+            CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
 
         if (source.abilitySet != null)
         {

@@ -146,7 +146,7 @@ public class DisconnectEffect : Effect
 		// Accuracy is scaled up by offense aiming and down by defense aiming. For example 50 * 120
 		// / 100 = 60, then 60 * 100 / 80 = 75.
 		accuracy = accuracy * CombatUtility.GetAimingValue(source, target, m_aimingType, CombatantRole.Offense, -1) / 100;
-		accuracy = accuracy * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+		accuracy = accuracy * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
 		if (target.resistances != null)
 		{
 			accuracy = accuracy * target.resistances.GetResistanceValue(m_resistanceType) / 100;

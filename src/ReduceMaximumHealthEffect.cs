@@ -142,7 +142,7 @@ public class ReduceMaximumHealthEffect : Effect
         power = power * CombatUtility.GetDamageValue(source, target, m_damageType, m_resistanceType, CombatantRole.Offense) / 100;
         // Offense value raises the power and the defender's value divides it, so equal values
         // cancel out.
-        power = power * 100 / CombatUtility.GetDamageValue(target, source, m_damageType, m_resistanceType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+        power = power * 100 / CombatUtility.GetDamageValue(target, source, m_damageType, m_resistanceType, CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
         // Dreamstalker adds half again against a sleeping target whose maximum health has not yet
         // been lowered.
         if (source.abilitySet != null && source.abilitySet.HasPassiveFlag(PassiveFlag.Dreamstalker) && target.enchantable != null && target.enchantable.HasEnchantment(EnchantmentType.Sleep) && target.damageable != null && target.damageable.maximumHealth >= target.damageable.baseMaximumHealth)

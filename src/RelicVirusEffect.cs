@@ -120,7 +120,7 @@ public class RelicVirusEffect : Effect
         }
         int accuracy = m_accuracy;
         accuracy = accuracy * CombatUtility.GetAimingValue(source, target, m_aimingType, CombatantRole.Offense) / 100;
-        accuracy = accuracy * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+        accuracy = accuracy * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
         if (target.resistances != null)
         {
             accuracy = accuracy * target.resistances.GetResistanceValue(m_resistanceType) / 100;

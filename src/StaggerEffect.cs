@@ -33,7 +33,7 @@ public class StaggerEffect : Effect
         accuracyValue = accuracyValue * CombatUtility.GetAimingValue(source, target, m_aimingType, CombatantRole.Offense, -1) / 100;
         // Dividing by the defender's aiming value means a stronger defence lowers the chance; 100
         // accuracy against a defence of 200 becomes 50.
-        accuracyValue = accuracyValue * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, source.attributes != null ? source.attributes.currentLevel : -1);
+        accuracyValue = accuracyValue * 100 / CombatUtility.GetAimingValue(target, source, m_aimingType, CombatantRole.Defense, CombatUtility.GetSourceLevel(source));
         if (target.resistances != null)
         {
             // Resistance is applied as a percentage, so a value of 0 reduces the chance to zero.
