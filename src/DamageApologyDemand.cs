@@ -218,8 +218,8 @@ public class DamageApologyDemand : Demand {
     }
     /// <summary>
     /// Higher means more likely to succeed. Each visible character who is not disabled and not at
-    /// 40 percent base health or lower moves the chance by 25 points, in either direction, by how
-    /// they react to the enemy. Failure is a TotalFailure.
+    /// 40 percent base health or lower moves the chance by 25 points: down for the enemy's friends,
+    /// up for those hostile to it. Failure is a TotalFailure.
     /// </summary>
     protected void ResolveThreaten() {
         // Dice roll to avoid threatening
@@ -249,9 +249,9 @@ public class DamageApologyDemand : Demand {
                     continue;
                 }
                 if (character.GetReaction(m_enemy) == Reaction.Friendly) {
-                    threatenSuccess += 25;
-                } else if (character.GetReaction(m_enemy) == Reaction.Hostile) {
                     threatenSuccess -= 25;
+                } else if (character.GetReaction(m_enemy) == Reaction.Hostile) {
+                    threatenSuccess += 25;
                 }
             }
         }

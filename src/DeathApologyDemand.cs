@@ -216,9 +216,9 @@ public class DeathApologyDemand : Demand {
                     continue;
                 }
                 if (character.GetReaction(m_enemy) == Reaction.Friendly) {
-                    threatenSuccess += 25;
-                } else if (character.GetReaction(m_enemy) == Reaction.Hostile) {
                     threatenSuccess -= 25;
+                } else if (character.GetReaction(m_enemy) == Reaction.Hostile) {
+                    threatenSuccess += 25;
                 }
             }
         }
