@@ -9,6 +9,12 @@ public abstract class NetworkPutRequest : NetworkGetRequest
 
   public override void Initiate()
   {
+    if (m_forcedFailure)
+    {
+      Debug.LogWarning("NetworkPutRequest.Initiate: Cannot initiate a request that has been forced to fail!");
+      return;
+    }
+
     if (m_www == null)
     {
       if (m_wwwForm != null)
@@ -28,6 +34,12 @@ public abstract class NetworkPutRequest : NetworkGetRequest
 
 	public override void Retry()
 	{
+    if (m_forcedFailure)
+    {
+      Debug.LogWarning("NetworkPutRequest.Retry: Cannot retry a request that has been forced to fail!");
+      return;
+    }
+
     if (m_www != null)
 		{
       m_www.Dispose();

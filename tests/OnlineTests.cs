@@ -52,6 +52,14 @@ public class OnlineTests
       offline.Type("Escape");
       Assert.Contains("not available when online features are disabled", offline.Type("Backslash"));
     }
+
+    // A score forced to fail is not posted when it is initiated.
+    DemonPutHighScoreRequest score = new DemonPutHighScoreRequest();
+    score.InputData("Bob", 120, 1, "Forest", "Crown", "Fire", "Ice", -1, "Forest", 1, new System.Xml.XmlDocument().CreateElement("ghostData"));
+    int made = UnityEngine.Engine.requestsMade;
+    score.ForceFailure();
+    score.Initiate();
+    Assert.Equal((NetworkRequestStatus.Failure, made), (score.status, UnityEngine.Engine.requestsMade));
   }
 
   [Fact]
