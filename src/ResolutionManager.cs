@@ -141,12 +141,12 @@ public class ResolutionManager : MonoBehaviour
 		// becomes 1056.
 		idealResolution.y = (idealResolution.y / 32) * 32;
 		// Scales the aspect ratio by 1000000 to keep integer precision. For 984x720 at a height of
-		// 1056: 984000000/720 = 1366666, and 1056*1366666 = 1443199296. That product overflows int
-		// once the height passes about 1571 for this ratio.
-		idealResolution.x = idealResolution.y * ((m_activeResolution.x * 1000000) / m_activeResolution.y);
+		// 1056: 984000000/720 = 1366666, and 1056*1366666 = 1443199296. The product is a long, since
+		// it passes int's range once the height passes about 1571 for this ratio.
+		long scaledWidth = idealResolution.y * (long)((m_activeResolution.x * 1000000) / m_activeResolution.y);
 		// Adds 999999 before dividing so the result rounds up: 1443199296 becomes 1444. The next
 		// line then rounds it down to a multiple of 32, giving 1440.
-		idealResolution.x = ((idealResolution.x + 999999) / 1000000);
+		idealResolution.x = (int)((scaledWidth + 999999) / 1000000);
 		idealResolution.x = (idealResolution.x / 32) * 32;
 
 		// Apply Orthographic Size Change
