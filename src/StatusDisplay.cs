@@ -191,11 +191,10 @@ public class StatusDisplay : MonoBehaviour
             receiver.Enable();
         }
         
-        // UpdateDisplay runs before m_isVisible becomes true, so it finds no enchantments and
-        // blanks every icon. Content appears on the next UpdateDisplay call.
-        UpdateDisplay();
-        
+        // The display counts as visible before UpdateDisplay runs, so it shows the enchantments.
         m_isVisible = true;
+        
+        UpdateDisplay();
     }
     
     /// <summary>
