@@ -164,7 +164,8 @@ public class CopyAbilityResult : Result
 				{
 					Demon.ImmediateResult(new GiveAbilityResult(m_sourceCharacter, m_targetCharacter, m_copiedAbility, preConfirmed: true));
 					// The cost is read from the target's ability set, so it can differ between
-					// targets; no balance check happens here, so currency can go negative.
+					// targets; the target selection already disabled those that cost more than the
+					// player's currency.
 					m_source.currency -= m_targetCharacter.abilitySet.copyAbilityCost;
 					SetCopyAbilityResultState(CopyAbilityResultState.PostCopyAbilityPause);
 				}

@@ -186,8 +186,8 @@ public class PartyDisplay : MonoBehaviour
 
         int i = 1;
 
-        // The padding below adds nulls straight into summoner.actives, so the summoner's own list
-        // grows to 3 entries.
+        // summoner.actives hands out a copy, so the padding below leaves the summoner's own list as
+        // it is.
         List<Character> activeCharacters = summoner.actives;
         int indexForMulti = -1;
 
